@@ -1,0 +1,17 @@
+using System;
+
+using Nordevia.DiagSuite.Hardware;
+using Nordevia.DiagSuite.Validation;
+
+namespace Nordevia.DiagSuite.ViewModels
+{
+    [Serializable]
+    public enum SystemTreeCardType
+    {
+        Input,
+        Output,
+        JALNOVIO,
+        Link,
+        Other,
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+using Nordevia.DiagSuite.Hardware;
+using Nordevia.DiagSuite.Validation;
+
+namespace Nordevia.DiagSuite.ViewModels
+{
+    [Serializable]
+    public enum SystemTreeChassisType
+    {
+        Default,
+        Micro,
+    }
+}

@@ -1,0 +1,87 @@
+using Nordevia.DiagSuite.Extensions;
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Data;
+
+namespace Nordevia.DiagSuite.Converters
+{
+    /// <summary>
+    /// Formats an integer array as hex strings, grouped by the Chunk extension with a size of
+    /// three.
+    /// </summary>
+    public class IntArrayHexGridConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (value == null)
+                return null;
+
+            // Digit count is twice the element's byte size (for example, 8 for int), so values are
+            // zero-padded to the element's full width.
+            int displayCount;
+            ulong[] hex;
+            if (value is ulong[])
+            {
+                displayCount = 16;
+                hex = ((ulong[])value);
+            }
+            else if (value is long[])
+            {
+                displayCount = 16;
+                // Signed types are cast to ulong before formatting, so all arrays share one
+                // formatting path.
+                hex = ((long[])value).Select(x => (ulong)x).ToArray();
+            }
+            else if (value is uint[])
+            {
+                displayCount = 8;
+                hex = ((uint[])value).Select(x => (ulong)x).ToArray();
+            }
+            else if (value is int[])
+            {
+                displayCount = 8;
+                hex = ((int[])value).Select(x => (ulong)x).ToArray();
+            }
+            else if (value is ushort[])
+            {
+                displayCount = 4;
+                hex = ((ushort[])value).Select(x => (ulong)x).ToArray();
+            }
+            else if (value is short[])
+            {
+                displayCount = 4;
+                hex = ((short[])value).Select(x => (ulong)x).ToArray();
+            }
+            else if (value is byte[])
+            {
+                displayCount = 2;
+                hex = ((byte[])value).Select(x => (ulong)x).ToArray();
+            }
+            else if (value is sbyte[])
+            {
+                displayCount = 2;
+                hex = ((sbyte[])value).Select(x => (ulong)x).ToArray();
+            }
+            else
+            {
+                throw new ArgumentException("Expected array of integers", "value");
+            }
+
+
+            // The format string is built per cell. For an int value of 255 it gives "0x000000FF".
+            var grids = hex.Chunk(3).Select(row =>
+                row.Select(cell =>
+                    string.Format("0x{0:X" + displayCount + "}", cell)
+                ).ToArray()
+            ).ToArray();
+
+            return grids;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

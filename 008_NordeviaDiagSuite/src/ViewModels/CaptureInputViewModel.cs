@@ -1,0 +1,351 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using Nordevia.CardQuery;
+using Nordevia.DiagSuite.Diagnostics;
+using Nordevia.DiagSuite.Extensions;
+using Nordevia.DiagSuite.Models;
+using Nordevia.DiagSuite.Navigation;
+using Nordevia.DiagSuite.Services;
+using Nordevia.DiagSuite.Services.Interfaces;
+using Nordevia.DiagSuite.Services.Settings;
+using Nordevia.DiagSuite.Utilities;
+using Nordevia.DiagSuite.Validation;
+using Nordevia.DiagSuite.Validation.Rules;
+using Nordevia.DiagSuite.ViewModels.Interfaces;
+using SDK.Shared.Rgb;
+
+namespace Nordevia.DiagSuite.ViewModels
+{
+	public class CaptureInputViewModel : ValidatableViewModel, INavigatableViewModel
+	{
+        private readonly ISettingsService _settingsService;
+        private readonly IHardwareService _hardwareService;
+        private readonly ProxyRgbInput _input;
+        private readonly CaptureCardInfo _info;
+        private readonly CaptureInputModel _captureInput;
+        private readonly ChassisFilledCaptureSlotViewModel _parentCaptureCard;
+
+        private BackgroundWorker _validatedHDCPEnabled;
+        private readonly List<string> _validSecureSourceCounters;
+
+        private BackgroundWorker _validateLoopTimer;
+        private BackgroundWorker _channelUpdateLoopTimer;
+        private uint? _previousMainLoopValue;
+        private CheckResult _isMainLoopDiagnostic;
+        private CheckResult _isHdcpEnabled;
+
+        public INavigatableViewModel Parent => _parentCaptureCard;
+
+        public string NavigationName => $"Input {DisplayedIndex}";
+
+        public int Index { get; }
+        public int DisplayedIndex => Index + 1;
+        /// <summary>
+        /// With no input, the input is reported as having no signal instead of throwing.
+        /// </summary>
+        public bool HasSignal => _input?.HasSignal ?? false;
+        public SignalType SignalType => _input?.SignalType ?? SignalType.NoSignal;
+        public bool ShouldHaveEdids => _input != null && (_input.IsVgaCapable || _input.IsDviCapable || _input.IsDualLinkDviCapable || _input.IsDisplayPortCapable);
+        public System.Drawing.Size SignalResolution => _input?.SignalResolution ?? System.Drawing.Size.Empty;
+        /// <summary>
+        /// A rate of 59.94 rounds to 60. This rounded value is what the supported-mode check
+        /// compares against.
+        /// </summary>
+        public int SignalRefreshRate => (int)Math.Round(_input?.SignalRefreshRate ?? 0);
+
+        public List<CaptureChannelViewModel> Channels { get; }
+        /// <summary>
+        /// A missing capture info or watermark gives Uninitialized, which the firmware rule reports
+        /// as unhealthy.
+        /// </summary>
+        public FirmwareState? FirmwareState => _captureInput?.CaptureInfo?.Watermark?.FirmwareState ?? Nordevia.CardQuery.FirmwareState.Uninitialized;
+        public MTObservableCollection<InputHistory> SignalHistory { get; }
+
+        public EdidViewModel EDIDs { get; private set; }
+        public CheckResult IsHDCPSupported { get; }
+        public CheckResult IsHDCPEnabled
+        {
+            get { return _isHdcpEnabled; }
+            private set
+            {
+                _isHdcpEnabled = value;
+                OnPropertyChanged(nameof(IsHDCPEnabled));
+            }
+        }
+        /// <summary>
+        /// When the hardware service is Broken, the main-loop and channel rules pass, so no
+        /// diagnostics are reported against this input.
+        /// </summary>
+        public bool IsDiagnosticsValid => _hardwareService.ServiceMode != ServiceMode.Broken;
+        public CheckResult IsMainLoopRunning
+        {
+            get { return _isMainLoopDiagnostic; }
+            private set
+            {
+                _isMainLoopDiagnostic = value;
+                OnPropertyChanged(nameof(IsMainLoopRunning));
+            }
+        }
+
+        public override void CreateValidationContext(ValidationContext context)
+        {
+            context.AttatchProperty(nameof(SignalType))
+                .AddPropertyChangedListener(nameof(SignalType))
+                .AddGroup("CurrentSignal")
+                .SetValidator(() => SignalType != SignalType.Unknown ? !HasSignal ? CreateResultForRule(ValidationRule.SignalDisappeared) : CreateResultForRule(ValidationRule.Success)
+                    : CreateResultForRule(ValidationRule.ReceivingBadData));
+
+            context.AttatchProperty(nameof(SignalResolution))
+                .AddGroup("CurrentSignal")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty(nameof(SignalRefreshRate))
+                .AddGroup("CurrentSignal")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty(nameof(SignalHistory))
+                .AddPropertyChangedListener(nameof(SignalHistory))
+                .SetValidator(() =>
+                {
+                    var firstEntry = SignalHistory.FirstOrDefault();
+
+                    // The newest entry is taken to be first. A live signal with an empty history
+                    // is an error, and so is a newest entry of "No Signal".
+                    if (HasSignal && firstEntry == null)
+                    {
+                        return CreateResultForRule(ValidationRule.ExpectedSignalHistoryToExist);
+                    }
+                    else if (SignalHistory.Any() && SignalHistory.First().Type == "No Signal")
+                    {
+                        return CreateResultForRule(ValidationRule.ExpectedSignalHistoryToNotReportNoSignal);
+                    }
+                    else return CreateResultForRule(ValidationRule.Success);
+                });
+
+            context.AttatchProperty(nameof(EdidViewModel.PreferredMode))
+                .AddGroup("SupportedSignals")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            // This rule is re-run when the signal, the history or the EDID view model changes. A
+            // mode conflicts only if it differs from the current signal in both resolution and
+            // refresh rate.
+            context.AttatchProperty(nameof(EdidViewModel.SupportedModes))
+                .AddPropertyChangedListener("HasSignal", "SignalHistory", nameof(EDIDs))
+                .AddGroup("SupportedSignals")
+                .SetValidator(() => ShouldHaveEdids 
+                    ? EDIDs.SupportedModes.Count == 0 ? CreateResultForRule(ValidationRule.NoSupportedModes) 
+                        : HasSignal ? !EDIDs.SupportedModes.All(mode => mode.Resolution != SignalResolution && mode.RefreshRate != SignalRefreshRate)
+                            ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.SupportedModesDoNotContainCurrentResolution)
+                        : CreateResultForRule(ValidationRule.Success) 
+                    : CreateResultForRule(ValidationRule.Success));
+
+            context.AttatchProperty(nameof(IsHDCPSupported))
+                .AddPropertyChangedListener(nameof(IsHDCPSupported))
+                .AddGroup("Capabilities")
+                .SetValidator(() => IsHDCPSupported != CheckResult.Unknown ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.IsHDCPSupportedCheckFailed));
+
+            context.AttatchProperty(nameof(IsHDCPEnabled))
+                .AddPropertyChangedListener(nameof(IsHDCPEnabled))
+                .AddGroup("Capabilities")
+                .SetValidator(() => IsHDCPEnabled != CheckResult.Unknown ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.IsHDCPEnabledCheckFailed));
+
+            context.AttatchProperty(nameof(IsMainLoopRunning))
+                .AddGroup("Diagnostics")
+                .AddPropertyChangedListener(nameof(IsMainLoopRunning))
+                .SetValidator(() =>
+                {
+                    if (!IsDiagnosticsValid)
+                    {
+                        return CreateResultForRule(ValidationRule.Success);
+                    }
+
+                    switch (IsMainLoopRunning)
+                    {
+                        case CheckResult.Yes: return CreateResultForRule(ValidationRule.Success);
+                        case CheckResult.No: return CreateResultForRule(ValidationRule.MainLoopStopped);
+                        default: return CreateResultForRule(ValidationRule.MainLoopUnknownState);
+                    }
+                });
+
+            context.AttatchProperty(nameof(FirmwareState))
+                .AddGroup("Diagnostics")
+                .SetValidator(() =>
+                {
+                    // Every state other than Ready fails, including the Uninitialized fallback.
+                    if (FirmwareState != Nordevia.CardQuery.FirmwareState.Ready)
+                    {
+                        return CreateResultForRule(ValidationRule.StreamSourceNotHealthy);
+                    }
+
+                    return CreateResultForRule(ValidationRule.Success);
+                });
+
+            context.AttatchChild(nameof(Channels), "CaptureDiagnostics");
+            // This entry has no backing property and only runs a validator: an input with working
+            // diagnostics must expose at least one channel.
+            context.AttatchProperty("HasChannelDiagnostics")
+                .AddGroup("CaptureDiagnostics")
+                .SetValidator(() => IsDiagnosticsValid ? Channels.Any() ? CreateResultForRule(ValidationRule.Success)
+                    : CreateResultForRule(ValidationRule.InputHasNoChannelDiagnostics) : CreateResultForRule(ValidationRule.Success));
+        }
+
+        private void CaptureInputOnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "EDID")
+            {
+                // The EDID view model is replaced with a new one, so the change is raised by name
+                // for bindings and the SupportedModes rule.
+                EDIDs = new EdidViewModel(_captureInput.CaptureInfo.EDIDs);
+                OnNamedPropertyChanged(nameof(EDIDs));
+            }
+        }
+        
+        private void InfoOnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(CaptureCardInfo.SignalHistory))
+            {
+                // The history is rebuilt from the card info each time instead of merged, so it
+                // keeps the source order.
+                SignalHistory.Clear();
+                _info.SignalHistory.ForEach(historyEntry => SignalHistory.Add(historyEntry));
+            }
+
+            if (e.PropertyName == nameof(CaptureCardInfo.EDIDs))
+            {
+                EDIDs.Refresh();
+            }
+        }
+
+        private void ValidateHDCPEnabledTick(object sender, DoWorkEventArgs e)
+        {
+            Application.Current.Dispatcher.ForwardExceptions(() =>
+            {
+                while (!_validatedHDCPEnabled.CancellationPending)
+                {
+                    // A missing info or counter list ends the worker after setting Unknown. It
+                    // does not retry.
+                    if (_info == null)
+                    {
+                        IsHDCPEnabled = CheckResult.Unknown;
+                        return;
+                    }
+
+                    if (_validSecureSourceCounters == null || _validSecureSourceCounters.Count == 0)
+                    {
+                        IsHDCPEnabled = CheckResult.Unknown;
+                        return;
+                    }
+
+                    var counterValues = _validSecureSourceCounters.Select(name => _hardwareService.GetCounterValue(_info.DeviceIndex, name)).ToList();
+
+                    // A single unreadable counter makes the whole result Unknown. Enabled means at
+                    // least one counter is non-zero; all zero means No.
+                    if (counterValues.Any(i => i == null))
+                    {
+                        IsHDCPEnabled = CheckResult.Unknown;
+                    }
+                    else if (counterValues.All(i => i == 0))
+                    {
+                        IsHDCPEnabled = CheckResult.No;
+                    }
+                    else
+                    {
+                        IsHDCPEnabled = CheckResult.Yes;
+                    }
+
+                    // The setting is in seconds and defaults to 2, so the default waits 2000 ms
+                    // between checks.
+                    Thread.Sleep(1000 * _settingsService.GetCurrentIntValue("InputDiagnosticsRefreshRate", 2));
+                }
+            }, () =>
+            {
+                // Runs when the worker body finishes, so the worker can be created again later.
+                _validatedHDCPEnabled?.Dispose();
+                _validatedHDCPEnabled = null;
+            });
+        }
+
+        private void DiagnosticValidateTick(object sender, DoWorkEventArgs e)
+        {
+            Application.Current.Dispatcher.ForwardExceptions(() =>
+            {
+                while (!_validateLoopTimer.CancellationPending)
+                {
+                    // Without the "Util:MainLoop" counter the loop stops for good and the state
+                    // stays Unknown.
+                    if (_info == null || !_hardwareService.GetHasCounter(_info.DeviceIndex, "Util:MainLoop"))
+                    {
+                        IsMainLoopRunning = CheckResult.Unknown;
+                        return;
+                    }
+
+                    var mainLoop = _hardwareService.GetCounterValue(_info.DeviceIndex, "Util:MainLoop");
+
+                    // If exactly null, this is the first time doing a check.
+                    if (_previousMainLoopValue == null)
+                    {
+                        // This return leaves the loop after the first reading, so the worker stops
+                        // here.
+                        IsMainLoopRunning = CheckResult.Yes;
+                        _previousMainLoopValue = mainLoop;
+                        return;
+                    }
+
+                    // If previous has a value and the new check is null, that means that it was a valid check but now the service is broken.
+                    IsMainLoopRunning = _previousMainLoopValue == null || mainLoop == null ? CheckResult.Unknown
+                        : mainLoop > _previousMainLoopValue ? CheckResult.Yes : CheckResult.No;
+
+                    // The next check will use this check as the previous one.
+                    _previousMainLoopValue = mainLoop;
+                    Thread.Sleep(1000 * _settingsService.GetCurrentIntValue("InputDiagnosticsRefreshRate", 2));
+                }
+            }, () =>
+            {
+                _validateLoopTimer?.Dispose();
+                _validateLoopTimer = null;
+            });
+        }
+
+        private void DiagnosticChannelsUpdateTick(object sender, DoWorkEventArgs e)
+        {
+            Application.Current.Dispatcher.ForwardExceptions(() =>
+            {
+                while (!_channelUpdateLoopTimer.CancellationPending)
+                {
+                    Channels.ForEach(channel =>
+                    {
+                        channel.Update();
+                    });
+
+                    // Channels use their own refresh setting, separate from the input checks, and
+                    // all channels are updated in turn on this worker thread.
+                    Thread.Sleep(1000 * _settingsService.GetCurrentIntValue("InputChannelDiagnosticsRefreshRate", 2));
+                }
+            }, () =>
+            {
+                _channelUpdateLoopTimer?.Dispose();
+                _channelUpdateLoopTimer = null;
+            });
+        }
+
+        private bool HasCounter(string name)
+        {
+            return _hardwareService.GetHasCounter(_info.DeviceIndex, name);
+        }
+
+        private CaptureChannelViewModel CreateChannel(int channelIdx)
+        {
+            return new CaptureChannelViewModel(channelIdx, _info.DeviceIndex, _hardwareService);
+        }
+
+        private bool IsMatchingInput(CaptureInputInformationModel inputInformation)
+        {
+            return inputInformation.InputNumber == _info.InputOnDevice;
+        }
+	}
+}

@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Nordevia.CardQuery;
+using Nordevia.DiagSuite.Models;
+using Nordevia.DiagSuite.Services.Interfaces;
+using Nordevia.DiagSuite.Validation;
+using Nordevia.DiagSuite.Validation.Rules;
+using Nordevia.DiagSuite.ViewModels.Interfaces;
+using SDK.HWMonitorManaged;
+
+namespace Nordevia.DiagSuite.ViewModels
+{
+    /// <summary>
+    /// View of a chassis slot holding an JALNOVIO card, which exposes the card's identity, firmware,
+    /// driver, load, temperatures and two network settings for validation and navigation.
+    /// </summary>
+    public class ChassisFilledJALNOVIOSlotViewModel : ChassisFilledSlotViewModel, INavigatableViewModel
+    {
+        protected JALNOVIOCardModel _jalnovioCard;
+        public JALNOVIOCardModel JalnovioCard => _jalnovioCard;
+        private readonly IHardwareInformationService _hardwareInformationService;
+
+        public INavigatableViewModel Parent => Chassis;
+        public string NavigationName => $"{CardName} (Chassis {ChassisIndex}, Slot {SlotIndex})";
+
+        public override bool IsKnownCard => true;
+
+        public override string CardName => _jalnovioCard.CardName;
+        
+        /// <summary>
+        /// Requires a good driver status as well as card info, so load is only treated as missing
+        /// when the driver is working.
+        /// </summary>
+        public bool IsCardInfoValid => DriverStatusOk && _jalnovioCard.CardInfo != null;
+        public int? DeviceCode => _jalnovioCard.Info?.DeviceCode;
+        public ulong? DeviceIdentifier => _jalnovioCard.CardInfo?.Identifier;
+
+        // split out elements of the incoming firmware version
+        public Version Firmware => _jalnovioCard.CardInfo == null ? null : new Version(
+            (int) _jalnovioCard.CardInfo.Firmware >> 16,
+            (int) (_jalnovioCard.CardInfo.Firmware & 0xFFFF));
+
+        public Version DriverVersion => _jalnovioCard?.CardInfo?.DriverVersion;
+
+        public bool IsUtilisationValid => Load != null;
+        public float? Load => _jalnovioCard?.CardInfo?.Load;
+        
+
+        /// <summary>
+        /// When the card reports no settings, two blank entries stand in so the view always has
+        /// index 0 and 1 to bind to.
+        /// </summary>
+        public List<JALNOVIOCardIPConfig> IPConfig => _jalnovioCard.CardInfo?.IPConfig ?? new List<JALNOVIOCardIPConfig>() {
+            new JALNOVIOCardIPConfig(),
+            new JALNOVIOCardIPConfig(),
+        };
+
+        public bool HasIPConfig => _jalnovioCard.CardInfo?.IPConfig?.Count == 2;
+
+        /// <summary>
+        /// A missing entry at this index reads as not valid rather than throwing.
+        /// </summary>
+        public bool IsIPConfig0Valid => IPConfig.ElementAtOrDefault(0)?.IsValid ?? false;
+
+        public bool IsIPConfig1Valid => IPConfig.ElementAtOrDefault(1)?.IsValid ?? false;
+
+        /// <summary>
+        /// True only when all four processor readings are present; the board reading is tracked
+        /// separately.
+        /// </summary>
+        public bool IsHardwareValid => CPU1Temperature != null && CPU2Temperature != null && CPU3Temperature != null && CPU4Temperature != null;
+        public bool IsBoardTemperatureValid => BoardTemperature != null;
+        public int? BoardTemperature => _jalnovioCard.HardwareMonitorJALNOVIO?.BoardTemperature;
+        public int? CPU1Temperature => _jalnovioCard.HardwareMonitorJALNOVIO?.CPU1Temperature;
+        public int? CPU2Temperature => _jalnovioCard.HardwareMonitorJALNOVIO?.CPU2Temperature;
+        public int? CPU3Temperature => _jalnovioCard.HardwareMonitorJALNOVIO?.CPU3Temperature;
+        public int? CPU4Temperature => _jalnovioCard.HardwareMonitorJALNOVIO?.CPU4Temperature;
+
+        /// <summary>
+        /// Registers each shown value with the validation context and groups it so that failures
+        /// can be shown per section.
+        /// </summary>
+        public override void CreateValidationContext(ValidationContext context)
+        {
+            context.AttatchProperty(nameof(DeviceCode))
+                .AddGroup("Overview")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty(nameof(DeviceIdentifier))
+                .AddGroup("Overview")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty(nameof(Firmware))
+                .AddGroup("Overview")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty(nameof(DriverVersion))
+                .AddGroup("Overview")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            // Success needs both a found status and a code of zero; a status that is not found
+            // fails even without a code.
+            context.AttatchProperty(nameof(DriverStatus))
+                .AddGroup("Overview")
+                .SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.GenericSuccessRule) : CreateResultForRule(ValidationRule.CardJALNOVIODriverStatusFailureRule));
+
+            context.AttatchProperty(nameof(Load))
+                .AddPropertyChangedListener(nameof(Load))
+                .AddGroup("Utilisation")
+                .SetValidator(() => {
+                    // A missing load counts as a failure only when card info is otherwise valid,
+                    // and without card info a null load passes.
+                    if (IsCardInfoValid && Load == null)
+                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardLoadFailureRule);
+                    // A reported load of exactly zero is only a warning, since the value is
+                    // present.
+                    if (Load == 0)
+                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardLoadWarning);
+                    return CreateResultForRule(ValidationRule.GenericSuccessRule);
+                });
+
+            context.AttatchProperty(nameof(BoardTemperature))
+                .AddPropertyChangedListener(nameof(BoardTemperature))
+                .AddGroup("Hardware")
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.Board, CardName, () => BoardTemperature));
+
+            context.AttatchProperty(nameof(CPU1Temperature))
+                .AddPropertyChangedListener(nameof(CPU1Temperature))
+                .AddGroup("Hardware")
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU1, CardName, () => CPU1Temperature));
+
+            context.AttatchProperty(nameof(CPU2Temperature))
+                .AddPropertyChangedListener(nameof(CPU2Temperature))
+                .AddGroup("Hardware")
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU2, CardName, () => CPU2Temperature));
+
+            context.AttatchProperty(nameof(CPU3Temperature))
+                .AddPropertyChangedListener(nameof(CPU3Temperature))
+                .AddGroup("Hardware")
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU3, CardName, () => CPU3Temperature));
+
+            context.AttatchProperty(nameof(CPU4Temperature))
+                .AddPropertyChangedListener(nameof(CPU4Temperature))
+                .AddGroup("Hardware")
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU4, CardName, () => CPU4Temperature));
+
+            // Both per-setting groups sit under IpConfig, so a failure in either one also shows at
+            // that level.
+            context.SetGroupNamespace("IpConfig", "IpConfig0", "IpConfig1");
+
+            context.AttatchProperty("IpConfig0")
+                .AddPropertyChangedListener("IPConfig")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(() => {
+                    // Both settings share this check, so an incomplete or fully invalid pair flags
+                    // each of them together.
+                    if (!HasIPConfig)
+                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigIncompleteFailure);
+                    // Fails only when every entry is invalid; one valid setting is enough to pass.
+                    if (IPConfig.TrueForAll(x => !x.IsValid))
+                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigInvalidFailure);
+                    return CreateResultForRule(ValidationRule.GenericSuccessRule);
+                });
+
+            // The individual fields are only shown, so they always pass and just join their
+            // groups.
+            context.AttatchProperty("IpConfig0Type")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig0Address")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig0Netmask")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig0Gateway")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig0PrimaryDNS")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig0AltDNS")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig0Mac")
+                .AddGroups("IpConfig", "IpConfig0")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            // Same rule as IpConfig0, kept separate so each setting's group carries its own
+            // result.
+            context.AttatchProperty("IpConfig1")
+                .AddPropertyChangedListener("IPConfig")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(() => {
+                    if (!HasIPConfig)
+                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigIncompleteFailure);
+                    if (IPConfig.TrueForAll(x => !x.IsValid))
+                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigInvalidFailure);
+                    return CreateResultForRule(ValidationRule.GenericSuccessRule);
+                });
+
+            context.AttatchProperty("IpConfig1Type")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig1Address")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig1Netmask")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig1Gateway")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig1PrimaryDNS")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig1AltDNS")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+
+            context.AttatchProperty("IpConfig1Mac")
+                .AddGroups("IpConfig", "IpConfig1")
+                .SetValidator(new ConstantSuccessValidator(this));
+        }
+
+        /// <summary>
+        /// A change in one setting's validity also changes the list and both per-index flags, so
+        /// all three are raised for the bindings and listeners that watch IPConfig.
+        /// </summary>
+        private void ConfigOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(JALNOVIOCardIPConfig.IsValid)) {
+                OnNamedPropertyChanged(nameof(IPConfig)); 
+                OnNamedPropertyChanged(nameof(IsIPConfig0Valid));
+                OnNamedPropertyChanged(nameof(IsIPConfig1Valid));
+            }
+        }
+
+        /// <summary>
+        /// The same handler is used here and in the unsubscribe below, so a setting that is dropped
+        /// can be detached and stop raising changes.
+        /// </summary>
+        private void SubscribeToConfig(JALNOVIOCardIPConfig config)
+        {
+            config.PropertyChanged += ConfigOnPropertyChanged;
+        }
+        private void UnsubscribeFromConfig(JALNOVIOCardIPConfig config)
+        {
+            config.PropertyChanged -= ConfigOnPropertyChanged;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Nordevia.PCIConfig
+{
+    [System.Serializable]
+    public enum PCIDockingStationSubClass
+    {
+        Generic = 0,
+        Other = 128,
+    }
+}

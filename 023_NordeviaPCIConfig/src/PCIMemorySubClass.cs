@@ -1,0 +1,10 @@
+namespace Nordevia.PCIConfig
+{
+    [System.Serializable]
+    public enum PCIMemorySubClass
+    {
+        RAM = 0,
+        FlashMemory = 1,
+        Other = 128,
+    }
+}

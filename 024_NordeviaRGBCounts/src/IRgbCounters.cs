@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace Nordevia.RGBCounts
+{
+    /// <summary>
+    /// Initialise must run before Devices is populated.
+    /// </summary>
+    public interface IRgbCounters
+    {
+        List<IInputDevice> Devices { get; }
+
+        void Initialise();
+    }
+}
