@@ -33,7 +33,7 @@ namespace Nordevia.RGBCounts
       
         public string ComponentName => GetType().FullName;
 
-        public bool IsLibraryLoaded { get; } = false;
+        public bool IsLibraryLoaded { get; private set; }
 
         public int DeviceCount => (int)this.deviceCount;
 
@@ -44,6 +44,7 @@ namespace Nordevia.RGBCounts
                 // The native call fills deviceCount, so DeviceCount reads zero until this call
                 // succeeds.
                 this.wrapper.Initialise(out this.deviceCount).ThrowIfError(this.ComponentName);
+                this.IsLibraryLoaded = true;
             }
             catch(DllNotFoundException)
             {

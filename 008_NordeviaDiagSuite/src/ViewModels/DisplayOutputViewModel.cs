@@ -179,8 +179,8 @@ namespace Nordevia.DiagSuite.ViewModels
                    .SetValidator(
                     () =>
                         IsConnected
-                        && DisplayPort.HDCPAuthResult != HDCPAuthResultCode.AUTHENTICATED
-                        && DisplayPort.HDCPAuthResult != HDCPAuthResultCode.NOT_STARTED
+                        && DisplayPort.HDCPAuthResult != HDCPAuthResultCode.Okay
+                        && DisplayPort.HDCPAuthResult != HDCPAuthResultCode.NoStatus
                             ? CreateResultForRule(ValidationRule.HdcpNotAuthenticated)
                             : CreateResultForRule(ValidationRule.Success));
 
