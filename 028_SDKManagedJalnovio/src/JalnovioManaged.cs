@@ -52,10 +52,10 @@ namespace SDK.ManagedJalnovio
             }
             catch (DllNotFoundException ex)
             {
-                Trace.WriteLine("JalnovioManaged::Load - JalnovioEasy.dll not found.");
+                Trace.WriteLine("JalnovioManaged::Load - sqxeasy.dll not found.");
                 // The exception is thrown again with the file name attached, so callers see which
                 // native library failed to resolve.
-                throw new DllNotFoundException("JalnovioEasy.dll not found", ex);
+                throw new DllNotFoundException("sqxeasy.dll not found", ex);
             }
         }
 
