@@ -93,7 +93,7 @@ namespace SDK.HWMonitorEasy
 			fanspeedRight = factory.CreateParameter(this, ChassisParameter.FanSpeedRight);
 			tempLeft = factory.CreateParameter(this, ChassisParameter.TemperatureLeft);
 			tempMid = factory.CreateParameter(this, ChassisParameter.TemperatureMiddle);
-			tempRight = factory.CreateParameter(this, ChassisParameter.TempertureRight);
+			tempRight = factory.CreateParameter(this, ChassisParameter.TemperatureRight);
 			tempSbc = factory.CreateParameter(this, ChassisParameter.TemperatureSBC);
 			volt3VSB = factory.CreateParameter(this, ChassisParameter.Voltage3VSB);
 			voltAVCC = factory.CreateParameter(this, ChassisParameter.VoltageAVCC);

@@ -1,0 +1,103 @@
+using System;
+using System.Threading;
+using SDK.HWMonitorEasy;
+using SDK.HWMonitorManaged;
+using Xunit;
+
+namespace DiagSuite.Tests
+{
+    public class HardwareMonitorTests
+    {
+        /// <summary>A CPU-like source whose readings the test sets; only Temperature is supported.</summary>
+        private class FakeCpu : BaseHardwareMonitorComponent<CpuParameter>
+        {
+            public volatile int Value = 40;
+
+            public FakeCpu(IHardwareMonitor monitor) : base(monitor) { }
+
+            public override bool IsParameterSupported(CpuParameter param) => param == CpuParameter.Temperature;
+            public override int GetParameterValue(CpuParameter param) => Value;
+            public override int GetParameterMaxValue(CpuParameter param) => 90;
+            public override int GetParameterMinValue(CpuParameter param) => 5;
+
+            public void StartPolling(IHardwareMonitorParameter<CpuParameter> param) => PollUpdate(param);
+            public void StopPolling() => _endPollTasks = true;
+        }
+
+        [Fact]
+        public void ParameterFollowsItsSourceAtTheSettingsRefreshRate()
+        {
+            var monitor = new HardwareMonitor();
+            monitor.Settings.SetRefreshRate(CpuParameter.Temperature, TimeSpan.FromMilliseconds(10));
+            var cpu = new FakeCpu(monitor);
+            var factory = new HardwareMonitorParameterFactory();
+
+            IHardwareMonitorParameter<CpuParameter> temperature = factory.CreateParameter(cpu, CpuParameter.Temperature);
+            Assert.Null(factory.CreateParameter(cpu, CpuParameter.FanSpeed));
+            Assert.Equal((CpuParameter.Temperature, 40, 5, 90), (temperature.Parameter, temperature.Current, temperature.Minimum, temperature.Maximum));
+
+            int reported = 0;
+            string changedProperty = null;
+            temperature.PropertyChanged += (sender, e) => changedProperty = e.PropertyName;
+            using (var changed = new ManualResetEventSlim())
+            {
+                // The parameter subscribed to the source when it was made, so it has updated by the time this runs.
+                cpu.ParameterChanged += (sender, e) => { reported = e.NewValue; changed.Set(); };
+                cpu.StartPolling(temperature);
+                cpu.Value = 55;
+                try
+                {
+                    Assert.True(changed.Wait(TimeSpan.FromSeconds(5)));
+                }
+                finally
+                {
+                    cpu.StopPolling();
+                }
+            }
+
+            Assert.Equal(55, reported);
+            Assert.Equal(55, temperature.Current);
+            Assert.Equal("Current", changedProperty);
+        }
+
+        [Fact]
+        public void SettingsKeepOneRefreshRatePerParameter()
+        {
+            var settings = new HardwareMonitorSettings();
+            settings.SetRefreshRate(CpuParameter.Temperature, TimeSpan.FromMilliseconds(250));
+            settings.SetRefreshRate(JalnovioParameter.CPU2Temperature, TimeSpan.FromSeconds(3));
+
+            Assert.Equal(TimeSpan.FromMilliseconds(250), settings.GetRefreshRate(CpuParameter.Temperature));
+            Assert.Equal(TimeSpan.FromSeconds(3), settings.GetRefreshRate(JalnovioParameter.CPU2Temperature));
+            // Unset parameters, also those of another device with the same enum value, keep the default.
+            Assert.Equal(TimeSpan.FromSeconds(1), settings.GetRefreshRate(CpuParameter.FanSpeed));
+            Assert.Equal(TimeSpan.FromSeconds(1), settings.GetRefreshRate(ChassisParameter.FanSpeedLeft));
+            Assert.Equal(TimeSpan.FromSeconds(1), settings.GetRefreshRate(GpuParameter.Temperature));
+        }
+
+        [Fact]
+        public void LocationFromPciEntryMatchesTheComponentsLocation()
+        {
+            // The card models build locations from PCI entries (uint), the components from readings (int).
+            uint bus = 10, device = 3;
+            Assert.Equal(new HardwareMonitorPCILocation(10, 3, null), new HardwareMonitorPCILocation(bus, device, null));
+            Assert.NotEqual(new HardwareMonitorPCILocation(10, 3, null), new HardwareMonitorPCILocation(bus, device, 0));
+        }
+
+        [Fact]
+        public void InitializeWithoutMonitoredHardwareGivesAnEmptyMonitor()
+        {
+            using (var monitor = new HardwareMonitor())
+            {
+                monitor.Initialize();
+
+                Assert.True(monitor.IsInitialised);
+                Assert.Empty(monitor.CPUs);
+                Assert.Empty(monitor.GPUs);
+                Assert.Empty(monitor.Chassis);
+                Assert.Empty(monitor.JALNOVIO);
+                Assert.Empty(monitor.Vision);
+            }
+        }
+    }
+}
