@@ -140,7 +140,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(SBCTemperature))
                 .AddGroups("Temperatures")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.SbcTemp, _hardwareService.GetPlatform(), _hostChassisSlotCount, () => 
+                    SDK.HWMonitorManaged.ChassisParameter.TemperatureSBC, _hardwareService.GetPlatform(), _hostChassisSlotCount, () => 
                         SBCTemperature));
 
             #endregion
@@ -153,7 +153,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(Voltage3VSB))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, 
-                    SDK.HWMonitorManaged.ChassisParameter.Vol3VSb, _hardwareService.GetPlatform(), _hostChassisSlotCount, () => 
+                    SDK.HWMonitorManaged.ChassisParameter.Voltage3VSB, _hardwareService.GetPlatform(), _hostChassisSlotCount, () => 
                         Voltage3VSB));
 
             #endregion
@@ -164,7 +164,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageAVCC))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolAVcc, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageAVCC, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageAVCC));
 
             #endregion
@@ -175,7 +175,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageBattery))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolBattery, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageBattery, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageBattery));
             #endregion
 
@@ -185,7 +185,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageCore1))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolCore1, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageCore1, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageCore1));
             #endregion
 
@@ -195,7 +195,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageCore2))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolCore2, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageCore2, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageCore2));
             #endregion
 
@@ -205,7 +205,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageMinus12))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolMinus12, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageMinus12, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageMinus12));
             #endregion
 
@@ -215,7 +215,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageMinus5))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolMinus5, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageMinus5, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageMinus5));
             #endregion
 
@@ -225,7 +225,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltagePlus12))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolPlus12, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltagePlus12, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltagePlus12));
             #endregion
 
@@ -235,7 +235,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltagePlus3_3))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolPlus3_3, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltagePlus3_3, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltagePlus3_3));
             #endregion
 
@@ -245,7 +245,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltagePlus5))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolPlus5, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltagePlus5, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltagePlus5));
             #endregion
 
@@ -255,7 +255,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener(nameof(VoltageVTT))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                    SDK.HWMonitorManaged.ChassisParameter.VolVtt, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
+                    SDK.HWMonitorManaged.ChassisParameter.VoltageVTT, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageVTT));
             #endregion
         }

@@ -366,31 +366,31 @@ Offline;
         public void ApplyHardwareSettings()
         {
             // chassis
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.Temperature1, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.Temperature2, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.Temperature3, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.Fan1Speed, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisFanSpeedRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.Fan3Speed, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisFanSpeedRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.Fan2Speed, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisFanSpeedRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.TemperatureLeft, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.TemperatureMiddle, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.TemperatureRight, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.FanSpeedLeft, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisFanSpeedRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.FanSpeedRight, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisFanSpeedRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.FanSpeedMiddle, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("ChassisFanSpeedRefreshRate", 1)));
             // The chassis CPU temperature reuses the system CPU setting, so both CPU sensors share
             // one rate.
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.CpuTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("SystemCPUTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.ChassisParameter.TemperatureSBC, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("SystemCPUTemperatureRefreshRate", 1)));
            
             // cpu
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.CpuParameter.CoreTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("SystemCPUTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.CpuParameter.Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("SystemCPUTemperatureRefreshRate", 1)));
        
             // input
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.VisionParameter.CaptureTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("InputTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.VisionParameter.Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("InputTemperatureRefreshRate", 1)));
           
             // output
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.GpuParameter.OledTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("OutputTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.GpuParameter.Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("OutputTemperatureRefreshRate", 1)));
           
             // jalnovio
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.TrmInletTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.TrmOutletTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.TrmVitalTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.IomInletTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
-            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.IomOutletTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.BoardTemperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.CPU1Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.CPU2Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.CPU3Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
+            _hardwareService.SetRefreshRate(SDK.HWMonitorManaged.JalnovioParameter.CPU4Temperature, TimeSpan.FromSeconds(_settingsService.GetCurrentIntValue("JALNOVIOTemperatureRefreshRate", 1)));
 
             // query rates
             _hardwareService.SetInputQueryRate(_settingsService.GetCurrentIntValue("InputCardQueryRate", 2));

@@ -89,7 +89,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // The property-changed listener lets the temperature result be rechecked when a new
             // reading arrives.
-            context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, VisionParameter.TEMP, CardName, () => Temperature));
+            context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, VisionParameter.Temperature, CardName, () => Temperature));
 
             // Compares the number of capture inputs with the expected count. For example, 3 inputs
             // against 4 expected reports the limit as not met, and 5 against 4 reports it as

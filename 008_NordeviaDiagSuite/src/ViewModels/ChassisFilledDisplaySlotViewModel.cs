@@ -68,9 +68,9 @@ namespace Nordevia.DiagSuite.ViewModels
             // other display card has a working driver. Otherwise the status counts as success.
             context.AttatchProperty(nameof(DriverStatus)).AddGroup("Overview").SetValidator(() => IsUsingDriverStatus && !DriverStatusOk ? CreateResultForRule(ValidationRule.CARD_DRIVER_STATUS_NAME_RESOLVED) : CreateResultForRule(ValidationRule.SUCCESS));
 
-            context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.TEMP, CardName, () => Temperature));
-            context.AttatchProperty(nameof(FanSpeed)).AddPropertyChangedListener(nameof(FanSpeed)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.FAN_SPEED, CardName, () => FanSpeed));
-            context.AttatchProperty(nameof(CoreVoltage)).AddPropertyChangedListener(nameof(CoreVoltage)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.CORE_VOLTAGE, CardName, () => CoreVoltage));
+            context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.Temperature, CardName, () => Temperature));
+            context.AttatchProperty(nameof(FanSpeed)).AddPropertyChangedListener(nameof(FanSpeed)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.FanSpeed, CardName, () => FanSpeed));
+            context.AttatchProperty(nameof(CoreVoltage)).AddPropertyChangedListener(nameof(CoreVoltage)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.CoreVoltage, CardName, () => CoreVoltage));
         }
     }
 }

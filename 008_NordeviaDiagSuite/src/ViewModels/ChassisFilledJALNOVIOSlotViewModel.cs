@@ -123,27 +123,27 @@ namespace Nordevia.DiagSuite.ViewModels
             context.AttatchProperty(nameof(BoardTemperature))
                 .AddPropertyChangedListener(nameof(BoardTemperature))
                 .AddGroup("Hardware")
-                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.Board, CardName, () => BoardTemperature));
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.BoardTemperature, CardName, () => BoardTemperature));
 
             context.AttatchProperty(nameof(CPU1Temperature))
                 .AddPropertyChangedListener(nameof(CPU1Temperature))
                 .AddGroup("Hardware")
-                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU1, CardName, () => CPU1Temperature));
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU1Temperature, CardName, () => CPU1Temperature));
 
             context.AttatchProperty(nameof(CPU2Temperature))
                 .AddPropertyChangedListener(nameof(CPU2Temperature))
                 .AddGroup("Hardware")
-                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU2, CardName, () => CPU2Temperature));
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU2Temperature, CardName, () => CPU2Temperature));
 
             context.AttatchProperty(nameof(CPU3Temperature))
                 .AddPropertyChangedListener(nameof(CPU3Temperature))
                 .AddGroup("Hardware")
-                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU3, CardName, () => CPU3Temperature));
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU3Temperature, CardName, () => CPU3Temperature));
 
             context.AttatchProperty(nameof(CPU4Temperature))
                 .AddPropertyChangedListener(nameof(CPU4Temperature))
                 .AddGroup("Hardware")
-                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU4, CardName, () => CPU4Temperature));
+                .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU4Temperature, CardName, () => CPU4Temperature));
 
             // Both per-setting groups sit under IpConfig, so a failure in either one also shows at
             // that level.

@@ -202,7 +202,7 @@ namespace Nordevia.DiagSuite.ViewModels
                    .AddPropertyChangedListener(nameof(PsuVoltage5VSB))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
-                        ChassisPsuParameter.Voltage5Vsb,
+                        ChassisPsuParameter.Voltage5VSB,
                         () => PsuVoltage5VSB));
 
             context.AttatchProperty(nameof(PsuVoltagePlus5))
@@ -258,7 +258,7 @@ namespace Nordevia.DiagSuite.ViewModels
                        // range-checks the fan and only flags a reading as unexpected.
                        if (epromInfo?.IsLeftFanConnected ?? false)
                            return new HardwareParameterValidator(this, _hardwareInformationService,
-                                ChassisParameter.FanspeedLeft,
+                                ChassisParameter.FanSpeedLeft,
                                 _hardwareService.GetPlatform(),
                                 TotalSlots,
                                 () => FanspeedLeft).Validate();
@@ -280,7 +280,7 @@ namespace Nordevia.DiagSuite.ViewModels
                        // connected; a missing EEPROM counts as not connected.
                        if (epromInfo?.IsMiddleFanConnected ?? false)
                            return new HardwareParameterValidator(this, _hardwareInformationService,
-                                ChassisParameter.FanspeedMiddle,
+                                ChassisParameter.FanSpeedMiddle,
                                 _hardwareService.GetPlatform(),
                                 TotalSlots,
                                 () => FanspeedMiddle).Validate();
@@ -300,7 +300,7 @@ namespace Nordevia.DiagSuite.ViewModels
                        // connected; a missing EEPROM counts as not connected.
                        if (epromInfo?.IsRightFanConnected ?? false)
                            return new HardwareParameterValidator(this, _hardwareInformationService,
-                                ChassisParameter.FanspeedRight,
+                                ChassisParameter.FanSpeedRight,
                                 _hardwareService.GetPlatform(),
                                 TotalSlots,
                                 () => FanspeedRight).Validate();

@@ -51,7 +51,7 @@ namespace Nordevia.DiagSuite.Utilities
         #region Methods
 
         /// <summary>
-        /// TempSbc and the three fan speeds have their own rules. All the listed voltage sensors
+        /// TemperatureSBC and the three fan speeds have their own rules. All the listed voltage sensors
         /// share the single chassis voltage rule, so the resulting message does not say which rail
         /// went out of range.
         /// </summary>
@@ -74,11 +74,11 @@ namespace Nordevia.DiagSuite.Utilities
                 case ChassisParameter.VoltageSensor3:
                 case ChassisParameter.Voltage3V3:
                     return ValidationRule.ChassisVoltageExceedsUserMax;
-                case ChassisParameter.TempSbc:
+                case ChassisParameter.TemperatureSBC:
                     return ValidationRule.ChassisSBCTemperatureExceedsUserMax;
-                case ChassisParameter.FanSpeed0:
-                case ChassisParameter.FanSpeed1:
-                case ChassisParameter.FanSpeed2:
+                case ChassisParameter.FanSpeedLeft:
+                case ChassisParameter.FanSpeedMiddle:
+                case ChassisParameter.FanSpeedRight:
                     return ValidationRule.ChassisFanSpeedExceedsUserMax;
             }
 
@@ -131,11 +131,11 @@ namespace Nordevia.DiagSuite.Utilities
         {
             switch (param)
             {
-                case JalnovioParameter.PadTemp:
-                case JalnovioParameter.PcbTemp:
-                case JalnovioParameter.Temp1:
-                case JalnovioParameter.Temp2:
-                case JalnovioParameter.Temp3:
+                case JalnovioParameter.CPU1Temperature:
+                case JalnovioParameter.BoardTemperature:
+                case JalnovioParameter.CPU2Temperature:
+                case JalnovioParameter.CPU3Temperature:
+                case JalnovioParameter.CPU4Temperature:
                     return ValidationRule.JALNOVIOCoreTemperatureExceedsUserMax;
             }
 
@@ -174,11 +174,11 @@ namespace Nordevia.DiagSuite.Utilities
                 case ChassisParameter.VoltageSensor3:
                 case ChassisParameter.Voltage3V3:
                     return ValidationRule.ChassisVoltageExceedsFixedMax;
-                case ChassisParameter.TempSbc:
+                case ChassisParameter.TemperatureSBC:
                     return ValidationRule.ChassisSBCTemperatureExceedsFixedMax;
-                case ChassisParameter.FanSpeed0:
-                case ChassisParameter.FanSpeed1:
-                case ChassisParameter.FanSpeed2:
+                case ChassisParameter.FanSpeedLeft:
+                case ChassisParameter.FanSpeedMiddle:
+                case ChassisParameter.FanSpeedRight:
                     return ValidationRule.ChassisFanSpeedExceedsFixedMax;
             }
 
@@ -224,11 +224,11 @@ namespace Nordevia.DiagSuite.Utilities
         {
             switch (param)
             {
-                case JalnovioParameter.PadTemp:
-                case JalnovioParameter.PcbTemp:
-                case JalnovioParameter.Temp1:
-                case JalnovioParameter.Temp2:
-                case JalnovioParameter.Temp3:
+                case JalnovioParameter.CPU1Temperature:
+                case JalnovioParameter.BoardTemperature:
+                case JalnovioParameter.CPU2Temperature:
+                case JalnovioParameter.CPU3Temperature:
+                case JalnovioParameter.CPU4Temperature:
                     return ValidationRule.JALNOVIOCoreTemperatureExceedsFixedMax;
             }
 
@@ -245,7 +245,7 @@ namespace Nordevia.DiagSuite.Utilities
         }
 
         /// <summary>
-        /// TempSbc is not listed, so a low SBC temperature falls through to AlwaysSuccessful. Only
+        /// TemperatureSBC is not listed, so a low SBC temperature falls through to AlwaysSuccessful. Only
         /// voltages and fan speeds have lower-limit rules.
         /// </summary>
         public static ValidationRule FindRuleForValueExceedingUserMin(ChassisParameter param)
@@ -267,9 +267,9 @@ namespace Nordevia.DiagSuite.Utilities
                 case ChassisParameter.VoltageSensor3:
                 case ChassisParameter.Voltage3V3:
                     return ValidationRule.ChassisVoltageExceedsUserMin;
-                case ChassisParameter.FanSpeed0:
-                case ChassisParameter.FanSpeed1:
-                case ChassisParameter.FanSpeed2:
+                case ChassisParameter.FanSpeedLeft:
+                case ChassisParameter.FanSpeedMiddle:
+                case ChassisParameter.FanSpeedRight:
                     return ValidationRule.ChassisFanSpeedExceedsUserMin;
             }
 
@@ -342,9 +342,9 @@ namespace Nordevia.DiagSuite.Utilities
                 case ChassisParameter.VoltageSensor3:
                 case ChassisParameter.Voltage3V3:
                     return ValidationRule.ChassisVoltageExceedsFixedMin;
-                case ChassisParameter.FanSpeed0:
-                case ChassisParameter.FanSpeed1:
-                case ChassisParameter.FanSpeed2:
+                case ChassisParameter.FanSpeedLeft:
+                case ChassisParameter.FanSpeedMiddle:
+                case ChassisParameter.FanSpeedRight:
                     return ValidationRule.ChassisFanSpeedExceedsFixedMin;
             }
 

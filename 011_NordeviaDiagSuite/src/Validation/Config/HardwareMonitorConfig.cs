@@ -54,17 +54,17 @@ namespace Nordevia.DiagSuite.Validation.Config
         /// </summary>
         public static bool IsSbcParameter(ChassisParameter param)
         {
-            return param == ChassisParameter.TemperatureCpu
+            return param == ChassisParameter.TemperatureSBC
                 || param == ChassisParameter.VoltagePlus12
                 || param == ChassisParameter.VoltagePlus5
-                || param == ChassisParameter.VoltagePlus3V
+                || param == ChassisParameter.VoltagePlus3_3
                 || param == ChassisParameter.VoltageMinus12
                 || param == ChassisParameter.VoltageMinus5
-                || param == ChassisParameter.VoltageCpuCore
-                || param == ChassisParameter.VoltageCpuCore2
-                || param == ChassisParameter.VoltageVtt
+                || param == ChassisParameter.VoltageCore1
+                || param == ChassisParameter.VoltageCore2
+                || param == ChassisParameter.VoltageVTT
                 || param == ChassisParameter.VoltageAVCC
-                || param == ChassisParameter.VoltagePlus3V3Sb
+                || param == ChassisParameter.Voltage3VSB
                 || param == ChassisParameter.VoltageBattery;
         }
 
@@ -77,36 +77,36 @@ namespace Nordevia.DiagSuite.Validation.Config
         {
             switch (param)
             {
-                case ChassisParameter.FanSpeedBox1Primary:
-                case ChassisParameter.FanSpeedBox2Primary:
-                case ChassisParameter.FanSpeedPsuFront:
+                case ChassisParameter.FanSpeedLeft:
+                case ChassisParameter.FanSpeedMiddle:
+                case ChassisParameter.FanSpeedRight:
                     return "fanSpeed";
 
-                case ChassisParameter.TemperatureBox1:
-                case ChassisParameter.TemperatureBox2:
-                case ChassisParameter.TemperaturePsu:
-                case ChassisParameter.TemperatureCpu:
+                case ChassisParameter.TemperatureLeft:
+                case ChassisParameter.TemperatureMiddle:
+                case ChassisParameter.TemperatureRight:
+                case ChassisParameter.TemperatureSBC:
                     return "temperature";
 
                 case ChassisParameter.VoltagePlus12:
                     return "voltsPlus12_0";
                 case ChassisParameter.VoltagePlus5:
                     return "voltsPlus5_0";
-                case ChassisParameter.VoltagePlus3V:
+                case ChassisParameter.VoltagePlus3_3:
                     return "voltsPlus3_3";
                 case ChassisParameter.VoltageMinus12:
                     return "voltsMinus12_0";
                 case ChassisParameter.VoltageMinus5:
                     return "voltsMinus5_0";
-                case ChassisParameter.VoltageCpuCore:
+                case ChassisParameter.VoltageCore1:
                     return "voltsCpuCore";
-                case ChassisParameter.VoltageCpuCore2:
+                case ChassisParameter.VoltageCore2:
                     return "voltsCpuCore2";
-                case ChassisParameter.VoltageVtt:
+                case ChassisParameter.VoltageVTT:
                     return "voltsVtt";
                 case ChassisParameter.VoltageAVCC:
                     return "voltsAVCC";
-                case ChassisParameter.VoltagePlus3V3Sb:
+                case ChassisParameter.Voltage3VSB:
                     return "volts3VSB";
                 case ChassisParameter.VoltageBattery:
                     return "voltsBatt";
@@ -125,9 +125,9 @@ namespace Nordevia.DiagSuite.Validation.Config
                     return "voltsPlus12_0";
                 case ChassisPsuParameter.VoltagePlus5:
                     return "voltsPlus5_0";
-                case ChassisPsuParameter.VoltagePlus3V3:
+                case ChassisPsuParameter.VoltagePlus3_3:
                     return "voltsPlus3_3";
-                case ChassisPsuParameter.VoltagePlus1V8:
+                case ChassisPsuParameter.VoltagePlus1_8:
                     return "voltsPlus1_8";
                 case ChassisPsuParameter.Voltage5VSB:
                     return "volts5VSB";
@@ -170,19 +170,19 @@ namespace Nordevia.DiagSuite.Validation.Config
         }
 
         /// <summary>
-        /// All FPGA temperature sensors share the "cputemperature" range, separate from the board
+        /// All CPU temperature sensors share the "cputemperature" range, separate from the board
         /// "temperature" range.
         /// </summary>
         public static string GetNodeName(JalnovioParameter param)
         {
             switch (param)
             {
-                case JalnovioParameter.Temperature:
+                case JalnovioParameter.BoardTemperature:
                     return "temperature";
-                case JalnovioParameter.FpgaTemperature:
-                case JalnovioParameter.FpgaVccBramTemperature:
-                case JalnovioParameter.FpgaVccIntTemperature:
-                case JalnovioParameter.FpgaVccAuxTemperature:
+                case JalnovioParameter.CPU1Temperature:
+                case JalnovioParameter.CPU2Temperature:
+                case JalnovioParameter.CPU3Temperature:
+                case JalnovioParameter.CPU4Temperature:
                     return "cputemperature";
                 default:
                     return null;
