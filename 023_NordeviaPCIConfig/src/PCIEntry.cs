@@ -134,8 +134,10 @@ namespace Nordevia.PCIConfig
                 region = ReadAddress(inspector, base1, 1, base2);
                 if (region.Item1 != null)
                     ranges.Add(region.Item1);
+                // A 64-bit BAR 1 took base2 as its upper half, so BAR 2 decodes as empty.
+                if (region.Item2)
+                    base2 = 0;
             }
-            // BAR 2 is always read, even if BAR 1 was the upper half of a 64-bit BAR 0.
             region = ReadAddress(inspector, base2, 2, base3);
             if (region.Item1 != null)
                 ranges.Add(region.Item1);
@@ -145,6 +147,8 @@ namespace Nordevia.PCIConfig
                 region = ReadAddress(inspector, base3, 3, base4);
                 if (region.Item1 != null)
                     ranges.Add(region.Item1);
+                if (region.Item2)
+                    base4 = 0;
             }
             region = ReadAddress(inspector, base4, 4, base5);
             if (region.Item1 != null)
@@ -301,7 +305,7 @@ namespace Nordevia.PCIConfig
             UInt32 baseAddress32 = ((@base & 0xF0) | (baseUpper16 << 0x08)) << 0x08;
             UInt32 limitAddress32 = ((limit & 0xF0) | (limitUpper16 << 8)) << 0x08;
 
-            IORange = new MemoryRange<UInt32>(MemoryRangeType.IORange, baseAddress32, limitAddress32 + 0xFFF + baseAddress32);
+            IORange = new MemoryRange<UInt32>(MemoryRangeType.IORange, baseAddress32, limitAddress32 + 0xFFF);
         }
         /// <summary>
         /// Builds the prefetchable memory window. The low nibble gives the width (0 is 32-bit, 1 is
@@ -351,19 +355,18 @@ namespace Nordevia.PCIConfig
             else
                 limitAddress64 = ((UInt64)limitUpper32 << 32) | limitAddress32;
 
-            PrefetchRange = new MemoryRange<UInt64>(MemoryRangeType.AddressRange, baseAddress64 * (1024UL * 1024UL), limitAddress64 * (1024UL * 1024UL));
+            PrefetchRange = new MemoryRange<UInt64>(MemoryRangeType.AddressRange, baseAddress64, limitAddress64);
         }
         /// <summary>
         /// Builds the non-prefetchable memory window from the 16-bit memory base and limit
-        /// registers. The shifts and multiplications are done in 32-bit unsigned arithmetic, so
-        /// bits above bit 31 are lost.
+        /// registers.
         /// </summary>
         internal void ReadMemory(UInt32 @base, UInt32 limit)
         {
             UInt32 baseAddress = (@base & 0xFFFFFFF0) << 0x10;
             UInt32 limitAddress = (limit << 0x10) | 0x000FFFFF;
 
-            MemoryRange = new MemoryRange<UInt32>(MemoryRangeType.AddressRange, baseAddress * (1024U * 1024U), (limitAddress + baseAddress) * (1024U * 1024U));
+            MemoryRange = new MemoryRange<UInt32>(MemoryRangeType.AddressRange, baseAddress, limitAddress);
         }
         #endregion
     }
