@@ -157,10 +157,13 @@ namespace SDK.DgcDesktopEasy
 		#region Private methods
 		
 		/// <summary>
-		/// With no wall screens the start values are never replaced, and FromLTRB receives
-		/// MaxValue/MinValue edges. Its width and height then overflow.
+		/// With no wall screens the bounds are empty, which callers read as "no wall".
 		/// </summary>
 		private Rectangle GetNordeviaDesktopBounds() {
+			if(NordeviaScreens.Count == 0) {
+				return Rectangle.Empty;
+			}
+
 			// get nordevia screen boundary
 			int minX = Int32.MaxValue;
 			int minY = Int32.MaxValue;
