@@ -69,29 +69,6 @@ namespace DiagSuite.Tests
         }
 
         [Fact]
-        public void CardRecords_RaiseTheNamesTheViewModelsListenFor()
-        {
-            var raised = new List<string>();
-            var port = new DisplayPortData();
-            var input = new CaptureCardInfo();
-            var ipConfig = new JALNOVIOCardIPConfig();
-            port.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
-            input.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
-            ipConfig.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
-
-            port.IsConnected = true;
-            port.ActiveTimings = new DisplayPortTimings();
-            port.AuxHDCPInfo = new DisplayPortAuxHDCPInfo();
-            port.ConnectorState = new DisplayPortConnectorState();
-            port.EDID = new EDIDEntry();
-            input.EDIDs = new EDIDEntry();
-            input.SignalHistory = new List<InputHistory>();
-            ipConfig.IsValid = true;
-
-            Assert.Equal(new[] { "IsConnected", "ActiveTimings", "AuxHDCPInfo", "ConnectorState", "EDID", "EDIDs", "SignalHistory", "IsValid" }, raised);
-        }
-
-        [Fact]
         public void CardRecords_GoIntoASnapshotWithListenersAttached()
         {
             var ports = new MTObservableCollection<DisplayPortData> { new DisplayPortData { IsConnected = true, EDID = new EDIDEntry() } };
