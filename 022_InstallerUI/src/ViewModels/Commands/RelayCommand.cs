@@ -1,7 +1,12 @@
 using System;
 using System.Windows.Input;
 
+// Compiled into InstallerUI and into DiagSuite (DIAGSUITE), where the view models use it under their own namespace.
+#if DIAGSUITE
+namespace Nordevia.DiagSuite.ViewModels.Commands
+#else
 namespace InstallerUI.ViewModels.Commands
+#endif
 {
     /// <summary>
     ///     A simple method for creating relay commands for button presses etc.
