@@ -357,6 +357,7 @@ namespace InstallerUI.ViewModels
             if (State == InstallState.Cancelled)
             {
                 CustomBootstrapperApplication.Dispatcher.InvokeShutdown();
+                return;
             }
 
             _model.ApplyAction();
