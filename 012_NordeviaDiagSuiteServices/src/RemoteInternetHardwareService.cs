@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Models;
 using Nordevia.PCIConfig;
 using Nordevia.RGBCounts;
 using SDK.HWMonitorEasy;

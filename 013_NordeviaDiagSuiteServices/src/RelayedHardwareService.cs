@@ -51,7 +51,7 @@ namespace Nordevia.DiagSuite.Services
 		{
 			get
 			{
-				return ServiceMode.Relay;
+				return ServiceMode.InternetRelay;
 			}
 		}
 

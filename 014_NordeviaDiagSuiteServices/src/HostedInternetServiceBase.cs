@@ -8,6 +8,6 @@ namespace Nordevia.DiagSuite.Services
             : base(host, port, serviceType) { }
 
 
-        public override ServiceMode ServiceMode { get { return ServiceMode.Remote; } }
+        public override ServiceMode ServiceMode { get { return ServiceMode.InternetServer; } }
     }
 }

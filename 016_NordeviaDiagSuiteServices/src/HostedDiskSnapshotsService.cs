@@ -5,7 +5,6 @@ using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Models.Snapshots;
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Local;
 using Nordevia.DiagSuite.Utilities;
 using Nordevia.PCIConfig;
 using SDK.HWMonitorEasy;

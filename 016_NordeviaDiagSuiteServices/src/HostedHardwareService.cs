@@ -5,7 +5,6 @@ using System.ServiceModel;
 using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Local;
 using Nordevia.PCIConfig;
 using Nordevia.RGBCounts;
 using SDK.HWMonitorEasy;

@@ -46,7 +46,7 @@ namespace Nordevia.DiagSuite.Services
         /// <summary>
         /// The mode of this class - full, discoverable, or discovery
         /// </summary>
-        public ServiceMode ServiceMode => ServiceMode.Full;
+        public ServiceMode ServiceMode => ServiceMode.Server;
 
         /// <summary>
         /// The hostname where this instance is running

@@ -6,7 +6,6 @@ using System.ServiceModel;
 using Nordevia.PCIConfig;
 
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Local;
 using Nordevia.DiagSuite.Models;
 
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.ServiceModel;
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Local;
 using Nordevia.DiagSuite.Models;
 using SDK.DesktopCaptureEasy;
 using SDK.DgcDesktopEasy;

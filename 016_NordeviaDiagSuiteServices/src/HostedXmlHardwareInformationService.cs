@@ -4,7 +4,6 @@ using System.ServiceModel;
 using SDK.HWMonitorManaged;
 
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Local;
 
 using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Validation.Config;

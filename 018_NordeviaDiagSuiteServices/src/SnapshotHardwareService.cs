@@ -28,9 +28,9 @@ namespace Nordevia.DiagSuite.Services
         }
 
         /// <summary>
-        /// Reports Normal mode so the snapshot is handled the same way as live hardware.
+        /// Reports Local mode so the snapshot is handled the same way as live hardware.
         /// </summary>
-        public override ServiceMode ServiceMode => ServiceMode.Normal;
+        public override ServiceMode ServiceMode => ServiceMode.Local;
 
         /// <summary>
         /// Returns the snapshot's own list, not a copy, so changes by the caller alter the

@@ -43,9 +43,9 @@ namespace Nordevia.DiagSuite.ViewModels
         public Size WallSize { get; }
         public List<DisplayOutputViewModel> Screens { get;  }
         /// <summary>
-        /// Counts an input as HDCP-enabled only when its check result is AllocationDone.
+        /// Counts an input as HDCP-enabled only when its check result is Yes.
         /// </summary>
-        public bool AnyInputHdcpEnabled => _inputsList.Any(input => input.IsHDCPEnabled == CheckResult.AllocationDone);
+        public bool AnyInputHdcpEnabled => _inputsList.Any(input => input.IsHDCPEnabled == CheckResult.Yes);
 
         public override void CreateValidationContext(ValidationContext context)
         {
@@ -60,9 +60,9 @@ namespace Nordevia.DiagSuite.ViewModels
                 {
                     if (RegistryData != null)
                     {
-                        return CreateResultForRule(ValidationRule.NoMismatch);
+                        return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                     }
-                    return CreateResultForRule(ValidationRule.SystemFailure);
+                    return CreateResultForRule(ValidationRule.OutputOverviewSetupNotFound);
                 });
 
             // The key is the property name only, so nameof gives "HeadsPerGpu" even though the
@@ -72,7 +72,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 .SetValidator(() =>
                 {
                     if (RegistryData == null)
-                        return CreateResultForRule(ValidationRule.SystemFailure);
+                        return CreateResultForRule(ValidationRule.OutputOverviewSetupNotFound);
 
                     var registryScreenCount = RegistryData.ScreenCount;
                     // The true count is the total outputs across all display cards in every
@@ -84,15 +84,15 @@ namespace Nordevia.DiagSuite.ViewModels
 
                     if (registryScreenCount < trueScreenCount)
                     {
-                        return CreateResultForRule(ValidationRule.FewerScreens);
+                        return CreateResultForRule(ValidationRule.OutputOverviewSetupLeavesOutputsUnused);
                     }
 
                     if (registryScreenCount > trueScreenCount)
                     {
-                        return CreateResultForRule(ValidationRule.GreaterScreens);
+                        return CreateResultForRule(ValidationRule.OutputOverviewSetupNotEnoughOutputs);
                     }
 
-                    return CreateResultForRule(ValidationRule.NoMismatch);
+                    return CreateResultForRule(ValidationRule.AlwaysSuccessful);
 
                 });
 
@@ -109,16 +109,16 @@ namespace Nordevia.DiagSuite.ViewModels
                     // A missing or empty chain list counts as a system failure rather than a
                     // mismatch.
                     if (RegistryData?.GenLockChains == null || !RegistryData.GenLockChains.Any())
-                        return CreateResultForRule(ValidationRule.SystemFailure);
+                        return CreateResultForRule(ValidationRule.OutputOverviewSetupNotFound);
 
                     // Exactly one genlock chain is expected; two or more give
                     // MultipleGenLockChains.
                     if (RegistryData.GenLockChains.Count() == 1)
                     {
-                        return CreateResultForRule(ValidationRule.NoMismatch);
+                        return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                     }
 
-                    return CreateResultForRule(ValidationRule.MultipleGenLockChains);
+                    return CreateResultForRule(ValidationRule.OutputOverviewMoreThanOneGenlockChain);
                 });
         }
     

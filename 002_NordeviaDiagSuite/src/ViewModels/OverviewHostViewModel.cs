@@ -18,6 +18,29 @@ namespace Nordevia.DiagSuite.ViewModels
         private readonly IHardwareService _hardwareService;
         private readonly IHardwareInformationService _hardwareInformationService;
 
+        /// <summary>
+        /// The host board sits in the first chassis: that chassis's monitor reads the board's
+        /// temperature and voltages, and its slot count picks their expected ranges.
+        /// </summary>
+        public OverviewHostViewModel(IHardwareService hardwareService, IHardwareInformationService hardwareInformationService)
+        {
+            _hardwareService = hardwareService;
+            _hardwareInformationService = hardwareInformationService;
+
+            var hostChassis = hardwareService.GetHardwareTree().Chassis.FirstOrDefault();
+            _hostChassis = hostChassis?.HardwareMonitorChassis;
+            _hostChassisSlotCount = hostChassis?.Info.SlotCount ?? 0;
+
+            // The monitor gives no processor limit of its own, so the ranges file's maximum applies.
+            ProcessorMonitors = hardwareService.GetHardwareMonitorCPUs()
+                .Select((cpu, idx) => new ProcessorViewModel(hardwareInformationService, cpu, idx, null)).ToList();
+
+            if (_hostChassis != null)
+            {
+                _hostChassis.PropertyChanged += HostChassisOnPropertyChanged;
+            }
+        }
+
         #region INavigable Items
 
         public INavigatableViewModel Parent => null;
@@ -258,6 +281,32 @@ namespace Nordevia.DiagSuite.ViewModels
                     SDK.HWMonitorManaged.ChassisParameter.VoltageVTT, _hardwareService.GetPlatform(), _hostChassisSlotCount, () =>
                         VoltageVTT));
             #endregion
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                ProcessorMonitors.ForEach(processor => processor.Dispose());
+
+                if (_hostChassis != null)
+                {
+                    _hostChassis.PropertyChanged -= HostChassisOnPropertyChanged;
+                }
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// The chassis monitor's readings carry the names of the properties above.
+        /// </summary>
+        private void HostChassisOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Nordevia.DiagSuite.Resources;
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Settings;
 using Nordevia.DiagSuite.Utilities;
 using Nordevia.DiagSuite.ViewModels.Commands;
 using Nordevia.DiagSuite.ViewModels.Interfaces;

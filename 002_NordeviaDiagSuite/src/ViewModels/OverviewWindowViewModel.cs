@@ -189,7 +189,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
 
 
-Offline;
+Snapshot;
 
         public SystemViewModel System { get; }
 
@@ -301,7 +301,7 @@ Offline;
 
             // In offline mode no snapshot list or initial comparison is created, so Snapshots and
             // InitialSnapshotComparison stay null.
-            if (hardwareService.ServiceMode != ServiceMode.Offline)
+            if (hardwareService.ServiceMode != ServiceMode.Snapshot)
             {
                 InitialSnapshotComparison = new SnapshotComparisonViewModel();
                 MTObservableCollection<SnapshotDescriptor> descriptors = _snapshotsService.GetSnapshotDescriptions();
@@ -613,7 +613,7 @@ Offline;
         private bool CreateSnapshotCanExecute(object parameter)
         {
             // Creating a snapshot needs the loaded driver and neither service offline.
-            return _systemService.IsDriverLoaded() && _systemService.ServiceMode != ServiceMode.Offline && _hardwareService.ServiceMode != ServiceMode.Offline;
+            return _systemService.IsDriverLoaded() && _systemService.ServiceMode != ServiceMode.Snapshot && _hardwareService.ServiceMode != ServiceMode.Snapshot;
         }
 
         private void DeleteSelectedSnapshotExecute(object parameter)
@@ -627,7 +627,7 @@ Offline;
         private bool DeleteSelectedSnapshotCanExecute(object parameter)
         {
             // The initial snapshot can never be deleted.
-            return (SelectedSnapshot != null && !SelectedSnapshot.IsInitialSnapshot && _systemService.ServiceMode != ServiceMode.Offline && _hardwareService.ServiceMode != ServiceMode.Offline);
+            return (SelectedSnapshot != null && !SelectedSnapshot.IsInitialSnapshot && _systemService.ServiceMode != ServiceMode.Snapshot && _hardwareService.ServiceMode != ServiceMode.Snapshot);
         }
 
         private void SaveSelectedSnapshotExecute(object paramter)
@@ -648,7 +648,7 @@ Offline;
 
         private bool SaveSelectedSnapshotCanExecute(object parameter)
         {
-            return SelectedSnapshot != null && _systemService.ServiceMode != ServiceMode.Offline && _hardwareService.ServiceMode != ServiceMode.Offline;
+            return SelectedSnapshot != null && _systemService.ServiceMode != ServiceMode.Snapshot && _hardwareService.ServiceMode != ServiceMode.Snapshot;
         }
 
         private void OpenSelectedSnapshotExecute(object parameter)
@@ -668,7 +668,7 @@ Offline;
 
         private bool OpenSelectedSnapshotCanExecute(object parameter)
         {
-            return SelectedSnapshot != null && _systemService.ServiceMode != ServiceMode.Offline && _hardwareService.ServiceMode != ServiceMode.Offline;
+            return SelectedSnapshot != null && _systemService.ServiceMode != ServiceMode.Snapshot && _hardwareService.ServiceMode != ServiceMode.Snapshot;
         }
 
         #endregion

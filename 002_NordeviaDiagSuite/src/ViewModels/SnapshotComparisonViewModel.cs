@@ -38,12 +38,12 @@ namespace Nordevia.DiagSuite.ViewModels
                 // A missing report maps to ComparisonFailed; identical or different only apply
                 // when a report is present.
                 if (ValidComparison && !HasDifferences)
-                    return CreateResultForRule(ValidationRule.ComparisonIdentical);
+                    return CreateResultForRule(ValidationRule.SnapshotComparisonNoHardwareChangesDetected);
 
                 if (ValidComparison && HasDifferences)
-                    return CreateResultForRule(ValidationRule.ComparisonDifferent);
+                    return CreateResultForRule(ValidationRule.SnapshotComparisonHardwareChangesDetected);
 
-                return CreateResultForRule(ValidationRule.ComparisonFailed);
+                return CreateResultForRule(ValidationRule.SnapshotComparisonNothingToCompareTo);
             });
         }
 

@@ -73,7 +73,7 @@ namespace Nordevia.DiagSuite.ViewModels
             // Only safe mode can produce a non-Ok result among the machine and OS entries; the
             // rest always succeed.
             context.AttatchProperty(nameof(IsInSafeMode)).SetValidator(() =>
-                IsInSafeMode ? CreateResultForRule(ValidationRule.InsideSafeMode) : CreateResultForRule(ValidationRule.Ok));
+                IsInSafeMode ? CreateResultForRule(ValidationRule.SystemIsInSafeMode) : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty(nameof(MachineName)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
             context.AttatchProperty(nameof(ProcessorNames)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
@@ -84,15 +84,15 @@ namespace Nordevia.DiagSuite.ViewModels
             context.AttatchProperty(nameof(OSIs64Bit)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
 
             context.AttatchProperty(nameof(DriverVersion)).AddGroup("Driver").SetValidator(() =>
-                !HasDriverVersion ? this.CreateResultForRule(ValidationRule.DriverNotInstalled) : this.CreateResultForRule(ValidationRule.Ok));
+                !HasDriverVersion ? this.CreateResultForRule(ValidationRule.SystemDriverNotFound) : this.CreateResultForRule(ValidationRule.AlwaysSuccessful));
             context.AttatchProperty(nameof(DriverPublisher)).AddGroup("Driver").SetValidator(() =>
-                !HasDriverVersion ? this.CreateResultForRule(ValidationRule.DriverNotInstalled) : this.CreateResultForRule(ValidationRule.Ok));
+                !HasDriverVersion ? this.CreateResultForRule(ValidationRule.SystemDriverNotFound) : this.CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             // These names are taken from SystemSnapshot, not from this class, so they must match
             // how the context resolves them.
-            context.AttatchProperty(nameof(Models.Snapshots.SystemSnapshot.SnapshotCreationTime)).AddGroup("Snapshot")
+            context.AttatchProperty(nameof(Models.Snapshots.SystemSnapshot.CreationTime)).AddGroup("Snapshot")
                 .SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(Models.Snapshots.SystemSnapshot.SnapshotDiagSuiteVersion)).AddGroup("Snapshot")
+            context.AttatchProperty(nameof(Models.Snapshots.SystemSnapshot.DiagSuiteVersion)).AddGroup("Snapshot")
                 .SetValidator(new ConstantSuccessValidator(this));
         }
     }

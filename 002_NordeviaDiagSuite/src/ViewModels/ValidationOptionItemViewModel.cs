@@ -68,7 +68,7 @@ namespace Nordevia.DiagSuite.ViewModels
                 }
                 else
                 {
-                    ResultDemo.Status = ValidationStatus.Ok;
+                    ResultDemo.Status = ValidationStatus.Success;
                     ResultDemo.Message = null;
                 }
             }
@@ -105,104 +105,107 @@ namespace Nordevia.DiagSuite.ViewModels
             {
                 // Safe mode and missing driver share the "System" category though listed as
                 // separate cases.
-                case ValidationRule.InsideSafeMode:
+                case ValidationRule.SystemIsInSafeMode:
                     return "System";
 
-                case ValidationRule.DriverNotInstalled:
+                case ValidationRule.SystemDriverNotFound:
                     return "System";
 
-                case ValidationRule.VideoWallConfigurationInvalid:
+                case ValidationRule.VideoWallAreaNotFound:
                     return "Video Wall";
 
-                case ValidationRule.ComparisonIdentical:
-                case ValidationRule.ComparisonDifferent:
-                case ValidationRule.ComparisonFailed:
+                case ValidationRule.SnapshotComparisonHardwareChangesDetected:
+                case ValidationRule.SnapshotComparisonNoHardwareChangesDetected:
+                case ValidationRule.SnapshotComparisonNothingToCompareTo:
                     return "Snapshot Comparison";
 
-                case ValidationRule.ChassisTemperatureAmbientSensor0High:
-                case ValidationRule.ChassisTemperatureAmbientSensor0Normal:
-                case ValidationRule.ChassisTemperatureAmbientSensor0Low:
-                case ValidationRule.ChassisTemperatureAmbientSensor3High:
-                case ValidationRule.ChassisTemperatureAmbientSensor3Normal:
-                case ValidationRule.ChassisTemperatureAmbientSensor3Low:
-                case ValidationRule.ChassisFanRotorSpeedNormal:
-                case ValidationRule.ChassisFanRotorSpeedFast:
-                case ValidationRule.ChassisFanRotorSpeedSlow:
-                case ValidationRule.ChassisFanPercentDutyNormal:
-                case ValidationRule.ChassisFanPercentDutyHigh:
-                case ValidationRule.ChassisFanPercentDutyLow:
+                case ValidationRule.ChassisHasUnprogrammedEEPROM:
+                case ValidationRule.ChassisFoundFanWhereUnexpected:
+                case ValidationRule.ChassisSBCTemperatureExceedsUserMax:
+                case ValidationRule.ChassisSBCTemperatureExceedsFixedMax:
+                case ValidationRule.ChassisFanSpeedExceedsUserMax:
+                case ValidationRule.ChassisFanSpeedExceedsFixedMax:
+                case ValidationRule.ChassisFanSpeedExceedsUserMin:
+                case ValidationRule.ChassisFanSpeedExceedsFixedMin:
+                case ValidationRule.ChassisVoltageExceedsUserMax:
+                case ValidationRule.ChassisVoltageExceedsFixedMax:
+                case ValidationRule.ChassisVoltageExceedsUserMin:
+                case ValidationRule.ChassisVoltageExceedsFixedMin:
                     return "Chassis";
 
-                case ValidationRule.ChassisPsuTemperatureAmbientSensor0High:
-                case ValidationRule.ChassisPsuTemperatureAmbientSensor0Normal:
-                case ValidationRule.ChassisPsuTemperatureAmbientSensor0Low:
-                case ValidationRule.ChassisPsuTemperatureAmbientSensor1High:
-                case ValidationRule.ChassisPsuTemperatureAmbientSensor1Normal:
-                case ValidationRule.ChassisPsuTemperatureAmbientSensor1Low:
+                case ValidationRule.ChassisPsuTemperatureExceedsUserMax:
+                case ValidationRule.ChassisPsuTemperatureExceedsFixedMax:
+                case ValidationRule.ChassisPsuVoltageExceedsUserMax:
+                case ValidationRule.ChassisPsuVoltageExceedsFixedMax:
+                case ValidationRule.ChassisPsuVoltageExceedsUserMin:
+                case ValidationRule.ChassisPsuVoltageExceedsFixedMin:
                     return "Chassis Psu";
 
-                case ValidationRule.OutputOverviewVideoIndexError:
-                case ValidationRule.OutputOverviewConnectorIndexError:
-                case ValidationRule.OutputOverviewFormatError:
-                case ValidationRule.OutputOverviewFormatMismatch:
+                case ValidationRule.OutputOverviewSetupNotFound:
+                case ValidationRule.OutputOverviewSetupLeavesOutputsUnused:
+                case ValidationRule.OutputOverviewSetupNotEnoughOutputs:
+                case ValidationRule.OutputOverviewMoreThanOneGenlockChain:
                     return "Output Overview";
 
-                case ValidationRule.OutputDeviceCardQueryFailed:
-                case ValidationRule.OutputDeviceCardQueryPerformed:
-                case ValidationRule.OutputDeviceCardQueryNotPerformed:
+                case ValidationRule.OutputDeviceDriverProblem:
+                case ValidationRule.OutputDeviceHasNoScreens:
+                case ValidationRule.OutputDeviceTemperatureExceedsUserMax:
+                case ValidationRule.OutputDeviceTemperatureExceedsFixedMax:
                     return "Output Device";
 
-                case ValidationRule.OutputScreenFailedToGetState:
-                case ValidationRule.OutputScreenFailedToGetConfig:
-                case ValidationRule.OutputScreenTemperatureMainBoardNormal:
-                case ValidationRule.OutputScreenTemperatureMainBoardHigh:
-                case ValidationRule.OutputScreenTemperatureMainBoardLow:
-                case ValidationRule.OutputScreenPortNormal:
-                case ValidationRule.OutputScreenContentProtectionDisabled:
-                case ValidationRule.OutputScreenContentProtectionHdcpPerformed:
-                case ValidationRule.OutputScreenContentProtectionHdcpNotPerformed:
-                case ValidationRule.OutputScreenContentProtectionHdcp1x:
-                case ValidationRule.OutputScreenContentProtectionHdcp2x:
-                case ValidationRule.OutputScreenContentProtectionHdcp14Normal:
-                case ValidationRule.OutputScreenContentProtectionHdcp22Normal:
-                case ValidationRule.OutputScreenEdidCurrent:
+                case ValidationRule.OutputNoConnection:
+                case ValidationRule.OutputNoEdids:
+                case ValidationRule.OutputSignalUnsupported:
+                case ValidationRule.OutputTwinStatusNotOkay:
+                case ValidationRule.OutputCannotDisplayAnHDCPInput:
+                case ValidationRule.OutputHDCPStateMachineBadState:
+                case ValidationRule.OutputNotUsingAnyLanes:
+                case ValidationRule.OutputLaneReportingProblem:
+                case ValidationRule.OutputConnectionHasNoDevices:
+                case ValidationRule.OutputLinkTrainingTookLongTime:
+                case ValidationRule.OutputConnectionNoTrainingAttempt:
+                case ValidationRule.OutputLinkTrainingInProgress:
+                case ValidationRule.OutputIssueReadingFromDisplay:
+                case ValidationRule.OutputIssueWritingToDisplay:
                     return "Output Screen";
                 
-                case ValidationRule.InputDeviceCardQueryFailed:
-                case ValidationRule.InputDeviceCardQueryPerformed:
-                case ValidationRule.InputDeviceCardQueryNotPerformed:
-                case ValidationRule.InputDeviceCardTemperatureNormal:
+                case ValidationRule.InputDeviceDriverProblem:
+                case ValidationRule.InputDeviceTemperatureExceedsUserMax:
+                case ValidationRule.InputDeviceTemperatureExceedsFixedMax:
+                case ValidationRule.InputDeviceNotEnoughInputs:
+                case ValidationRule.InputDeviceTooManyInputs:
                     return "Input Device";
 
-                case ValidationRule.InputCaptureDeviceFailedToGetState:
-                case ValidationRule.InputCaptureDeviceFailedToGetConfig:
-                case ValidationRule.InputCaptureDeviceFailedToGetSignalDetection:
-                case ValidationRule.InputCaptureDeviceFailedToGetContentProtectionStatus:
-                case ValidationRule.InputCaptureDeviceFailedToGetErrors:
-                case ValidationRule.InputCaptureDeviceEncodingCriticalErrorsPresent:
-                case ValidationRule.InputCaptureDeviceNoSignal:
-                case ValidationRule.InputCaptureDeviceSignalDetected:
-                case ValidationRule.InputCaptureDeviceContentProtectionNotRequired:
-                case ValidationRule.InputCaptureDeviceContentProtectionSupported:
-                case ValidationRule.InputCaptureDeviceContentProtectionNotSupported:
-                case ValidationRule.InputCaptureDeviceContentProtectionNotSet:
+                case ValidationRule.InputCaptureSignalOutOfRange:
+                case ValidationRule.InputCaptureNoSignal:
+                case ValidationRule.InputHasSignalButNoHistory:
+                case ValidationRule.InputNoSignalButPreviouslyDid:
+                case ValidationRule.InputCouldNotDetermineIfHDCPSupported:
+                case ValidationRule.InputCouldNotDetermineIfHDCPEnabled:
+                case ValidationRule.InputFirmwareNotRunning:
+                case ValidationRule.InputCouldNotDetermineIfFirmwareRunning:
+                case ValidationRule.InputFirmwareNotLoaded:
+                case ValidationRule.InputCouldNotFindAnyChannels:
+                case ValidationRule.InputCouldNotReadEdid:
+                case ValidationRule.InputCurrentSignalIsUnsupportedMode:
                     return "Input Capture";
 
-                case ValidationRule.InputChannelMisalignedMatchingExpected:
-                case ValidationRule.InputChannelMisalignedMismatchFound:
-                case ValidationRule.InputChannelMisalignedPlaidFound:
+                case ValidationRule.InputChannelCouldNotDetermineIfTimedOut:
+                case ValidationRule.InputChannelTimedOut:
+                case ValidationRule.InputChannelCouldNotDetermineIfRunning:
                     return "Input Channel";
 
-                case ValidationRule.JALNOVIOCardQueryFailed:
-                case ValidationRule.JALNOVIOCardQueryPerformed:
-                case ValidationRule.JALNOVIOCardQueryNotPerformed:
-                case ValidationRule.JALNOVIOCardTemperatureNormal:
-                case ValidationRule.JALNOVIOCardTemperatureHigh:
-                case ValidationRule.JALNOVIOCardTemperatureLow:
+                case ValidationRule.JALNOVIODeviceDriverProblem:
+                case ValidationRule.JALNOVIODeviceHasNoEthernetConnections:
+                case ValidationRule.JALNOVIODeviceCouldNotFindConfiguration:
+                case ValidationRule.SXQDeviceCouldNotDetermineLoad:
+                case ValidationRule.JALNOVIODeviceIdle:
+                case ValidationRule.JALNOVIOCoreTemperatureExceedsUserMax:
+                case ValidationRule.JALNOVIOCoreTemperatureExceedsFixedMax:
                     return "JALNOVIO Device";
 
-                case ValidationRule.SystemProcessorUsageNormal:
-                case ValidationRule.SystemProcessorUsageHigh:
+                case ValidationRule.ProcessorHardwareTemperatureExceedsUserMax:
+                case ValidationRule.ProcessorHardwareTemperatureExceedsFixedMax:
                     return "Processor";
 
                 default:

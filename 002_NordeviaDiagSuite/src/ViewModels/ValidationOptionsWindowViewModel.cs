@@ -169,8 +169,8 @@ namespace Nordevia.DiagSuite.ViewModels
 			// Add new options
 			foreach (var option in RuleBase.ValidationResultsMap)
 			{
-				// The None rule is a placeholder and is never shown as an option.
-				if (option.Key == ValidationRule.None)
+				// AlwaysSuccessful is the placeholder rule and is never shown as an option.
+				if (option.Key == ValidationRule.AlwaysSuccessful)
 				{
 					continue;	// Skip
 				}

@@ -55,7 +55,9 @@ namespace Nordevia.DiagSuite.Selectors
 
         private static readonly Dictionary<string, string> SystemTemplateLookupDictionary = new Dictionary<string, string>()
         {
-            {"UnknownMotherboard", "UnknownCardTemplate"},
+            {"UnknownMotherboard_1", "UnknownCardTemplate"},
+            {"UnknownMotherboard_2", "UnknownCardTemplate"},
+            {"UnknownMotherboard_3", "UnknownCardTemplate"},
         };
 
         public override DataTemplate SelectTemplate(object item, DependencyObject container)

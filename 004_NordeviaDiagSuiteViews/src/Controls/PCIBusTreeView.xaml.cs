@@ -21,7 +21,7 @@ namespace Nordevia.DiagSuite.Views.Controls
            handlerType: typeof(RoutedPropertyChangedEventHandler<object>),
            ownerType: typeof(PCIBusTreeView));
 
-        public event RoutedEventHandler SelectedItemChanged
+        public event RoutedPropertyChangedEventHandler<object> SelectedItemChanged
         {
             add { AddHandler(SelectedItemChangedEvent, value); }
             remove { RemoveHandler(SelectedItemChangedEvent, value); }

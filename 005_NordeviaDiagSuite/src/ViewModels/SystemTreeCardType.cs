@@ -1,6 +1,5 @@
 using System;
 
-using Nordevia.DiagSuite.Hardware;
 using Nordevia.DiagSuite.Validation;
 
 namespace Nordevia.DiagSuite.ViewModels

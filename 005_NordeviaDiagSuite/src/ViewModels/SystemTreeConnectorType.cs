@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 
-using Nordevia.DiagSuite.Hardware;
 using Nordevia.DiagSuite.Validation;
 using Nordevia.DiagSuite.Views;
 

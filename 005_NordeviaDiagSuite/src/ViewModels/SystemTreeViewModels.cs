@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
-using Nordevia.DiagSuite.Hardware;
 using Nordevia.DiagSuite.Validation;
 using Nordevia.DiagSuite.ViewModels.Factories;
 using Size = System.Windows.Size;
@@ -44,11 +43,11 @@ namespace Nordevia.DiagSuite.ViewModels
 
         /// <summary>
         /// Built afresh on each read. A card needs at least one connector (All alone would accept
-        /// an empty list), no Dot connector and no chassis link.
+        /// an empty list), no Unknown connector and no chassis link.
         /// </summary>
         public List<SystemTreeCardViewModel> DetailsCards 
             => Cards.Where(card => card.Connectors.Any()
-                                   && card.Connectors.All(con => con.ConnectorType != SystemTreeConnectorType.Dot)
+                                   && card.Connectors.All(con => con.ConnectorType != SystemTreeConnectorType.Unknown)
                                    && !card.HasChassisLink)
                                    .ToList();
 

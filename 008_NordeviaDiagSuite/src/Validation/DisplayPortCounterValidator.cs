@@ -1,5 +1,4 @@
 using System;
-using Nordevia.DiagSuite.Resources.Properties;
 using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.ViewModels;
 

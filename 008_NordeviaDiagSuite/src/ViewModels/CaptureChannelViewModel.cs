@@ -65,12 +65,12 @@ namespace Nordevia.DiagSuite.ViewModels
             context.AttatchProperty(nameof(IsTimedOut))
                 .AddPropertyChangedListener(nameof(IsTimedOut))
                 .SetValidator(() => IsTimedOut != CheckResult.Unknown
-                    ? IsTimedOut != CheckResult.Yes ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.ChannelTimedOut)
-                    : CreateResultForRule(ValidationRule.IsTimedOutCheckFailed));
+                    ? IsTimedOut != CheckResult.Yes ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputChannelTimedOut)
+                    : CreateResultForRule(ValidationRule.InputChannelCouldNotDetermineIfTimedOut));
 
             context.AttatchProperty(nameof(IsRunning))
                 .AddPropertyChangedListener(nameof(IsRunning))
-                .SetValidator(() => IsRunning != CheckResult.Unknown ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.IsChannelRunningCheckFailed));
+                .SetValidator(() => IsRunning != CheckResult.Unknown ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputChannelCouldNotDetermineIfRunning));
         }
 
         /// <summary>

@@ -9,10 +9,8 @@ using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Diagnostics;
 using Nordevia.DiagSuite.Extensions;
 using Nordevia.DiagSuite.Models;
-using Nordevia.DiagSuite.Navigation;
 using Nordevia.DiagSuite.Services;
 using Nordevia.DiagSuite.Services.Interfaces;
-using Nordevia.DiagSuite.Services.Settings;
 using Nordevia.DiagSuite.Utilities;
 using Nordevia.DiagSuite.Validation;
 using Nordevia.DiagSuite.Validation.Rules;
@@ -38,6 +36,59 @@ namespace Nordevia.DiagSuite.ViewModels
         private uint? _previousMainLoopValue;
         private CheckResult _isMainLoopDiagnostic;
         private CheckResult _isHdcpEnabled;
+
+        public CaptureInputViewModel(ISettingsService settingsService, IHardwareService hardwareService, CaptureInputModel captureInput,
+            ChassisFilledCaptureSlotViewModel parentCaptureCard)
+        {
+            _settingsService = settingsService;
+            _hardwareService = hardwareService;
+            _captureInput = captureInput;
+            _input = captureInput.Input;
+            _info = captureInput.CaptureInfo;
+            _parentCaptureCard = parentCaptureCard;
+
+            // Both checks read as Unknown until their workers first report.
+            _isHdcpEnabled = CheckResult.Unknown;
+            _isMainLoopDiagnostic = CheckResult.Unknown;
+
+            Index = _info?.Index ?? 0;
+            SignalHistory = new MTObservableCollection<InputHistory>(_info?.SignalHistory ?? new List<InputHistory>());
+            EDIDs = new EdidViewModel(_info?.EDIDs);
+
+            // The card's information says whether this input supports HDCP; an input it does not
+            // list gives Unknown.
+            var inputInformation = _info == null ? null : parentCaptureCard.CaptureCard.Info?.Inputs?.FirstOrDefault(IsMatchingInput);
+            IsHDCPSupported = inputInformation == null ? CheckResult.Unknown
+                : inputInformation.IsHDCPSupported ? CheckResult.Yes : CheckResult.No;
+
+            // Channel counters carry a two-digit index, so a card counts at most 100 channels; the
+            // channels run from 0 up to the first index the card has no counter for.
+            Channels = _info == null ? new List<CaptureChannelViewModel>()
+                : Enumerable.Range(0, 100).TakeWhile(channelIdx => HasCounter($"CmdP:Requests[{channelIdx:D2}]")).Select(CreateChannel).ToList();
+            _validSecureSourceCounters = Channels.Select(channel => $"Cato:Secure_Source[{channel.ChannelIndex:D2}]").Where(HasCounter).ToList();
+
+            if (_input != null)
+            {
+                _input.PropertyChanged += CaptureInputOnPropertyChanged;
+            }
+
+            if (_info != null)
+            {
+                _info.PropertyChanged += InfoOnPropertyChanged;
+            }
+
+            // Each worker is stored before it starts, because its loop reads its own field.
+            _validatedHDCPEnabled = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _validatedHDCPEnabled.DoWork += ValidateHDCPEnabledTick;
+            _validateLoopTimer = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _validateLoopTimer.DoWork += DiagnosticValidateTick;
+            _channelUpdateLoopTimer = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _channelUpdateLoopTimer.DoWork += DiagnosticChannelsUpdateTick;
+
+            _validatedHDCPEnabled.RunWorkerAsync();
+            _validateLoopTimer.RunWorkerAsync();
+            _channelUpdateLoopTimer.RunWorkerAsync();
+        }
 
         public INavigatableViewModel Parent => _parentCaptureCard;
 
@@ -78,10 +129,10 @@ namespace Nordevia.DiagSuite.ViewModels
             }
         }
         /// <summary>
-        /// When the hardware service is Broken, the main-loop and channel rules pass, so no
+        /// When the hardware service is a snapshot, the main-loop and channel rules pass, so no
         /// diagnostics are reported against this input.
         /// </summary>
-        public bool IsDiagnosticsValid => _hardwareService.ServiceMode != ServiceMode.Broken;
+        public bool IsDiagnosticsValid => _hardwareService.ServiceMode != ServiceMode.Snapshot;
         public CheckResult IsMainLoopRunning
         {
             get { return _isMainLoopDiagnostic; }
@@ -97,8 +148,8 @@ namespace Nordevia.DiagSuite.ViewModels
             context.AttatchProperty(nameof(SignalType))
                 .AddPropertyChangedListener(nameof(SignalType))
                 .AddGroup("CurrentSignal")
-                .SetValidator(() => SignalType != SignalType.Unknown ? !HasSignal ? CreateResultForRule(ValidationRule.SignalDisappeared) : CreateResultForRule(ValidationRule.Success)
-                    : CreateResultForRule(ValidationRule.ReceivingBadData));
+                .SetValidator(() => SignalType != SignalType.Unknown ? !HasSignal ? CreateResultForRule(ValidationRule.InputCaptureNoSignal) : CreateResultForRule(ValidationRule.AlwaysSuccessful)
+                    : CreateResultForRule(ValidationRule.InputCaptureSignalOutOfRange));
 
             context.AttatchProperty(nameof(SignalResolution))
                 .AddGroup("CurrentSignal")
@@ -118,13 +169,13 @@ namespace Nordevia.DiagSuite.ViewModels
                     // is an error, and so is a newest entry of "No Signal".
                     if (HasSignal && firstEntry == null)
                     {
-                        return CreateResultForRule(ValidationRule.ExpectedSignalHistoryToExist);
+                        return CreateResultForRule(ValidationRule.InputHasSignalButNoHistory);
                     }
                     else if (SignalHistory.Any() && SignalHistory.First().Type == "No Signal")
                     {
-                        return CreateResultForRule(ValidationRule.ExpectedSignalHistoryToNotReportNoSignal);
+                        return CreateResultForRule(ValidationRule.InputNoSignalButPreviouslyDid);
                     }
-                    else return CreateResultForRule(ValidationRule.Success);
+                    else return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
             context.AttatchProperty(nameof(EdidViewModel.PreferredMode))
@@ -138,21 +189,21 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddPropertyChangedListener("HasSignal", "SignalHistory", nameof(EDIDs))
                 .AddGroup("SupportedSignals")
                 .SetValidator(() => ShouldHaveEdids 
-                    ? EDIDs.SupportedModes.Count == 0 ? CreateResultForRule(ValidationRule.NoSupportedModes) 
+                    ? EDIDs.SupportedModes.Count == 0 ? CreateResultForRule(ValidationRule.InputCouldNotReadEdid) 
                         : HasSignal ? !EDIDs.SupportedModes.All(mode => mode.Resolution != SignalResolution && mode.RefreshRate != SignalRefreshRate)
-                            ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.SupportedModesDoNotContainCurrentResolution)
-                        : CreateResultForRule(ValidationRule.Success) 
-                    : CreateResultForRule(ValidationRule.Success));
+                            ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputCurrentSignalIsUnsupportedMode)
+                        : CreateResultForRule(ValidationRule.AlwaysSuccessful) 
+                    : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty(nameof(IsHDCPSupported))
                 .AddPropertyChangedListener(nameof(IsHDCPSupported))
                 .AddGroup("Capabilities")
-                .SetValidator(() => IsHDCPSupported != CheckResult.Unknown ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.IsHDCPSupportedCheckFailed));
+                .SetValidator(() => IsHDCPSupported != CheckResult.Unknown ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputCouldNotDetermineIfHDCPSupported));
 
             context.AttatchProperty(nameof(IsHDCPEnabled))
                 .AddPropertyChangedListener(nameof(IsHDCPEnabled))
                 .AddGroup("Capabilities")
-                .SetValidator(() => IsHDCPEnabled != CheckResult.Unknown ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.IsHDCPEnabledCheckFailed));
+                .SetValidator(() => IsHDCPEnabled != CheckResult.Unknown ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputCouldNotDetermineIfHDCPEnabled));
 
             context.AttatchProperty(nameof(IsMainLoopRunning))
                 .AddGroup("Diagnostics")
@@ -161,14 +212,14 @@ namespace Nordevia.DiagSuite.ViewModels
                 {
                     if (!IsDiagnosticsValid)
                     {
-                        return CreateResultForRule(ValidationRule.Success);
+                        return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                     }
 
                     switch (IsMainLoopRunning)
                     {
-                        case CheckResult.Yes: return CreateResultForRule(ValidationRule.Success);
-                        case CheckResult.No: return CreateResultForRule(ValidationRule.MainLoopStopped);
-                        default: return CreateResultForRule(ValidationRule.MainLoopUnknownState);
+                        case CheckResult.Yes: return CreateResultForRule(ValidationRule.AlwaysSuccessful);
+                        case CheckResult.No: return CreateResultForRule(ValidationRule.InputFirmwareNotRunning);
+                        default: return CreateResultForRule(ValidationRule.InputCouldNotDetermineIfFirmwareRunning);
                     }
                 });
 
@@ -179,10 +230,10 @@ namespace Nordevia.DiagSuite.ViewModels
                     // Every state other than Ready fails, including the Uninitialized fallback.
                     if (FirmwareState != Nordevia.CardQuery.FirmwareState.Ready)
                     {
-                        return CreateResultForRule(ValidationRule.StreamSourceNotHealthy);
+                        return CreateResultForRule(ValidationRule.InputFirmwareNotLoaded);
                     }
 
-                    return CreateResultForRule(ValidationRule.Success);
+                    return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
             context.AttatchChild(nameof(Channels), "CaptureDiagnostics");
@@ -190,8 +241,8 @@ namespace Nordevia.DiagSuite.ViewModels
             // diagnostics must expose at least one channel.
             context.AttatchProperty("HasChannelDiagnostics")
                 .AddGroup("CaptureDiagnostics")
-                .SetValidator(() => IsDiagnosticsValid ? Channels.Any() ? CreateResultForRule(ValidationRule.Success)
-                    : CreateResultForRule(ValidationRule.InputHasNoChannelDiagnostics) : CreateResultForRule(ValidationRule.Success));
+                .SetValidator(() => IsDiagnosticsValid ? Channels.Any() ? CreateResultForRule(ValidationRule.AlwaysSuccessful)
+                    : CreateResultForRule(ValidationRule.InputCouldNotFindAnyChannels) : CreateResultForRule(ValidationRule.AlwaysSuccessful));
         }
 
         private void CaptureInputOnPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -203,6 +254,9 @@ namespace Nordevia.DiagSuite.ViewModels
                 EDIDs = new EdidViewModel(_captureInput.CaptureInfo.EDIDs);
                 OnNamedPropertyChanged(nameof(EDIDs));
             }
+
+            // The input's signal properties share their names with this view model's.
+            OnNamedPropertyChanged(e.PropertyName);
         }
         
         private void InfoOnPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -219,6 +273,36 @@ namespace Nordevia.DiagSuite.ViewModels
             {
                 EDIDs.Refresh();
             }
+
+            OnNamedPropertyChanged(e.PropertyName);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                // Cancellation is only requested; each worker disposes itself when its loop ends.
+                _validatedHDCPEnabled?.CancelAsync();
+                _validateLoopTimer?.CancelAsync();
+                _channelUpdateLoopTimer?.CancelAsync();
+
+                if (_input != null)
+                {
+                    _input.PropertyChanged -= CaptureInputOnPropertyChanged;
+                }
+
+                if (_info != null)
+                {
+                    _info.PropertyChanged -= InfoOnPropertyChanged;
+                }
+
+                Channels.ForEach(channel => channel.Dispose());
+            }
+
+            base.Dispose(disposing);
         }
 
         private void ValidateHDCPEnabledTick(object sender, DoWorkEventArgs e)

@@ -6,7 +6,7 @@ using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.ViewModels.Interfaces;
 using Nordevia.DiagSuite.Validation;
 using Nordevia.DiagSuite.Validation.Rules;
-using Nordevia.DiagSuite.Services.Settings;
+using Nordevia.DiagSuite.Services;
 using SDK.HWMonitorManaged;
 
 namespace Nordevia.DiagSuite.ViewModels
@@ -21,13 +21,30 @@ namespace Nordevia.DiagSuite.ViewModels
         private readonly IHardwareInformationService _hardwareInformationService;
 
         protected CaptureCardModel _captureCard;
+
+        public ChassisFilledCaptureSlotViewModel(ISettingsService settingsService, IHardwareService hardwareService,
+            IHardwareInformationService hardwareInformationService, int chassisIdx, int slotIdx, ChassisViewModel chassis,
+            CaptureCardModel card) : base(chassisIdx, slotIdx, chassis, card)
+        {
+            _hardwareService = hardwareService;
+            _hardwareInformationService = hardwareInformationService;
+            _captureCard = card;
+
+            Captures = card.Inputs.Select(input => new CaptureInputViewModel(settingsService, hardwareService, input, this)).ToList();
+
+            if (card.HardwareMonitorVision != null)
+            {
+                card.HardwareMonitorVision.PropertyChanged += HardwareMonitorOnPropertyChanged;
+            }
+        }
+
         public CaptureCardModel CaptureCard => _captureCard;
         public INavigatableViewModel Parent => Chassis;
         public string NavigationName => $"{CardName} (Chassis {ChassisIndex}, Slot {SlotIndex})";
 
         public override bool IsKnownCard => true;
         public override string CardName => _captureCard.CardName;
-        public bool IsDiagnosticsValid => _hardwareService.ServiceMode != ServiceMode.None;
+        public bool IsDiagnosticsValid => _hardwareService.ServiceMode != ServiceMode.Snapshot;
 
         public int? DeviceCode => _captureCard.Info?.DeviceCode;
         public ulong? DeviceIdentifier => _captureCard.DeviceIdentifier;
@@ -85,7 +102,7 @@ namespace Nordevia.DiagSuite.ViewModels
             context.AttatchProperty(nameof(DriverVersion)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
             // Passes only when a driver was found and its error code is 0. A missing driver fails
             // just like a nonzero code.
-            context.AttatchProperty("DriverStatus").AddGroup("Overview").SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.SUCCESS) : CreateResultForRule(ValidationRule.CARD_DRIVER_STATUS));
+            context.AttatchProperty("DriverStatus").AddGroup("Overview").SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputDeviceDriverProblem));
 
             // The property-changed listener lets the temperature result be rechecked when a new
             // reading arrives.
@@ -96,10 +113,36 @@ namespace Nordevia.DiagSuite.ViewModels
             // exceeded.
             context.AttatchProperty(nameof(ExpectedInputCount)).AddGroup("Capabilities").SetValidator(() =>
             {
-                if (Captures.Count > ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.CARD_CAPABILITY_LIMIT_EXCEEDED);
-                else if (Captures.Count < ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.CARD_CAPABILITY_LIMIT_NOTMET);
-                else return CreateResultForRule(Validation.Rules.ValidationRule.SUCCESS);
+                if (Captures.Count > ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.InputDeviceTooManyInputs);
+                else if (Captures.Count < ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.InputDeviceNotEnoughInputs);
+                else return CreateResultForRule(Validation.Rules.ValidationRule.AlwaysSuccessful);
             });
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                Captures.ForEach(capture => capture.Dispose());
+
+                if (_captureCard.HardwareMonitorVision != null)
+                {
+                    _captureCard.HardwareMonitorVision.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                }
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// The monitor's Temperature is raised again as this card's Temperature.
+        /// </summary>
+        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

@@ -20,6 +20,23 @@ namespace Nordevia.DiagSuite.ViewModels
         private readonly IHardwareInformationService _hardwareInformationService;
 
         protected readonly DisplayCardModel _displayCard;
+
+        public ChassisFilledDisplaySlotViewModel(IHardwareService hardwareService, IHardwareInformationService hardwareInformationService,
+            IVideoWallService videoWallService, int chassisIdx, int slotIdx, ChassisViewModel chassis, DisplayCardModel card)
+            : base(chassisIdx, slotIdx, chassis, card)
+        {
+            _hardwareService = hardwareService;
+            _hardwareInformationService = hardwareInformationService;
+            _displayCard = card;
+
+            Screens = card.Outputs.Select(output => new DisplayOutputViewModel(videoWallService, output, this)).ToList();
+
+            if (card.HardwareMonitorGPU != null)
+            {
+                card.HardwareMonitorGPU.PropertyChanged += HardwareMonitorOnPropertyChanged;
+            }
+        }
+
         public DisplayCardModel DisplayCard => _displayCard;
         public INavigatableViewModel Parent => Chassis;
         public string NavigationName => $"{CardName} (Chassis {ChassisIndex}, Slot {SlotIndex})";
@@ -59,18 +76,45 @@ namespace Nordevia.DiagSuite.ViewModels
 
             context.SetValidator(() =>
             {
-                return _displayCard.Outputs.Count > 0 ? CreateResultForRule(ValidationRule.SUCCESS) : CreateResultForRule(ValidationRule.CARD_HAS_NO_OUTPUTS);
+                return _displayCard.Outputs.Count > 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.OutputDeviceHasNoScreens);
             });
 
             context.AttatchProperty(nameof(DeviceCode)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
 
             // Reports a driver status problem only when this card's driver is not fine and no
             // other display card has a working driver. Otherwise the status counts as success.
-            context.AttatchProperty(nameof(DriverStatus)).AddGroup("Overview").SetValidator(() => IsUsingDriverStatus && !DriverStatusOk ? CreateResultForRule(ValidationRule.CARD_DRIVER_STATUS_NAME_RESOLVED) : CreateResultForRule(ValidationRule.SUCCESS));
+            context.AttatchProperty(nameof(DriverStatus)).AddGroup("Overview").SetValidator(() => IsUsingDriverStatus && !DriverStatusOk ? CreateResultForRule(ValidationRule.OutputDeviceDriverProblem) : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.Temperature, CardName, () => Temperature));
             context.AttatchProperty(nameof(FanSpeed)).AddPropertyChangedListener(nameof(FanSpeed)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.FanSpeed, CardName, () => FanSpeed));
             context.AttatchProperty(nameof(CoreVoltage)).AddPropertyChangedListener(nameof(CoreVoltage)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.CoreVoltage, CardName, () => CoreVoltage));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                Screens.ForEach(screen => screen.Dispose());
+
+                if (_displayCard.HardwareMonitorGPU != null)
+                {
+                    _displayCard.HardwareMonitorGPU.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                }
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// The GPU monitor's Temperature, FanSpeed and CoreVoltage are raised again under the same
+        /// names here.
+        /// </summary>
+        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

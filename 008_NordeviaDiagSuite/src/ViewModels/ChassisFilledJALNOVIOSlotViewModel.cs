@@ -21,6 +21,20 @@ namespace Nordevia.DiagSuite.ViewModels
         public JALNOVIOCardModel JalnovioCard => _jalnovioCard;
         private readonly IHardwareInformationService _hardwareInformationService;
 
+        public ChassisFilledJALNOVIOSlotViewModel(IHardwareInformationService hardwareInformationService, int chassisIdx, int slotIdx,
+            ChassisViewModel chassis, JALNOVIOCardModel card) : base(chassisIdx, slotIdx, chassis, card)
+        {
+            _hardwareInformationService = hardwareInformationService;
+            _jalnovioCard = card;
+
+            _jalnovioCard.CardInfo?.IPConfig?.ForEach(SubscribeToConfig);
+
+            if (card.HardwareMonitorJALNOVIO != null)
+            {
+                card.HardwareMonitorJALNOVIO.PropertyChanged += HardwareMonitorOnPropertyChanged;
+            }
+        }
+
         public INavigatableViewModel Parent => Chassis;
         public string NavigationName => $"{CardName} (Chassis {ChassisIndex}, Slot {SlotIndex})";
 
@@ -103,7 +117,7 @@ namespace Nordevia.DiagSuite.ViewModels
             // fails even without a code.
             context.AttatchProperty(nameof(DriverStatus))
                 .AddGroup("Overview")
-                .SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.GenericSuccessRule) : CreateResultForRule(ValidationRule.CardJALNOVIODriverStatusFailureRule));
+                .SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.JALNOVIODeviceDriverProblem));
 
             context.AttatchProperty(nameof(Load))
                 .AddPropertyChangedListener(nameof(Load))
@@ -112,12 +126,12 @@ namespace Nordevia.DiagSuite.ViewModels
                     // A missing load counts as a failure only when card info is otherwise valid,
                     // and without card info a null load passes.
                     if (IsCardInfoValid && Load == null)
-                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardLoadFailureRule);
+                        return CreateResultForRule(ValidationRule.SXQDeviceCouldNotDetermineLoad);
                     // A reported load of exactly zero is only a warning, since the value is
                     // present.
                     if (Load == 0)
-                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardLoadWarning);
-                    return CreateResultForRule(ValidationRule.GenericSuccessRule);
+                        return CreateResultForRule(ValidationRule.JALNOVIODeviceIdle);
+                    return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
             context.AttatchProperty(nameof(BoardTemperature))
@@ -156,11 +170,11 @@ namespace Nordevia.DiagSuite.ViewModels
                     // Both settings share this check, so an incomplete or fully invalid pair flags
                     // each of them together.
                     if (!HasIPConfig)
-                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigIncompleteFailure);
+                        return CreateResultForRule(ValidationRule.JALNOVIODeviceCouldNotFindConfiguration);
                     // Fails only when every entry is invalid; one valid setting is enough to pass.
                     if (IPConfig.TrueForAll(x => !x.IsValid))
-                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigInvalidFailure);
-                    return CreateResultForRule(ValidationRule.GenericSuccessRule);
+                        return CreateResultForRule(ValidationRule.JALNOVIODeviceHasNoEthernetConnections);
+                    return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
             // The individual fields are only shown, so they always pass and just join their
@@ -200,10 +214,10 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(() => {
                     if (!HasIPConfig)
-                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigIncompleteFailure);
+                        return CreateResultForRule(ValidationRule.JALNOVIODeviceCouldNotFindConfiguration);
                     if (IPConfig.TrueForAll(x => !x.IsValid))
-                        return CreateResultForRule(ValidationRule.CardJALNOVIOCardIPConfigInvalidFailure);
-                    return CreateResultForRule(ValidationRule.GenericSuccessRule);
+                        return CreateResultForRule(ValidationRule.JALNOVIODeviceHasNoEthernetConnections);
+                    return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
             context.AttatchProperty("IpConfig1Type")
@@ -259,6 +273,33 @@ namespace Nordevia.DiagSuite.ViewModels
         private void UnsubscribeFromConfig(JALNOVIOCardIPConfig config)
         {
             config.PropertyChanged -= ConfigOnPropertyChanged;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                _jalnovioCard.CardInfo?.IPConfig?.ForEach(UnsubscribeFromConfig);
+
+                if (_jalnovioCard.HardwareMonitorJALNOVIO != null)
+                {
+                    _jalnovioCard.HardwareMonitorJALNOVIO.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                }
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// The monitor's board and processor temperatures are raised again under the same names
+        /// here.
+        /// </summary>
+        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

@@ -25,6 +25,31 @@ namespace Nordevia.DiagSuite.ViewModels
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// The slots are made later by <see cref="CreateSlots"/>, once every chassis exists.
+        /// </summary>
+        public ChassisViewModel(ISettingsService settingsService, ISystemService systemService, IHardwareService hardwareService,
+            IHardwareInformationService hardwareInformationService, IVideoWallService videoWallService, ChassisModel chassis)
+        {
+            _settingsService = settingsService;
+            _systemService = systemService;
+            _hardwareService = hardwareService;
+            _hardwareInformationService = hardwareInformationService;
+            _videoWallService = videoWallService;
+            _chassis = chassis;
+
+            Slots = new MTObservableCollection<ChassisSlotViewModel>();
+
+            if (_chassis.HardwareMonitorChassis != null)
+            {
+                _chassis.HardwareMonitorChassis.PropertyChanged += HardwareMonitorOnPropertyChanged;
+            }
+        }
+
+        #endregion
+
         #region Properties
 
         public INavigatableViewModel Parent { get; set; }
@@ -172,8 +197,8 @@ namespace Nordevia.DiagSuite.ViewModels
             // reading.
             context.AttatchProperty("EEPROM")
                    .SetValidator(() => (epromInfo == null) ? 
-                   CreateResultForRule(ValidationRule.EmptyList) : 
-                   CreateResultForRule(ValidationRule.Success));
+                   CreateResultForRule(ValidationRule.ChassisHasUnprogrammedEEPROM) : 
+                   CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             // The PSU checks take no platform or slot count, so their expected ranges are the same
             // for every chassis.
@@ -266,9 +291,9 @@ namespace Nordevia.DiagSuite.ViewModels
                        // A fan not marked as connected should report no speed, so any value here
                        // is flagged as Unexpected rather than range-checked.
                        if (FanspeedLeft != null)
-                           return CreateResultForRule(ValidationRule.Unexpected);
+                           return CreateResultForRule(ValidationRule.ChassisFoundFanWhereUnexpected);
 
-                       return CreateResultForRule(ValidationRule.Success);
+                       return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                    });
 
             context.AttatchProperty(nameof(FanspeedMiddle))
@@ -286,9 +311,9 @@ namespace Nordevia.DiagSuite.ViewModels
                                 () => FanspeedMiddle).Validate();
 
                        if (FanspeedMiddle != null)
-                           return CreateResultForRule(ValidationRule.Unexpected);
+                           return CreateResultForRule(ValidationRule.ChassisFoundFanWhereUnexpected);
 
-                       return CreateResultForRule(ValidationRule.Success);
+                       return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                    });
 
             context.AttatchProperty(nameof(FanspeedRight))
@@ -306,14 +331,36 @@ namespace Nordevia.DiagSuite.ViewModels
                                 () => FanspeedRight).Validate();
 
                        if (FanspeedRight != null)
-                           return CreateResultForRule(ValidationRule.Unexpected);
+                           return CreateResultForRule(ValidationRule.ChassisFoundFanWhereUnexpected);
 
-                       return CreateResultForRule(ValidationRule.Success);
+                       return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                    });
 
             // The backplane has no reading to check and always validates as successful.
             context.AttatchProperty("Backplane")
                    .SetValidator(new ConstantSuccessValidator(this));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing && _chassis.HardwareMonitorChassis != null)
+            {
+                _chassis.HardwareMonitorChassis.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// The monitor's readings carry the names of the properties above, so each change is
+        /// raised again under its own name.
+        /// </summary>
+        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

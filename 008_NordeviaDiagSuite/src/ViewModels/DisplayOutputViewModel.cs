@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Diagnostics;
 using Nordevia.DiagSuite.Models;
+using Nordevia.DiagSuite.Services;
 using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.Validation;
 using Nordevia.DiagSuite.Validation.Rules;
@@ -22,6 +23,32 @@ namespace Nordevia.DiagSuite.ViewModels
         private bool _isHighlighted;
         private int _prevLinkTrainCount;
         private List<CaptureInputViewModel> _inputs;
+
+        public DisplayOutputViewModel(IVideoWallService videoWallService, DisplayOutputModel outputModel,
+            ChassisFilledDisplaySlotViewModel parentDisplayCard)
+        {
+            _videoWallService = videoWallService;
+            _outputModel = outputModel;
+            _parentDisplayCard = parentDisplayCard;
+
+            HighlightMonitorCommand = new RelayCommand(HighlightMonitorExecute, HighlightMonitorCanExecute);
+            HighlightPreviewCommand = new RelayCommand(HighlightPreviewExecute);
+
+            // A missing screen or port leaves its view null; the port's changes come from the
+            // port itself, which also carries the EDID.
+            OutputScreen = outputModel.Screen;
+            if (OutputScreen != null)
+            {
+                OutputScreen.PropertyChanged += ScreenOnPropertyChanged;
+            }
+
+            if (outputModel.DisplayPort != null)
+            {
+                DisplayPort = new DisplayPortDataViewModel(outputModel.DisplayPort);
+                EDID = new EdidViewModel(outputModel.DisplayPort.EDID);
+                outputModel.DisplayPort.PropertyChanged += DisplayPortOnPropertyChanged;
+            }
+        }
 
         public RelayCommand HighlightMonitorCommand { get; }
 
@@ -108,8 +135,8 @@ namespace Nordevia.DiagSuite.ViewModels
                    .SetValidator(
                     () =>
                         TwinStatus != null && TwinStatus.Error != 0
-                            ? CreateResultForRule(ValidationRule.TwinStatus)
-                            : CreateResultForRule(ValidationRule.Success));
+                            ? CreateResultForRule(ValidationRule.OutputTwinStatusNotOkay)
+                            : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("TargetRegion")
                    .AddGroup("Output")
@@ -136,17 +163,17 @@ namespace Nordevia.DiagSuite.ViewModels
                    .AddGroup("SupportedSignals")
                    .SetValidator(
                     () => HasEdids && IsConnected && !EDID.SupportedModes.Any(mode => mode.Resolution == DisplayPort.Resolution && mode.RefreshRate == DisplayPort.RefreshRate)
-                              ? CreateResultForRule(ValidationRule.SelectedModeNotSupportedByEdid)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputSignalUnsupported)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty(nameof(IsConnected))
                    .AddPropertyChangedListener(nameof(IsConnected), nameof(HasEdids))
                    .AddGroup("Connection")
                    .SetValidator(
                     () => IsConnected && HasEdids
-                              ? CreateResultForRule(ValidationRule.Success)
-                              : IsConnected ? CreateResultForRule(ValidationRule.EdidNoEdid)
-                              : CreateResultForRule(ValidationRule.UninformativeNotConnected));
+                              ? CreateResultForRule(ValidationRule.AlwaysSuccessful)
+                              : IsConnected ? CreateResultForRule(ValidationRule.OutputNoEdids)
+                              : CreateResultForRule(ValidationRule.OutputNoConnection));
 
             context.AttatchProperty("MonitorName")
                    .AddGroup("Connection")
@@ -169,8 +196,8 @@ namespace Nordevia.DiagSuite.ViewModels
                            && AnyInputHdcpEnabled
                            && !DisplayPort.IsHDCPEnabled
                            && !DisplayPort.IsHDCPCapable
-                              ? CreateResultForRule(ValidationRule.HdcpEnabledButNotCapable)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputCannotDisplayAnHDCPInput)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             // HDCP only authenticated if capable and enabled
             context.AttatchProperty("HDCPAuthResult")
@@ -181,8 +208,8 @@ namespace Nordevia.DiagSuite.ViewModels
                         IsConnected
                         && DisplayPort.HDCPAuthResult != HDCPAuthResultCode.Okay
                         && DisplayPort.HDCPAuthResult != HDCPAuthResultCode.NoStatus
-                            ? CreateResultForRule(ValidationRule.HdcpNotAuthenticated)
-                            : CreateResultForRule(ValidationRule.Success));
+                            ? CreateResultForRule(ValidationRule.OutputHDCPStateMachineBadState)
+                            : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("ActiveResolution")
                    .AddGroup("Connection")
@@ -201,8 +228,8 @@ namespace Nordevia.DiagSuite.ViewModels
                    .AddGroup("Link")
                    .SetValidator(
                     () => IsConnected && DisplayPort.LinkCount == 0
-                              ? CreateResultForRule(ValidationRule.LinkTrainingFailed)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputNotUsingAnyLanes)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("LinkRate")
                    .AddGroup("Link")
@@ -213,40 +240,40 @@ namespace Nordevia.DiagSuite.ViewModels
                    .AddGroup("Link")
                    .SetValidator(
                     () => IsConnected && DisplayPort.UsingLane1 && DisplayPort.Lane1Status != "Okay"
-                              ? CreateResultForRule(ValidationRule.LaneStatusNotOkay)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("Lane2Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
                     () => IsConnected && DisplayPort.UsingLane2 && DisplayPort.Lane2Status != "Okay"
-                              ? CreateResultForRule(ValidationRule.LaneStatusNotOkay)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("Lane3Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
                     () => IsConnected && DisplayPort.UsingLane3 && DisplayPort.Lane3Status != "Okay"
-                              ? CreateResultForRule(ValidationRule.LaneStatusNotOkay)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("Lane4Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
                     () => IsConnected && DisplayPort.UsingLane4 && DisplayPort.Lane4Status != "Okay"
-                              ? CreateResultForRule(ValidationRule.LaneStatusNotOkay)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("DeviceCount")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
                     () => IsConnected && DisplayPort.DeviceCount == 0
-                              ? CreateResultForRule(ValidationRule.NoMonitorsConnected)
-                              : CreateResultForRule(ValidationRule.Success));
+                              ? CreateResultForRule(ValidationRule.OutputConnectionHasNoDevices)
+                              : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             context.AttatchProperty("DriveSwing")
                    .AddGroup("Link")
@@ -273,7 +300,7 @@ namespace Nordevia.DiagSuite.ViewModels
                                  // would be reported again on every later validation. The cast
                                  // truncates to int.
                                  _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
-                                 return CreateResultForRule(ValidationRule.DisplayPortTrainingCountExceeds50);
+                                 return CreateResultForRule(ValidationRule.OutputLinkTrainingTookLongTime);
                              }
 
                              // A count of zero with at least one device attached is reported
@@ -282,7 +309,7 @@ namespace Nordevia.DiagSuite.ViewModels
                              if (IsConnected && DisplayPort.DeviceCount != 0 && DisplayPort.TrainingCycleCount == 0)
                              {
                                  _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
-                                 return CreateResultForRule(ValidationRule.DisplayPortTrainingCountLessThan1);
+                                 return CreateResultForRule(ValidationRule.OutputConnectionNoTrainingAttempt);
                              }
 
                              // Reports growth since the last validation. Example: readings 3 then
@@ -292,7 +319,7 @@ namespace Nordevia.DiagSuite.ViewModels
                              if (IsConnected && DisplayPort.TrainingCycleCount > _prevLinkTrainCount)
                              {
                                  _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
-                                 return CreateResultForRule(ValidationRule.DisplayPortTrainingCountIncreased);
+                                 return CreateResultForRule(ValidationRule.OutputLinkTrainingInProgress);
                              }
 
                              // When disconnected, or when no rule fired, the baseline still
@@ -300,7 +327,7 @@ namespace Nordevia.DiagSuite.ViewModels
                              // that rises while disconnected is therefore not reported after
                              // reconnection.
                              _prevLinkTrainCount = (int)(DisplayPort?.TrainingCycleCount ?? 0);
-                             return CreateResultForRule(ValidationRule.Success);
+                             return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                          });
 
             // Write counters use the Ignore rule and read counters use the Error rule. A null
@@ -312,7 +339,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteBusyCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("WriteTimeoutCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -321,7 +348,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteTimeoutCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("WriteNACKCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -330,7 +357,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteNACKCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("WriteCommsErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -339,7 +366,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteCommsErrorCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("WriteACKErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -348,7 +375,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteACKErrorCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("WriteDeferCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -357,7 +384,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteDeferCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("WriteMaxRetriesExceededCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -366,7 +393,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.WriteMaxRetriesExceededCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroIgnore)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
             context.AttatchProperty("ReadBusyCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -375,7 +402,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadBusyCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadTimeoutCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -384,7 +411,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadTimeoutCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadNACKCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -393,7 +420,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadNACKCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadCommsErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -402,7 +429,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadCommsErrorCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadACKErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -411,7 +438,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadACKErrorCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadDeferCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -420,7 +447,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadDeferCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadMaxRetriesExceededCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -429,7 +456,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadMaxRetriesExceededCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
             context.AttatchProperty("ReadShortCounter")
                    .AddPropertyChangedListener("ConnectorState")
@@ -438,7 +465,32 @@ namespace Nordevia.DiagSuite.ViewModels
                     new DisplayPortCounterValidator(
                         this,
                         () => DisplayPort?.ReadShortCounter ?? 0,
-                        () => CreateResultForRule(ValidationRule.DisplayPortCounterNonZeroError)));
+                        () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                _inputs?.ForEach(input => input.PropertyChanged -= InputOnPropertyChanged);
+
+                if (OutputScreen != null)
+                {
+                    OutputScreen.PropertyChanged -= ScreenOnPropertyChanged;
+                }
+
+                if (_outputModel.DisplayPort != null)
+                {
+                    _outputModel.DisplayPort.PropertyChanged -= DisplayPortOnPropertyChanged;
+                }
+
+                DisplayPort?.Dispose();
+            }
+
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -475,13 +527,15 @@ namespace Nordevia.DiagSuite.ViewModels
 
             OnNamedPropertyChanged(nameof(EDID));
             OnNamedPropertyChanged(nameof(HasEdids));
+            // IsConnected and ConnectorState are raised again under their own names for the rules.
+            OnNamedPropertyChanged(e.PropertyName);
         }
 
         private bool HighlightMonitorCanExecute(object parameter)
         {
             // The highlight is available only while the video wall service is in some mode other
-            // than None.
-            return _videoWallService.ServiceMode != ServiceMode.None;
+            // than Snapshot.
+            return _videoWallService.ServiceMode != ServiceMode.Snapshot;
         }
 
         private void HighlightMonitorExecute(object parameter)

@@ -158,7 +158,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
                 case nameof(DisplayPortData.ActiveTimings):
 
-                    OnNamedPropertyChanged("ActiveTimings");
+                    OnNamedPropertyChanged("Resolution");
                     OnNamedPropertyChanged("RefreshRate");
                     break;
 

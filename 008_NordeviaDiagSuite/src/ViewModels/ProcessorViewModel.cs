@@ -1,4 +1,3 @@
-using Nordevia.DiagSuite.Resources.Properties;
 using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.Validation;
 using SDK.HWMonitorManaged;
@@ -16,6 +15,19 @@ namespace Nordevia.DiagSuite.ViewModels
         private readonly IHardwareInformationService _hardwareInformationService;
         private readonly ProxyHardwareMonitorCPU _cpu;
 
+        /// <summary>
+        /// A null maximum leaves the fixed maximum of the parameter ranges file in force.
+        /// </summary>
+        public ProcessorViewModel(IHardwareInformationService hardwareInformationService, ProxyHardwareMonitorCPU cpu, int index, int? maxTemp)
+        {
+            _hardwareInformationService = hardwareInformationService;
+            _cpu = cpu;
+            _maxTemp = maxTemp;
+            Index = index;
+
+            _cpu.PropertyChanged += CpuOnPropertyChanged;
+        }
+
         public int Index { get; }
 
         public int? Temperature => _cpu.Temperature;
@@ -28,6 +40,24 @@ namespace Nordevia.DiagSuite.ViewModels
                     .AddPropertyChangedListener(nameof(Temperature))
                     .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                             _maxTemp, CpuParameter.Temperature, () => Temperature));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_isDisposed)
+                return;
+
+            if (disposing)
+            {
+                _cpu.PropertyChanged -= CpuOnPropertyChanged;
+            }
+
+            base.Dispose(disposing);
+        }
+
+        private void CpuOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

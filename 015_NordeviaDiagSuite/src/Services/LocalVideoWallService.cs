@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Windows;
-using Nordevia.DiagSuite.Constants;
 using Nordevia.DiagSuite.Utilities;
 using Nordevia.DiagSuite.Views.Windows;
 using Size = System.Drawing.Size;

@@ -5,7 +5,6 @@ namespace Nordevia.DiagSuite.ViewModels
     using System.Drawing;
     using System.Linq;
     using Models;
-    using Properties;
     using Services.Interfaces;
     using System;
     using System.IO;
@@ -160,7 +159,7 @@ namespace Nordevia.DiagSuite.ViewModels
         public override void CreateValidationContext(ValidationContext context)
         {
             context.AttatchProperty("WallView")
-                .SetValidator(() => IsWallValid ? CreateResultForRule(ValidationRule.Success) : CreateResultForRule(ValidationRule.InvalidDesktopResolution));
+                .SetValidator(() => IsWallValid ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.VideoWallAreaNotFound));
 
             context.AttatchChild(nameof(Outputs));
         }

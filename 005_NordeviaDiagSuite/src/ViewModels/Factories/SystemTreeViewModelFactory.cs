@@ -70,7 +70,7 @@ namespace Nordevia.DiagSuite.ViewModels.Factories
                     {
                         // The parent connector's result gathers one named entry per sub-connector,
                         // keyed as "Connector" plus the capture index, for example "Connector3".
-                        var listeningValidation = new ListeningValidationResult(null, ValidationStatus.Ok, null);
+                        var listeningValidation = new ListeningValidationResult(null, ValidationStatus.Success, null);
                         var containerContent = new List<object>();
 
                         foreach (var controlledIndex in connectorInfo.ControlledIndices)

@@ -1,4 +1,3 @@
-using Nordevia.VideoWall.Hardware;
 using System.Windows;
 using System.Windows.Controls;
 

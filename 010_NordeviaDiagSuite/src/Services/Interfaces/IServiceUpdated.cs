@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.ServiceModel;
 using Nordevia.DiagSuite.Models.Snapshots;
+using Nordevia.DiagSuite.Utilities;
 using SDK.Shared.Rgb;
 
 namespace Nordevia.DiagSuite.Services.Interfaces
@@ -14,6 +15,7 @@ namespace Nordevia.DiagSuite.Services.Interfaces
     [ServiceKnownType(typeof(Size))]
     [ServiceKnownType(typeof(Rectangle))]
     [ServiceKnownType(typeof(SnapshotDescriptor))]
+    [ServiceKnownType(typeof(MTObservableCollection<SnapshotDescriptor>))]
     public interface IServiceUpdated
     {
         [OperationContract(IsOneWay = true)]

@@ -172,8 +172,8 @@ namespace Nordevia.DiagSuite.Models.Snapshots
                 // General
                 //
 
-                HardwareParams =
-                    XmlSerializationUtilities.Serialize(hardwareInformationService.GetHardwareInformation()),
+                HardwareParams = File.Exists(Resources.FilePaths.HardwareParamsFile)
+                    ? File.ReadAllText(Resources.FilePaths.HardwareParamsFile) : Resources.Files.HardwareParams,
                 CreationTime = DateTime.Now,
                 DiagSuiteVersion = Version.Parse("1.2.0.6750"),
 
