@@ -17,6 +17,7 @@ namespace DiagSuite.Tests
     /// secondary bus 1; behind it the multi-function capture card 01:00, whose function 1 is
     /// absent and function 2 is present; and a stray 00:01.1 behind the single-function bridge.
     /// </summary>
+    [Collection("PCI root")]
     public class PciScanTests : IDisposable
     {
         private readonly string _root = Path.Combine(Path.GetTempPath(), "pciscan-" + Guid.NewGuid().ToString("N"));

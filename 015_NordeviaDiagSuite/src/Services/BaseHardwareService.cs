@@ -41,7 +41,7 @@ namespace Nordevia.DiagSuite.Services
             _hardwareInfoService = hardwareInfoService;
             CardInspector = cardInspector;
             RgbCounters = rgbCounters;
-            RgbInputs = rgbInputs;
+            RgbInputs = rgbInputs ?? new List<IRgbInput>();
             HardwareMonitor = hardwareMonitor;
         }
 

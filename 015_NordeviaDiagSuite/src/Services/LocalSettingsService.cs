@@ -124,7 +124,7 @@ namespace Nordevia.DiagSuite.Services
 
     public void UpdateSetings(string oldSetName, string newSetName, SettingsSetModel newValues)
     {
-      if (oldSetName != newSetName && this._settingsBlock.Settings.Count(set => set.Name == newSetName) > 2)
+      if (oldSetName != newSetName && this._settingsBlock.Settings.Count(set => set.Name == newSetName) > 1)
       {
         throw new InvalidOperationException("A settings set with the given name already exists within the settings block");
       }
