@@ -37,5 +37,14 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// Handler for a source whose property names are this view model's own (a hardware
+        /// monitor's readings): each change is raised again here under the same name.
+        /// </summary>
+        protected void ForwardPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            OnNamedPropertyChanged(e.PropertyName);
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (_hostChassis != null)
             {
-                _hostChassis.PropertyChanged += HostChassisOnPropertyChanged;
+                _hostChassis.PropertyChanged += ForwardPropertyChanged;
             }
         }
 
@@ -294,19 +294,11 @@ namespace Nordevia.DiagSuite.ViewModels
 
                 if (_hostChassis != null)
                 {
-                    _hostChassis.PropertyChanged -= HostChassisOnPropertyChanged;
+                    _hostChassis.PropertyChanged -= ForwardPropertyChanged;
                 }
             }
 
             base.Dispose(disposing);
-        }
-
-        /// <summary>
-        /// The chassis monitor's readings carry the names of the properties above.
-        /// </summary>
-        private void HostChassisOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

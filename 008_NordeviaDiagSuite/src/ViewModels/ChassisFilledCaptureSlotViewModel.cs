@@ -34,7 +34,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (card.HardwareMonitorVision != null)
             {
-                card.HardwareMonitorVision.PropertyChanged += HardwareMonitorOnPropertyChanged;
+                card.HardwareMonitorVision.PropertyChanged += ForwardPropertyChanged;
             }
         }
 
@@ -130,19 +130,11 @@ namespace Nordevia.DiagSuite.ViewModels
 
                 if (_captureCard.HardwareMonitorVision != null)
                 {
-                    _captureCard.HardwareMonitorVision.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                    _captureCard.HardwareMonitorVision.PropertyChanged -= ForwardPropertyChanged;
                 }
             }
 
             base.Dispose(disposing);
-        }
-
-        /// <summary>
-        /// The monitor's Temperature is raised again as this card's Temperature.
-        /// </summary>
-        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (card.HardwareMonitorGPU != null)
             {
-                card.HardwareMonitorGPU.PropertyChanged += HardwareMonitorOnPropertyChanged;
+                card.HardwareMonitorGPU.PropertyChanged += ForwardPropertyChanged;
             }
         }
 
@@ -101,20 +101,11 @@ namespace Nordevia.DiagSuite.ViewModels
 
                 if (_displayCard.HardwareMonitorGPU != null)
                 {
-                    _displayCard.HardwareMonitorGPU.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                    _displayCard.HardwareMonitorGPU.PropertyChanged -= ForwardPropertyChanged;
                 }
             }
 
             base.Dispose(disposing);
-        }
-
-        /// <summary>
-        /// The GPU monitor's Temperature, FanSpeed and CoreVoltage are raised again under the same
-        /// names here.
-        /// </summary>
-        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

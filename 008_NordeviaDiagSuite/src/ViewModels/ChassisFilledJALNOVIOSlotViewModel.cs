@@ -31,7 +31,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (card.HardwareMonitorJALNOVIO != null)
             {
-                card.HardwareMonitorJALNOVIO.PropertyChanged += HardwareMonitorOnPropertyChanged;
+                card.HardwareMonitorJALNOVIO.PropertyChanged += ForwardPropertyChanged;
             }
         }
 
@@ -286,20 +286,11 @@ namespace Nordevia.DiagSuite.ViewModels
 
                 if (_jalnovioCard.HardwareMonitorJALNOVIO != null)
                 {
-                    _jalnovioCard.HardwareMonitorJALNOVIO.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                    _jalnovioCard.HardwareMonitorJALNOVIO.PropertyChanged -= ForwardPropertyChanged;
                 }
             }
 
             base.Dispose(disposing);
-        }
-
-        /// <summary>
-        /// The monitor's board and processor temperatures are raised again under the same names
-        /// here.
-        /// </summary>
-        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (_chassis.HardwareMonitorChassis != null)
             {
-                _chassis.HardwareMonitorChassis.PropertyChanged += HardwareMonitorOnPropertyChanged;
+                _chassis.HardwareMonitorChassis.PropertyChanged += ForwardPropertyChanged;
             }
         }
 
@@ -348,19 +348,10 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (disposing && _chassis.HardwareMonitorChassis != null)
             {
-                _chassis.HardwareMonitorChassis.PropertyChanged -= HardwareMonitorOnPropertyChanged;
+                _chassis.HardwareMonitorChassis.PropertyChanged -= ForwardPropertyChanged;
             }
 
             base.Dispose(disposing);
-        }
-
-        /// <summary>
-        /// The monitor's readings carry the names of the properties above, so each change is
-        /// raised again under its own name.
-        /// </summary>
-        private void HardwareMonitorOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }

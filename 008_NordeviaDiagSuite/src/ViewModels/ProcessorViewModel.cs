@@ -25,7 +25,7 @@ namespace Nordevia.DiagSuite.ViewModels
             _maxTemp = maxTemp;
             Index = index;
 
-            _cpu.PropertyChanged += CpuOnPropertyChanged;
+            _cpu.PropertyChanged += ForwardPropertyChanged;
         }
 
         public int Index { get; }
@@ -49,15 +49,10 @@ namespace Nordevia.DiagSuite.ViewModels
 
             if (disposing)
             {
-                _cpu.PropertyChanged -= CpuOnPropertyChanged;
+                _cpu.PropertyChanged -= ForwardPropertyChanged;
             }
 
             base.Dispose(disposing);
-        }
-
-        private void CpuOnPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
-        {
-            OnNamedPropertyChanged(e.PropertyName);
         }
     }
 }
