@@ -7,7 +7,10 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.ServiceModel;
 using Nordevia.CardQuery;
+using Nordevia.DiagSuite.Services;
+using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.Utilities;
 using SDK.DgcDesktopEasy;
 using SDK.DgcDesktopManaged.Native;
@@ -104,9 +107,6 @@ namespace DiagSuite.Tests
             {
                 new CaptureCardInfo { DeviceIndex = 1, InputOnDevice = 2, DriverVersion = new Version(4, 1), Watermark = new InputWatermarkData { FirmwareState = FirmwareState.Ready } },
             };
-            int notices = 0;
-            inputs[0].PropertyChanged += (s, e) => notices++;
-
             List<CaptureCardInfo> received;
             using (var stream = new MemoryStream())
             {
@@ -118,6 +118,22 @@ namespace DiagSuite.Tests
             Assert.Equal(2, received.Single().InputOnDevice);
             Assert.Equal(new Version(4, 1), received[0].DriverVersion);
             Assert.Equal(FirmwareState.Ready, received[0].Watermark.FirmwareState);
+
+            // A live change travels to a client as an object, typed by IServiceUpdated's known types.
+            var proxy = new PropertyChangedHostProxy();
+            var port = new DisplayPortData();
+            proxy.AddToWatchList("DisplayPorts", port);
+            object sent = null;
+            proxy.PropertyChanged += (s, e) => sent = e.NewValue;
+            port.ConnectorState = new DisplayPortConnectorState();
+            var notice = new DataContractSerializer(typeof(object),
+                typeof(IServiceUpdated).GetCustomAttributes<ServiceKnownTypeAttribute>().Select(a => a.Type));
+            using (var stream = new MemoryStream())
+            {
+                notice.WriteObject(stream, sent);
+                stream.Position = 0;
+                Assert.IsType<DisplayPortConnectorState>(notice.ReadObject(stream));
+            }
         }
 
         [Fact]

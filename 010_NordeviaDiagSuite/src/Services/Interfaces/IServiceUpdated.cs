@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.ServiceModel;
+using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Models.Snapshots;
 using Nordevia.DiagSuite.Utilities;
 using SDK.Shared.Rgb;
@@ -16,6 +18,11 @@ namespace Nordevia.DiagSuite.Services.Interfaces
     [ServiceKnownType(typeof(Rectangle))]
     [ServiceKnownType(typeof(SnapshotDescriptor))]
     [ServiceKnownType(typeof(MTObservableCollection<SnapshotDescriptor>))]
+    [ServiceKnownType(typeof(DisplayPortTimings))]
+    [ServiceKnownType(typeof(DisplayPortAuxHDCPInfo))]
+    [ServiceKnownType(typeof(DisplayPortConnectorState))]
+    [ServiceKnownType(typeof(EDIDEntry))]
+    [ServiceKnownType(typeof(List<InputHistory>))]
     public interface IServiceUpdated
     {
         [OperationContract(IsOneWay = true)]
