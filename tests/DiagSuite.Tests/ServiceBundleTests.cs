@@ -9,6 +9,7 @@ using Nordevia.DiagSuite.Models.Snapshots;
 using Nordevia.DiagSuite.Resources;
 using Nordevia.DiagSuite.Services;
 using Nordevia.DiagSuite.Utilities;
+using Nordevia.DiagSuite.ViewModels;
 using Nordevia.PCIConfig;
 using SDK.HWMonitorManaged;
 using Xunit;
@@ -67,16 +68,23 @@ namespace DiagSuite.Tests
         [Fact]
         public void SnapshotFileOpensAsBundleThatAnswersFromIt()
         {
+            Function("06:00.0", 0x0100DADA, 0x0400, 0);
             var bundle = Open(SaveSnapshot());
 
             Assert.Equal("rig-7", bundle.SystemService.GetSystemInformation().MachineName);
-            Assert.Equal(new[] { "0:1", "1:0", "2:0", "3:0", "2:4", "4:0", "2:5", "2:8", "2:9" },
+            Assert.Equal(new[] { "0:1", "1:0", "2:0", "3:0", "2:4", "4:0", "2:5", "2:8", "6:0", "2:9" },
                 bundle.HardwareService.GetPCIDeviceTree().Flatten().Select(device => device.Entry.Bus + ":" + device.Entry.Device));
 
             var chassis = Assert.Single(bundle.HardwareService.GetHardwareTree().Chassis);
             Assert.Equal(("VSN188", 1, 1u), (chassis.Info.Name, chassis.Index, chassis.Device.Entry.Bus));
-            Assert.Equal(new[] { "2 Capture Card", "3 Display Card" }, chassis.Cards.Select(card => card.SlotIndex + " " + card.CardName));
-            Assert.Equal(new[] { typeof(CaptureCardModel), typeof(DisplayCardModel) }, chassis.Cards.Select(card => card.GetType()));
+            Assert.Equal(new[] { "2 Capture Card", "3 Display Card", "6 Capture Card" }, chassis.Cards.Select(card => card.SlotIndex + " " + card.CardName));
+            Assert.Equal(new[] { typeof(CaptureCardModel), typeof(DisplayCardModel), typeof(CaptureCardModel) }, chassis.Cards.Select(card => card.GetType()));
+
+            // The chassis page lays out every slot of the shipped VSN188 entry, slot 6 included.
+            var page = new ChassisViewModel(bundle.SettingsService, bundle.SystemService, bundle.HardwareService, bundle.HardwareInformation, bundle.VideoWallService, chassis);
+            page.CreateSlots(new List<ChassisViewModel> { page });
+            Assert.Equal((6, 3), (page.TotalSlots, page.TakenSlots));
+            Assert.IsNotType<ChassisEmptySlotViewModel>(page.Slots[5]);
         }
 
         [Fact]
@@ -172,7 +180,8 @@ namespace DiagSuite.Tests
                 SystemInformation = new SystemInformationModel { MachineName = "rig-7" },
                 SignedDriverDevices = new List<ManagementSignedDriverModel>(),
                 DesktopCapture = new Bitmap(64, 32),
-                DesktopRegion = new Rectangle(0, 0, 64, 32),
+                // As on a machine without the wall library: no desktop region.
+                DesktopRegion = Rectangle.Empty,
             };
             var system = new SnapshotSystemService(seed);
             var videoWall = new SnapshotVideoWallService(seed);

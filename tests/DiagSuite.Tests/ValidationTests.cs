@@ -183,7 +183,7 @@ namespace DiagSuite.Tests
             foreach (var pair in expected)
             {
                 reading = pair.Key;
-                Assert.Equal(pair.Value, Outcome(fan(5).Validate()));
+                Assert.Equal(pair.Value, Outcome(fan(6).Validate()));
             }
             Assert.Equal(ValidationStatus.Success, fan(4).Validate().Status);
 

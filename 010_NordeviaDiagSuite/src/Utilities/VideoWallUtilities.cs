@@ -25,13 +25,13 @@ namespace Nordevia.DiagSuite.Utilities
 
         /// <summary>
         /// The largest size of the source's aspect ratio that fits in width by height. Example: 3840x1080
-        /// into 960x540 gives 960x270.
+        /// into 960x540 gives 960x270. At least one pixel each way.
         /// </summary>
         public static Size ResizeKeepAspect(Size source, int width, int height)
         {
             var scale = Math.Min((double)width / source.Width, (double)height / source.Height);
 
-            return new Size((int)Math.Round(source.Width * scale), (int)Math.Round(source.Height * scale));
+            return new Size(Math.Max((int)Math.Round(source.Width * scale), 1), Math.Max((int)Math.Round(source.Height * scale), 1));
         }
 
         /// <summary>
