@@ -182,15 +182,14 @@ namespace Nordevia.DiagSuite.ViewModels
                 .AddGroup("SupportedSignals")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            // This rule is re-run when the signal, the history or the EDID view model changes. A
-            // mode conflicts only if it differs from the current signal in both resolution and
-            // refresh rate.
+            // This rule is re-run when the signal, the history or the EDID view model changes. The
+            // current signal is supported when one mode has both its resolution and refresh rate.
             context.AttatchProperty(nameof(EdidViewModel.SupportedModes))
                 .AddPropertyChangedListener("HasSignal", "SignalHistory", nameof(EDIDs))
                 .AddGroup("SupportedSignals")
                 .SetValidator(() => ShouldHaveEdids 
                     ? EDIDs.SupportedModes.Count == 0 ? CreateResultForRule(ValidationRule.InputCouldNotReadEdid) 
-                        : HasSignal ? !EDIDs.SupportedModes.All(mode => mode.Resolution != SignalResolution && mode.RefreshRate != SignalRefreshRate)
+                        : HasSignal ? EDIDs.SupportedModes.Any(mode => mode.Resolution == SignalResolution && mode.RefreshRate == SignalRefreshRate)
                             ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputCurrentSignalIsUnsupportedMode)
                         : CreateResultForRule(ValidationRule.AlwaysSuccessful) 
                     : CreateResultForRule(ValidationRule.AlwaysSuccessful));
@@ -373,11 +372,12 @@ namespace Nordevia.DiagSuite.ViewModels
                     // If exactly null, this is the first time doing a check.
                     if (_previousMainLoopValue == null)
                     {
-                        // This return leaves the loop after the first reading, so the worker stops
-                        // here.
+                        // The first reading has nothing to compare with; the next one is taken
+                        // after the refresh rate.
                         IsMainLoopRunning = CheckResult.Yes;
                         _previousMainLoopValue = mainLoop;
-                        return;
+                        Thread.Sleep(1000 * _settingsService.GetCurrentIntValue("InputDiagnosticsRefreshRate", 2));
+                        continue;
                     }
 
                     // If previous has a value and the new check is null, that means that it was a valid check but now the service is broken.
