@@ -220,6 +220,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             _parent.SelectedSettings.SettingsSet.SetCurrentIntValue("JALNOVIOCardQueryRate", (int)JALNOVIOCardQueryRate);
             _parent.SelectedSettings.SettingsSet.SetCurrentIntValue("JALNOVIOTemperatureRefreshRate", (int)JALNOVIOTempRate);
+            _parent.SelectedSettings.SaveSubitems();
 
             // The overview re-reads the hardware settings only after all twelve values are
             // written, so it never sees a half-applied set.
