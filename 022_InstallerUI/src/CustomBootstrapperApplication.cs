@@ -44,14 +44,31 @@ namespace InstallerUI
             {
                 Engine.Log(LogLevel.Debug, "Running without UI");
                 action = Command.Action;
-                // Subscribed before planning starts, so apply runs only once PlanComplete arrives
-                // and that completion cannot be missed.
+                // Subscribed before detection starts, so each step runs only once the one before
+                // it completes, and the engine quits with the status of the last step.
+                DetectComplete += (object sender, DetectCompleteEventArgs args) =>
+                {
+                    if (args.Status < 0)
+                    {
+                        Engine.Quit(args.Status);
+                        return;
+                    }
+
+                    model.PlanAction(action);
+                };
                 model.PlanComplete += (object sender, PlanCompleteEventArgs args) =>
                 {
+                    if (args.Status < 0)
+                    {
+                        Engine.Quit(args.Status);
+                        return;
+                    }
+
                     model.ApplyAction();
                 };
+                model.ApplyComplete += (object sender, ApplyCompleteEventArgs args) => Engine.Quit(args.Status);
 
-                model.PlanAction(action);
+                Engine.Detect();
                 // SetWindowHandle is never called on this path, so Apply receives IntPtr.Zero, and
                 // the static Dispatcher stays unset.
                 return;
