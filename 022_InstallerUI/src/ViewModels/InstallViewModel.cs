@@ -287,7 +287,7 @@ namespace InstallerUI.ViewModels
             // if we're in the middle of applying changes, wait for apply to complete to cancel after
             if (State == InstallState.Applying)
             {
-                // Apply keeps running. The package begin and complete handlers then return
+                // Apply keeps running. The package and progress handlers then return
                 // Result.Cancel, and CancelInstallCanExecute turns false.
                 State = InstallState.Cancelled;
             }
@@ -366,6 +366,12 @@ namespace InstallerUI.ViewModels
         private void OnApplyComplete(object sender, ApplyCompleteEventArgs e)
         {
             _model.FinalResult = e.Status;
+            if (State == InstallState.Cancelled)
+            {
+                CustomBootstrapperApplication.Dispatcher.InvokeShutdown();
+                return;
+            }
+
             // Only a zero status replaces the message. On failure, the last package error text set
             // during execution stays visible.
             if (e.Status == 0)
@@ -432,6 +438,12 @@ namespace InstallerUI.ViewModels
             // final 100.
             Progress = (_cacheProgress + _executeProgress) / _numberOfInstallationSteps;
             Message = $"Processing: {LookupPackageName(e.PayloadId)}";
+
+            // stop processing on cancel
+            if (State == InstallState.Cancelled)
+            {
+                e.Result = Result.Cancel;
+            }
         }
 
         private void OnExecuteProgress(object sender, ExecuteProgressEventArgs e)
@@ -439,6 +451,12 @@ namespace InstallerUI.ViewModels
             _executeProgress = e.OverallPercentage;
             Progress = (_cacheProgress + _executeProgress) / _numberOfInstallationSteps;
             Message = $"Processing: {LookupPackageName(e.PackageId)}";
+
+            // stop processing on cancel
+            if (State == InstallState.Cancelled)
+            {
+                e.Result = Result.Cancel;
+            }
         }
         #endregion
 
