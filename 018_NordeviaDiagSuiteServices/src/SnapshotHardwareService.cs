@@ -28,9 +28,9 @@ namespace Nordevia.DiagSuite.Services
         }
 
         /// <summary>
-        /// Reports Local mode so the snapshot is handled the same way as live hardware.
+        /// Reports Snapshot mode, so callers do no live-only work against the snapshot.
         /// </summary>
-        public override ServiceMode ServiceMode => ServiceMode.Local;
+        public override ServiceMode ServiceMode => ServiceMode.Snapshot;
 
         /// <summary>
         /// Returns the snapshot's own list, not a copy, so changes by the caller alter the

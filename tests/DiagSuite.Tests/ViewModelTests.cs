@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Nordevia.CardQuery;
+using Nordevia.DiagSuite.Diagnostics;
 using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Models.Snapshots;
 using Nordevia.DiagSuite.Services;
@@ -220,9 +221,30 @@ namespace DiagSuite.Tests
             Assert.Equal((ValidationStatus.Success, null), (connection.Status, connection.Message));
         }
 
-        private List<ChassisViewModel> BuildChassis()
+        [Fact]
+        public void CapturePageOfAnUnlistedCardValidatesWithoutDiagnostics()
         {
-            var chassis = _hardware.GetHardwareTree().Chassis.Select(model => new ChassisViewModel(_settings, _system, _hardware, _info, _videoWall, model)).ToList();
+            // A capture card whose device code the hardware information does not list has no Info.
+            _snapshot.Devices[2].DeviceId = 0x0150;
+            var slot = (ChassisFilledCaptureSlotViewModel)BuildChassis(new SnapshotHardwareService(_snapshot, _info))[0].Slots[1];
+            Assert.Null(slot.CaptureCard.Info);
+            slot.CreateValidationContext(RuleBase());
+
+            Assert.Equal(ValidationStatus.Success, slot.ValidationResult.Groups["Capabilities"].Status);
+            // A snapshot is not live hardware, so no diagnostics run against it.
+            Assert.False(slot.IsDiagnosticsValid);
+
+            // Counters that cannot be read leave a channel's state unknown.
+            var channel = new CaptureChannelViewModel(0, 0, _hardware);
+            channel.Update();
+            channel.Update();
+            Assert.Equal((CheckResult.Unknown, CheckResult.Unknown), (channel.IsTimedOut, channel.IsRunning));
+        }
+
+        private List<ChassisViewModel> BuildChassis(SnapshotHardwareService hardware = null)
+        {
+            hardware = hardware ?? _hardware;
+            var chassis = hardware.GetHardwareTree().Chassis.Select(model => new ChassisViewModel(_settings, _system, hardware, _info, _videoWall, model)).ToList();
             chassis.ForEach(model => model.CreateSlots(chassis));
             return chassis;
         }

@@ -93,11 +93,11 @@ namespace Nordevia.DiagSuite.ViewModels
             dmaTimeout = _hardwareService.GetCounterValue(_deviceIdx, $"Cato:Dma_Timeout[{ChannelIndex:D2}]");
             acquireTimeout = _hardwareService.GetCounterValue(_deviceIdx, $"Cato:Acquire_Timeout[{ChannelIndex:D2}]");
 
-            // With no earlier reading there is nothing to compare, so the first tick reports No
-            // rather than Unknown.
+            // With no earlier reading there is nothing to compare, so the first tick reports No,
+            // or Unknown when the counters cannot be read.
             if (_prevDmaTimeout == null || _prevAcquireTimeout == null)
             {
-                IsTimedOut = CheckResult.No;
+                IsTimedOut = dmaTimeout == null || acquireTimeout == null ? CheckResult.Unknown : CheckResult.No;
             }
             else
             {
@@ -122,11 +122,11 @@ namespace Nordevia.DiagSuite.ViewModels
             cmdRequests = _hardwareService.GetCounterValue(_deviceIdx, $"CmdP:Requests[{ChannelIndex:D2}]");
             cmdCompleted = _hardwareService.GetCounterValue(_deviceIdx, $"CmdP:Completed[{ChannelIndex:D2}]");
 
-            // On the first reading the channel is assumed to be running, so it can only be shown
-            // as stopped from the second tick on.
+            // On the first reading the channel is assumed to be running, unless the counters cannot
+            // be read, so it can only be shown as stopped from the second tick on.
             if (_prevCmdRequests == null || _prevCmdCompleted == null)
             {
-                IsRunning = CheckResult.Yes;
+                IsRunning = cmdRequests == null || cmdCompleted == null ? CheckResult.Unknown : CheckResult.Yes;
             }
             else
             {

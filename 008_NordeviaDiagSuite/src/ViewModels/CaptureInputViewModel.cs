@@ -372,9 +372,9 @@ namespace Nordevia.DiagSuite.ViewModels
                     // If exactly null, this is the first time doing a check.
                     if (_previousMainLoopValue == null)
                     {
-                        // The first reading has nothing to compare with; the next one is taken
-                        // after the refresh rate.
-                        IsMainLoopRunning = CheckResult.Yes;
+                        // The first reading has nothing to compare with (an unreadable one is
+                        // Unknown); the next one is taken after the refresh rate.
+                        IsMainLoopRunning = mainLoop == null ? CheckResult.Unknown : CheckResult.Yes;
                         _previousMainLoopValue = mainLoop;
                         Thread.Sleep(1000 * _settingsService.GetCurrentIntValue("InputDiagnosticsRefreshRate", 2));
                         continue;

@@ -78,9 +78,9 @@ namespace Nordevia.DiagSuite.ViewModels
         }
 
         /// <summary>
-        /// Reads Info without a null check, unlike DeviceCode, so this throws when Info is null.
+        /// Null when Info is null, like DeviceCode.
         /// </summary>
-        public int ExpectedInputCount => _captureCard.Info.ExpectedInputs;
+        public int? ExpectedInputCount => _captureCard.Info?.ExpectedInputs;
 
         public System.Version DriverVersion => _captureCard.DriverVersion;
 
@@ -110,7 +110,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // Compares the number of capture inputs with the expected count. For example, 3 inputs
             // against 4 expected reports the limit as not met, and 5 against 4 reports it as
-            // exceeded.
+            // exceeded. An unknown expected count passes.
             context.AttatchProperty(nameof(ExpectedInputCount)).AddGroup("Capabilities").SetValidator(() =>
             {
                 if (Captures.Count > ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.InputDeviceTooManyInputs);

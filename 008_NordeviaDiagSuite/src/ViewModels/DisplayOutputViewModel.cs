@@ -293,7 +293,7 @@ namespace Nordevia.DiagSuite.ViewModels
                          * Since we don't know the version, assume DP 1.2, which only supports 50 retraining cycles, any above that is erroneous.
                          * Also report error if there is more retraining occuring during the test run, again, this is erroneous.
                          */
-                             if (IsConnected && DisplayPort.TrainingCycleCount >= 50)
+                             if (IsConnected && DisplayPort.TrainingCycleCount > 50)
                              {
                                  // Every branch records the current count before returning, so the
                                  // next run compares against this reading. Without that, one rise
@@ -305,7 +305,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
                              // A count of zero with at least one device attached is reported
                              // separately from the over-limit case. The limit is checked first, so
-                             // a count of 50 or more never reaches this branch.
+                             // a count above 50 never reaches this branch.
                              if (IsConnected && DisplayPort.DeviceCount != 0 && DisplayPort.TrainingCycleCount == 0)
                              {
                                  _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
@@ -314,7 +314,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
                              // Reports growth since the last validation. Example: readings 3 then
                              // 5 give TrainingCycleCount increased; reading 5 again gives Success.
-                             // The first run compares against 0, so any count from 1 to 49 on the
+                             // The first run compares against 0, so any count from 1 to 50 on the
                              // first connected run is reported as increased.
                              if (IsConnected && DisplayPort.TrainingCycleCount > _prevLinkTrainCount)
                              {

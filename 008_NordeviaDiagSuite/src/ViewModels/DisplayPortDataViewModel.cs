@@ -154,6 +154,10 @@ namespace Nordevia.DiagSuite.ViewModels
                 case nameof(DisplayPortData.IsConnected):
 
                     OnNamedPropertyChanged("IsConnected");
+                    OnNamedPropertyChanged("Lane1Status");
+                    OnNamedPropertyChanged("Lane2Status");
+                    OnNamedPropertyChanged("Lane3Status");
+                    OnNamedPropertyChanged("Lane4Status");
                     break;
 
                 case nameof(DisplayPortData.ActiveTimings):
