@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using Nordevia.DiagSuite;
 using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Models.Snapshots;
@@ -85,6 +88,12 @@ namespace DiagSuite.Tests
             page.CreateSlots(new List<ChassisViewModel> { page });
             Assert.Equal((6, 3), (page.TotalSlots, page.TakenSlots));
             Assert.IsNotType<ChassisEmptySlotViewModel>(page.Slots[5]);
+
+            // A file that holds other objects than a snapshot's is refused before they are made.
+            var other = Path.Combine(_root, "other.snp");
+            using (var stream = File.Create(other))
+                new BinaryFormatter().Serialize(stream, new StringBuilder("not a snapshot"));
+            Assert.Throws<SerializationException>(() => Open(other));
         }
 
         [Fact]

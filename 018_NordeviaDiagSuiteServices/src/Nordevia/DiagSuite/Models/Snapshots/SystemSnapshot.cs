@@ -249,7 +249,9 @@ namespace Nordevia.DiagSuite.Models.Snapshots
         /// <returns>A new system snapshot.</returns>
         public static SystemSnapshot ReadSnapshot(string filePath)
         {
-            IFormatter formatter = new BinaryFormatter();
+            // A snapshot file may come from elsewhere, so it may name only the types a snapshot is
+            // made of.
+            IFormatter formatter = new BinaryFormatter { Binder = new SnapshotBinder() };
 
             using (Stream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.None))
             {
@@ -279,10 +281,61 @@ namespace Nordevia.DiagSuite.Models.Snapshots
         {
             if (disposing && (!_isDisposed))
             {
+                DesktopCapture?.Dispose();
                 _isDisposed = true;
             }
         }
 
         #endregion
+
+        /// <summary>
+        /// Binds the types a snapshot is made of: this program's own, the framework's plain values,
+        /// lists and dictionaries of them, and the desktop capture's bitmap and geometry. Any other
+        /// type stops the read.
+        /// </summary>
+        private sealed class SnapshotBinder : SerializationBinder
+        {
+            private static readonly HashSet<Type> ValueTypes = new HashSet<Type>
+            {
+                typeof(string), typeof(decimal), typeof(DateTime), typeof(TimeSpan), typeof(Guid), typeof(Version),
+                typeof(Bitmap), typeof(Rectangle), typeof(Size), typeof(SizeF), typeof(Point), typeof(Color),
+            };
+
+            private static readonly HashSet<string> Generics = new HashSet<string>
+            {
+                "System.Nullable`1", "System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2",
+                "System.Collections.Generic.KeyValuePair`2", "System.Collections.ObjectModel.ObservableCollection`1",
+                "System.Collections.ObjectModel.ObservableCollection`1+SimpleMonitor",
+                "System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1",
+                "System.Collections.Generic.EnumEqualityComparer`1",
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = Type.GetType($"{typeName}, {assemblyName}");
+                if (type == null || !IsSnapshotType(type))
+                {
+                    throw new SerializationException($"A snapshot cannot hold the type {typeName}.");
+                }
+
+                return type;
+            }
+
+            private static bool IsSnapshotType(Type type)
+            {
+                if (type.IsArray)
+                {
+                    return IsSnapshotType(type.GetElementType());
+                }
+
+                if (type.IsGenericType && !type.IsGenericTypeDefinition)
+                {
+                    return IsSnapshotType(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsSnapshotType);
+                }
+
+                return type.Assembly == typeof(SystemSnapshot).Assembly || type.IsPrimitive || type.IsEnum
+                    || ValueTypes.Contains(type) || Generics.Contains(type.FullName);
+            }
+        }
     }
 }
