@@ -37,13 +37,13 @@ namespace Nordevia.DiagSuite.Services
                     ReceiveTimeout = TimeSpan.FromMinutes(2),
                     Security = new NetTcpSecurity()
                     {
-                        Mode = SecurityMode.None,
+                        Mode = SecurityMode.Transport,
 
                         Transport = new TcpTransportSecurity()
                         {
-                            ClientCredentialType = TcpClientCredentialType.None,
+                            ClientCredentialType = TcpClientCredentialType.Windows,
 
-                            ProtectionLevel = ProtectionLevel.None,
+                            ProtectionLevel = ProtectionLevel.EncryptAndSign,
                         },
 
                         Message = new MessageSecurityOverTcp()
@@ -121,10 +121,17 @@ namespace Nordevia.DiagSuite.Services
                     {
                         this.CurrentChannel.Close();
                     }
+                    else
+                    {
+                        this.CurrentChannel?.Abort();
+                    }
+
+                    this.ChannelFactory?.Close();
                 }
                 catch
                 {
                     this.CurrentChannel?.Abort();
+                    this.ChannelFactory?.Abort();
                 }
             }
 

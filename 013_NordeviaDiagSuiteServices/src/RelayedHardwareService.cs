@@ -97,7 +97,17 @@ namespace Nordevia.DiagSuite.Services
 			)
 		{
 			IInternetHardwareRelayService channel = null;
-			if (_callbacks.TryGetValue(id, out channel))
+			lock (_callbacks)
+			{
+				// A server that has gone away is forgotten rather than asked.
+				if (_callbacks.TryGetValue(id, out channel) && ((ICommunicationObject)channel).State != CommunicationState.Opened)
+				{
+					_callbacks.Remove(id);
+					channel = null;
+				}
+			}
+
+			if (channel != null)
 			{
 				if (channel.VerifyPasscode(passcode))
 				{
@@ -119,9 +129,18 @@ namespace Nordevia.DiagSuite.Services
 		{
 			Console.WriteLine($"Announced: {id}");
 
-			// Getting a new announce, grab the callback channel and save it off
-			_callbacks[id] =
-				OperationContext.Current.GetCallbackChannel<IInternetHardwareRelayService>();
+			// Getting a new announce, grab the callback channel and save it off, unless another
+			// server that is still connected holds the id
+			var channel = OperationContext.Current.GetCallbackChannel<IInternetHardwareRelayService>();
+			lock (_callbacks)
+			{
+				if (_callbacks.TryGetValue(id, out var current) && current != channel && ((ICommunicationObject)current).State == CommunicationState.Opened)
+				{
+					throw new InvalidOperationException($"The id {id} is already announced by another server.");
+				}
+
+				_callbacks[id] = channel;
+			}
 
 			return (new RelayAssignedInfo(id));
 		}
@@ -342,6 +361,11 @@ namespace Nordevia.DiagSuite.Services
 			if (_isDisposed)
 			{
 				return;
+			}
+
+			if (disposing)
+			{
+				_hosted?.Dispose();
 			}
 
 			_isDisposed = true;

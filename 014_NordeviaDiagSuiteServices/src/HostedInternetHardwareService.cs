@@ -17,8 +17,14 @@ namespace Nordevia.DiagSuite.Services
     /// </summary>
     public class HostedInternetHardwareService : HostedInternetServiceBase<IInternetHardwareRelayService>, IInternetHardwareRelayService
     {
-        public HostedInternetHardwareService(string host, int port)
-            : base(host, port, "Hardware") { }
+        private readonly string _passcode;
+
+        /// <summary>
+        /// A client that authenticates through the relay must give this passcode; with none, every
+        /// client is refused.
+        /// </summary>
+        public HostedInternetHardwareService(string host, int port, string passcode)
+            : base(host, port, "Hardware") { _passcode = passcode; }
 
 
         public bool Authenticate(string id, string passcode)
@@ -29,7 +35,7 @@ namespace Nordevia.DiagSuite.Services
 
         public bool VerifyPasscode(string passcode)
         {
-            return true;
+            return _passcode != null && passcode == _passcode;
         }
 
 

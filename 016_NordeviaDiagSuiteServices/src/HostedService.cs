@@ -25,11 +25,11 @@ namespace Nordevia.DiagSuite.Services
                     ReceiveTimeout = TimeSpan.FromMinutes(2),
                     Security = new NetTcpSecurity()
                     {
-                        Mode = SecurityMode.None,
+                        Mode = SecurityMode.Transport,
                         Transport = new TcpTransportSecurity()
                         {
-                            ClientCredentialType = TcpClientCredentialType.None,
-                            ProtectionLevel = System.Net.Security.ProtectionLevel.None,
+                            ClientCredentialType = TcpClientCredentialType.Windows,
+                            ProtectionLevel = System.Net.Security.ProtectionLevel.EncryptAndSign,
                         },
                         Message = new MessageSecurityOverTcp()
                         {
