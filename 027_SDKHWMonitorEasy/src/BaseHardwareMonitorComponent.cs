@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using SDK.HWMonitorManaged;
 
 namespace SDK.HWMonitorEasy
 {
@@ -21,10 +22,10 @@ namespace SDK.HWMonitorEasy
         public event EventHandler<HardwareMonitorParameterChangedEventArgs<ParamT>> ParameterChanged;
 
         /// <summary>
-        /// async void: the loop runs until _endPollTasks is set, and exceptions cannot be awaited
-        /// by the caller. A null param ends it at once.
+        /// The returned task runs until _endPollTasks is set, so Dispose can wait for the loop. A
+        /// failed read is skipped and the next poll reads again. A null param ends it at once.
         /// </summary>
-        protected async void PollUpdate(IHardwareMonitorParameter<ParamT> param)
+        protected async Task PollUpdate(IHardwareMonitorParameter<ParamT> param)
         {
             if (param == null)
                 return;
@@ -32,7 +33,15 @@ namespace SDK.HWMonitorEasy
             int current = param.Current;
             while (!_endPollTasks)
             {
-                int val = GetParameterValue(param.Parameter);
+                int val = current;
+                try
+                {
+                    val = GetParameterValue(param.Parameter);
+                }
+                catch (HardwareMonitorException)
+                {
+                    // The component has traced the error; the value stays as it was.
+                }
                 // Only differences from the last seen value raise ParameterChanged, starting from
                 // param.Current.
                 if (val != current)

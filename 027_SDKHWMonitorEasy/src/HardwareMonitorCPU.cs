@@ -43,9 +43,9 @@ namespace SDK.HWMonitorEasy
 
 			// Dispose waits on each of these tasks, so any new task needs a field and a Wait
 			// there.
-			updateTempTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(Temperature); });
-			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(FanSpeed); });
-			updateCoreVoltTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(CoreVoltage); });
+			updateTempTask = System.Threading.Tasks.Task.Run(() => PollUpdate(Temperature));
+			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => PollUpdate(FanSpeed));
+			updateCoreVoltTask = System.Threading.Tasks.Task.Run(() => PollUpdate(CoreVoltage));
 		}
 
 		/// <summary>

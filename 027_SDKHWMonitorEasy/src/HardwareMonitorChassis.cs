@@ -109,24 +109,24 @@ namespace SDK.HWMonitorEasy
 
 			// One thread-pool task per parameter. Dispose waits on every one of them, so a task
 			// added here needs its own field and a matching Wait there.
-			updateFanspeedLeftTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(fanspeedLeft); });
-			updateFanspeedMidTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(fanspeedMid); });
-			updateFanspeedRightTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(fanspeedRight); });
-			updateTemperatureLeftTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempLeft); });
-			updateTemperatureMidTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempMid); });
-			updateTemperatureRightTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempRight); });
-			updateTemperatureSBCTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempSbc); });
-			update3VSBTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(volt3VSB); });
-			updateAVCCTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltAVCC); });
-			updateBattTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltBatt); });
-			updateCore1Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltCore1); });
-			updateCore2Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltCore2); });
-			updateMinus12Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltMinus12); });
-			updateMinus5Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltMinus5); });
-			updatePlus12Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltPlus12); });
-			updatePlus33Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltPlus33); });
-			updatePlus5Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltPlus5); });
-			updateVTTTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltVTT); });
+			updateFanspeedLeftTask = System.Threading.Tasks.Task.Run(() => PollUpdate(fanspeedLeft));
+			updateFanspeedMidTask = System.Threading.Tasks.Task.Run(() => PollUpdate(fanspeedMid));
+			updateFanspeedRightTask = System.Threading.Tasks.Task.Run(() => PollUpdate(fanspeedRight));
+			updateTemperatureLeftTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempLeft));
+			updateTemperatureMidTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempMid));
+			updateTemperatureRightTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempRight));
+			updateTemperatureSBCTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempSbc));
+			update3VSBTask = System.Threading.Tasks.Task.Run(() => PollUpdate(volt3VSB));
+			updateAVCCTask = System.Threading.Tasks.Task.Run(() => PollUpdate(voltAVCC));
+			updateBattTask = System.Threading.Tasks.Task.Run(() => PollUpdate(voltBatt));
+			updateCore1Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltCore1));
+			updateCore2Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltCore2));
+			updateMinus12Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltMinus12));
+			updateMinus5Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltMinus5));
+			updatePlus12Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltPlus12));
+			updatePlus33Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltPlus33));
+			updatePlus5Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltPlus5));
+			updateVTTTask = System.Threading.Tasks.Task.Run(() => PollUpdate(voltVTT));
 		}
 
 		/// <summary>

@@ -46,9 +46,9 @@ namespace SDK.HWMonitorEasy
 
 			// Only Temperature, FanSpeed and CoreVoltage get a polling task. CardIndex, CardHandle
 			// and CardModel are not polled here.
-			updateTempTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(Temperature); });
-			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(FanSpeed); });
-			updateVoltageTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(CoreVoltage); });
+			updateTempTask = System.Threading.Tasks.Task.Run(() => PollUpdate(Temperature));
+			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => PollUpdate(FanSpeed));
+			updateVoltageTask = System.Threading.Tasks.Task.Run(() => PollUpdate(CoreVoltage));
 		}
 
 		~HardwareMonitorGPU()

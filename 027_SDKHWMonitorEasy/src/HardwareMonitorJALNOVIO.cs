@@ -112,11 +112,11 @@ namespace SDK.HWMonitorEasy
             CPU4Temperature = factory.CreateParameter<JalnovioParameter>(this, JalnovioParameter.CPU4Temperature);
             PCIBus = factory.CreateParameter<JalnovioParameter>(this, JalnovioParameter.PCIBus);
 
-            updateBoardTempTask = Task.Run(() => { PollUpdate(BoardTemperature); });
-            updateCpu1TempTask = Task.Run(() => { PollUpdate(CPU1Temperature); });
-            updateCpu2TempTask = Task.Run(() => { PollUpdate(CPU2Temperature); });
-            updateCpu3TempTask = Task.Run(() => { PollUpdate(CPU3Temperature); });
-            updateCpu4TempTask = Task.Run(() => { PollUpdate(CPU4Temperature); });
+            updateBoardTempTask = Task.Run(() => PollUpdate(BoardTemperature));
+            updateCpu1TempTask = Task.Run(() => PollUpdate(CPU1Temperature));
+            updateCpu2TempTask = Task.Run(() => PollUpdate(CPU2Temperature));
+            updateCpu3TempTask = Task.Run(() => PollUpdate(CPU3Temperature));
+            updateCpu4TempTask = Task.Run(() => PollUpdate(CPU4Temperature));
         }
 
         /// <summary>

@@ -103,7 +103,7 @@ namespace SDK.HWMonitorEasy
             PCIBus = factory.CreateParameter<VisionParameter>(this, VisionParameter.PCIBus);
             PCIInfo = factory.CreateParameter<VisionParameter>(this, VisionParameter.PCIInfo);
 
-            updateTempTask = Task.Run(() => { PollUpdate(Temperature); });
+            updateTempTask = Task.Run(() => PollUpdate(Temperature));
         }
 
         /// <summary>

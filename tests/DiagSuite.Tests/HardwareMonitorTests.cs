@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using SDK.HWMonitorEasy;
 using SDK.HWMonitorManaged;
 using Xunit;
@@ -8,19 +9,26 @@ namespace DiagSuite.Tests
 {
     public class HardwareMonitorTests
     {
-        /// <summary>A CPU-like source whose readings the test sets; only Temperature is supported.</summary>
+        /// <summary>A CPU-like source whose readings the test sets, or fails; only Temperature is supported.</summary>
         private class FakeCpu : BaseHardwareMonitorComponent<CpuParameter>
         {
             public volatile int Value = 40;
+            public volatile bool Fail;
+            public volatile int Reads;
 
             public FakeCpu(IHardwareMonitor monitor) : base(monitor) { }
 
             public override bool IsParameterSupported(CpuParameter param) => param == CpuParameter.Temperature;
-            public override int GetParameterValue(CpuParameter param) => Value;
+            public override int GetParameterValue(CpuParameter param)
+            {
+                Reads++;
+                return Fail ? throw new HardwareMonitorException(1, "HWMonitor") : Value;
+            }
             public override int GetParameterMaxValue(CpuParameter param) => 90;
             public override int GetParameterMinValue(CpuParameter param) => 5;
 
-            public void StartPolling(IHardwareMonitorParameter<CpuParameter> param) => PollUpdate(param);
+            // As the components start their loops.
+            public Task StartPolling(IHardwareMonitorParameter<CpuParameter> param) => Task.Run(() => PollUpdate(param));
             public void StopPolling() => _endPollTasks = true;
         }
 
@@ -58,6 +66,33 @@ namespace DiagSuite.Tests
             Assert.Equal(55, reported);
             Assert.Equal(55, temperature.Current);
             Assert.Equal("Current", changedProperty);
+        }
+
+        [Fact]
+        public void PollingGoesOnPastAFailedReadUntilStopped()
+        {
+            var monitor = new HardwareMonitor();
+            monitor.Settings.SetRefreshRate(CpuParameter.Temperature, TimeSpan.FromMilliseconds(10));
+            var cpu = new FakeCpu(monitor);
+            var temperature = new HardwareMonitorParameterFactory().CreateParameter(cpu, CpuParameter.Temperature);
+
+            using (var changed = new ManualResetEventSlim())
+            {
+                cpu.ParameterChanged += (sender, e) => changed.Set();
+                cpu.Fail = true;
+                var reads = cpu.Reads;
+                var polling = cpu.StartPolling(temperature);
+                Assert.True(SpinWait.SpinUntil(() => cpu.Reads > reads + 2, TimeSpan.FromSeconds(5)));
+                // Dispose waits on this task before it frees the handle, so it lasts as long as the loop.
+                Assert.False(polling.IsCompleted);
+
+                cpu.Fail = false;
+                cpu.Value = 60;
+                Assert.True(changed.Wait(TimeSpan.FromSeconds(5)));
+                cpu.StopPolling();
+                Assert.True(polling.Wait(TimeSpan.FromSeconds(5)));
+            }
+            Assert.Equal(60, temperature.Current);
         }
 
         [Fact]
