@@ -192,7 +192,7 @@ namespace SDK.HWMonitorEasy
 			updateFanSpeedTask?.Wait();
 			updateCoreVoltTask?.Wait();
 
-			if (!cpuHandle.IsInvalid)
+			if (cpuHandle != null && !cpuHandle.IsInvalid)
 			{
 				cpuHandle.Dispose();
 				cpuHandle.SetHandleAsInvalid();

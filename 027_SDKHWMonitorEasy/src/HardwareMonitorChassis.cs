@@ -131,7 +131,7 @@ namespace SDK.HWMonitorEasy
 
 		/// <summary>
 		/// The finalizer also runs on an instance whose constructor threw partway. In that case
-		/// Dispose may find tasks that were never started.
+		/// Dispose may find tasks that were never started and no handle.
 		/// </summary>
 		~HardwareMonitorChassis()
 		{
@@ -379,8 +379,8 @@ namespace SDK.HWMonitorEasy
 			updatePlus5Task?.Wait();
 			updateVTTTask?.Wait();
 
-			// Only a handle that reports itself valid is released.
-			if (!chassisHandle.IsInvalid)
+			// Only a handle that was opened and reports itself valid is released.
+			if (chassisHandle != null && !chassisHandle.IsInvalid)
 			{
 				chassisHandle.Dispose();
 				chassisHandle.SetHandleAsInvalid();

@@ -235,7 +235,7 @@ namespace SDK.HWMonitorEasy
 			updateFanSpeedTask?.Wait();
 			updateVoltageTask?.Wait();
 
-			if (!gpuHandle.IsInvalid)
+			if (gpuHandle != null && !gpuHandle.IsInvalid)
 			{
 				gpuHandle.Dispose();
 				gpuHandle.SetHandleAsInvalid();

@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
 using SDK.HWMonitorEasy;
@@ -93,6 +95,19 @@ namespace DiagSuite.Tests
                 Assert.True(polling.Wait(TimeSpan.FromSeconds(5)));
             }
             Assert.Equal(60, temperature.Current);
+        }
+
+        [Theory]
+        [InlineData(typeof(HardwareMonitorCPU))]
+        [InlineData(typeof(HardwareMonitorGPU))]
+        [InlineData(typeof(HardwareMonitorChassis))]
+        public void FinalizerOfAComponentWhoseConstructorThrewReleasesNothing(Type component)
+        {
+            // A constructor that throws before it opens the handle (a null API, a refused open)
+            // leaves every field unset, and the finalizer still runs.
+            var halfBuilt = FormatterServices.GetUninitializedObject(component);
+
+            component.GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(halfBuilt, null);
         }
 
         [Fact]
