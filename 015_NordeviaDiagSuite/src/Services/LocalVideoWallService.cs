@@ -135,8 +135,12 @@ namespace Nordevia.DiagSuite.Services
 				_dgcDesktop.ControlScreens.Clear();
 				_dgcDesktop.Initialise();
 				_desktopArea = _dgcDesktop.NordeviaBounds;
-				// Models are updated in place so the list returned by GetScreens stays the same;
-				// this assumes NordeviaScreens has at least as many entries as _screens.
+				// Models are updated in place so the list returned by GetScreens stays the same; the
+				// models of screens that are gone are dropped first.
+				if (_screens.Count > _dgcDesktop.NordeviaScreens.Count)
+				{
+					_screens.RemoveRange(_dgcDesktop.NordeviaScreens.Count, _screens.Count - _dgcDesktop.NordeviaScreens.Count);
+				}
 				for (int i = 0; i < _screens.Count; i++)
 				{
 					_screens[i].Set(_dgcDesktop.NordeviaScreens[i]);
