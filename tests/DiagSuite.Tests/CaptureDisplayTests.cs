@@ -14,6 +14,7 @@ using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.Utilities;
 using SDK.DgcDesktopEasy;
 using SDK.DgcDesktopManaged.Native;
+using SDK.ManagedJalnovio;
 using Xunit;
 
 namespace DiagSuite.Tests
@@ -133,6 +134,17 @@ namespace DiagSuite.Tests
                 notice.WriteObject(stream, sent);
                 stream.Position = 0;
                 Assert.IsType<DisplayPortConnectorState>(notice.ReadObject(stream));
+            }
+        }
+
+        [Fact]
+        public void JalnovioComponentException_SerialisesWithAFormatter()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, new JalnovioComponentException((int)JalnovioErrorCode.JalnovioErrorHardwareNotFound, "JalnovioManaged", "No hardware"));
+
+                Assert.NotEqual(0, stream.Length);
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Nordevia.RGBCounts;
 using Nordevia.RGBCounts.Native;
@@ -111,6 +113,17 @@ namespace DiagSuite.Tests
             native.GetValueResult = RgbCounterErrorCode.COUNT_NOT_AVAILABLE;
             error = Assert.Throws<RgbCountsException>(() => counters.Devices[0].Counters["0.frames"].Value);
             Assert.Equal((int)RgbCounterErrorCode.COUNT_NOT_AVAILABLE, error.ErrorCode);
+        }
+
+        [Fact]
+        public void RgbCountsException_SerialisesWithAFormatter()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, new RgbCountsException((int)RgbCounterErrorCode.NO_HARDWARE_FOUND, "RgbCounters", "No hardware"));
+
+                Assert.NotEqual(0, stream.Length);
+            }
         }
     }
 }
