@@ -100,8 +100,8 @@ namespace Nordevia.RGBCounts
             };
 
             // The returned list holds whatever the callbacks added. A device with no matching
-            // counters gives an empty list, not null.
-            this.wrapper.EnumerateCounts(deviceHandle.DangerousGetHandle(), options, Callback, IntPtr.Zero);
+            // counters gives an empty list, not null; a failed enumeration throws.
+            this.wrapper.EnumerateCounts(deviceHandle.DangerousGetHandle(), options, Callback, IntPtr.Zero).ThrowIfError(ComponentName);
 
             return counters;
         }

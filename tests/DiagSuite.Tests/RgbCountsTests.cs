@@ -20,6 +20,7 @@ namespace DiagSuite.Tests
         {
             public RgbCounterErrorCode InitialiseResult = RgbCounterErrorCode.NO_ERROR;
             public RgbCounterErrorCode GetValueResult = RgbCounterErrorCode.NO_ERROR;
+            public RgbCounterErrorCode EnumerateResult = RgbCounterErrorCode.NO_ERROR;
             public readonly Dictionary<nint, uint> Values = new Dictionary<nint, uint>();
             public int Opens;
             public int Uninitialises;
@@ -49,7 +50,7 @@ namespace DiagSuite.Tests
             {
                 callback(device, device * 100 + 1, context);
                 callback(device, device * 100 + 2, context);
-                return RgbCounterErrorCode.NO_ERROR;
+                return EnumerateResult;
             }
 
             public RgbCounterErrorCode GetName(nint counter, StringBuilder name, uint bufferLength)
@@ -105,6 +106,12 @@ namespace DiagSuite.Tests
             var error = Assert.Throws<RgbCountsException>(() => failing.Initialise());
             Assert.Equal((int)RgbCounterErrorCode.NO_HARDWARE_FOUND, error.ErrorCode);
             Assert.Equal(RgbCounterErrorCode.NO_HARDWARE_FOUND, error.CountsErrorCode);
+            Assert.Null(failing.Devices);
+
+            // An enumeration that fails after listing some counters is not taken as the device's full list.
+            failing = new RgbCounters(new FakeNative { EnumerateResult = RgbCounterErrorCode.COUNT_NOT_AVAILABLE });
+            error = Assert.Throws<RgbCountsException>(() => failing.Initialise());
+            Assert.Equal((int)RgbCounterErrorCode.COUNT_NOT_AVAILABLE, error.ErrorCode);
             Assert.Null(failing.Devices);
 
             var native = new FakeNative();
