@@ -76,7 +76,11 @@ namespace Nordevia.DiagSuite.Services
 			}
 			catch
 			{
-				// Any capture failure yields the placeholder instead of throwing.
+				// Any capture failure yields the placeholder instead of throwing, and drops the
+				// capture, so the next call builds a new one rather than updating a bitmap it no
+				// longer returns.
+				_desktopCapture?.Dispose();
+				_desktopCapture = null;
 				_desktopBitmap = CreateBrokenDesktopBitmap(size);
 			}
 
