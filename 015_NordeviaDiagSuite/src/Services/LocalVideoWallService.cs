@@ -57,6 +57,7 @@ namespace Nordevia.DiagSuite.Services
 			{
 				if (_isDisposed || _desktopArea.IsEmpty || _desktopArea.Size.IsEmpty)
 				{
+					_desktopBitmap?.Dispose();
 					_desktopBitmap = CreateBrokenDesktopBitmap(size);
 				}
 				else
@@ -66,6 +67,7 @@ namespace Nordevia.DiagSuite.Services
 					// Check if we need to create a new desktop capture
 					if (_desktopCapture == null || _desktopBitmap == null || !_desktopBitmap.Size.Equals(adjustedSize))
 					{
+						_desktopBitmap?.Dispose(); // Dispose of the old bitmap
 						_desktopBitmap = new Bitmap(adjustedSize.Width, adjustedSize.Height, PixelFormat.Format16bppRgb565);
 						_desktopCapture?.Dispose(); // Dispose of the old capture
 						_desktopCapture = _desktopCaptureFactory.CreateDesktopCapture(_desktopBitmap, _desktopArea);
@@ -81,6 +83,7 @@ namespace Nordevia.DiagSuite.Services
 				// longer returns.
 				_desktopCapture?.Dispose();
 				_desktopCapture = null;
+				_desktopBitmap?.Dispose();
 				_desktopBitmap = CreateBrokenDesktopBitmap(size);
 			}
 
