@@ -4,8 +4,9 @@ namespace Nordevia.PCIConfig
     public enum PCIDisplaySubClass
     {
         VGA = 0,
-        SuperVGA = 1,
-        XGA = 2,
+        // Super VGA controllers are VGA-compatible and report subclass 0.
+        SuperVGA = 0,
+        XGA = 1,
         NonVGA3D = 2,
         Other = 128,
     }

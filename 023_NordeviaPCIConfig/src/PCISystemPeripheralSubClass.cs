@@ -7,7 +7,7 @@ namespace Nordevia.PCIConfig
         DMAC = 1,
         Timer = 2,
         RTC = 3,
-        HotPlug = 3,
+        HotPlug = 4,
         Other = 128,
     }
 }

@@ -94,6 +94,17 @@ namespace DiagSuite.Tests
         }
 
         [Fact]
+        public void DisplayControllersAreNamedByTheirSubclass()
+        {
+            Write("0000:00:02.0", Config(0x1002, 0x0101, 0x03, 0x01, 0x00), null);
+            Write("0000:00:03.0", Config(0x10DE, 0x0102, 0x03, 0x02, 0x00), null);
+            var inspector = Initialised(VendorFile("<VendorConfiguration />"));
+
+            Assert.Equal(new[] { "XGA", "NonVGA3D" }, new[] { inspector.GetEntry(0, 2, 0), inspector.GetEntry(0, 3, 0) }
+                .Select(entry => Assert.IsType<PCIDisplayClassInfo>(entry.ClassInfo).SubClass.ToString()));
+        }
+
+        [Fact]
         public void ScannedEntriesSurviveSnapshotAndWcfSerialisation()
         {
             var devices = Initialised(VendorFile("<VendorConfiguration />")).Devices.ToList();
