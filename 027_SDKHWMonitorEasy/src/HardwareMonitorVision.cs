@@ -228,7 +228,8 @@ namespace SDK.HWMonitorEasy
             switch (param)
             {
                 case VisionParameter.Temperature:
-                    return GetParameterValue(VisionParameter.Critical);
+                    // Limit and Critical are both upper thresholds; HWMonitor gives no lower one.
+                    return int.MinValue;
                 case VisionParameter.PCIBus:
                     return 0;
                 default:

@@ -34,6 +34,15 @@ namespace DiagSuite.Tests
             public void StopPolling() => _endPollTasks = true;
         }
 
+        /// <summary>A Vision card whose readings (m°C) are set here instead of read from HWMonitor.</summary>
+        private class VisionCard : HardwareMonitorVision
+        {
+            public VisionCard(IHardwareMonitor monitor) : base(monitor, new HardwareMonitorManaged(), 0, new HardwareMonitorParameterFactory()) { }
+
+            public override int GetParameterValue(VisionParameter param) =>
+                param == VisionParameter.Temperature ? 40000 : param == VisionParameter.Limit ? 85000 : param == VisionParameter.Critical ? 95000 : 0;
+        }
+
         [Fact]
         public void ParameterFollowsItsSourceAtTheSettingsRefreshRate()
         {
@@ -108,6 +117,19 @@ namespace DiagSuite.Tests
             var halfBuilt = FormatterServices.GetUninitializedObject(component);
 
             component.GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(halfBuilt, null);
+        }
+
+        [Fact]
+        public void VisionTemperatureRangesUpToItsLimit()
+        {
+            var monitor = new HardwareMonitor();
+            monitor.Settings.SetRefreshRate(VisionParameter.Temperature, TimeSpan.FromMilliseconds(10));
+
+            using (var vision = new VisionCard(monitor))
+            {
+                Assert.Equal(85000, vision.Temperature.Maximum);
+                Assert.True(vision.Temperature.Minimum < vision.Temperature.Current);
+            }
         }
 
         [Fact]
