@@ -75,19 +75,23 @@ namespace Nordevia.PCIConfig
             }
 
             // The driver helpers must be initialised before enumerating, because enumeration reads
-            // configuration space through them. If enumeration throws, UnInitialise is skipped and
+            // configuration space through them. If enumeration throws, they are still released and
             // IsInitialised stays false.
             DriverHelpers.Initialise();
-
-            _pciEntries = new List<PCIEntry>();
-            PCIBusEnumerable enumerable = new PCIBusEnumerable(this);
-
-            foreach (PCIEntry record in enumerable)
+            try
             {
-                _pciEntries.Add(record);
-            }
+                _pciEntries = new List<PCIEntry>();
+                PCIBusEnumerable enumerable = new PCIBusEnumerable(this);
 
-            DriverHelpers.UnInitialise();
+                foreach (PCIEntry record in enumerable)
+                {
+                    _pciEntries.Add(record);
+                }
+            }
+            finally
+            {
+                DriverHelpers.UnInitialise();
+            }
 
             IsInitialised = true;
         }
