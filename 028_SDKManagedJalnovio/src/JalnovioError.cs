@@ -97,7 +97,7 @@ namespace SDK.ManagedJalnovio
         public static JalnovioErrorCode ConvertToErrorCode(this uint error)
         {
             JalnovioErrorCode eRet;
-            if (!Enum.TryParse(error.ToString(), out eRet))
+            if (!Enum.TryParse(error.ToString(), out eRet) || !Enum.IsDefined(typeof(JalnovioErrorCode), eRet))
             {
                 eRet = JalnovioErrorCode.JalnovioErrorUnexpected;
             }

@@ -44,9 +44,8 @@ namespace SDK.ManagedJalnovio
             try
             {
                 IntPtr eResult;
-                // The status code from JALNOVIOLoad is not checked, so a failed load still produces a
-                // handle wrapper around whatever pointer came back.
-                NativeJalnovioWrapper.JALNOVIOLoad(out eResult);
+                // A failed load throws before any handle wrapper is made.
+                NativeJalnovioWrapper.JALNOVIOLoad(out eResult).ThrowIfError(ComponentName);
                 LibraryHandle = new SdkSafeHandle();
                 LibraryHandle.SetSafeHandle(eResult);
             }
