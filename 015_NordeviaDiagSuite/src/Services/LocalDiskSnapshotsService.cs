@@ -161,7 +161,7 @@ namespace Nordevia.DiagSuite.Services
 
         private string GetSnapshotFilePath(SystemSnapshot snapshot)
         {
-            var filename = $"Snapshot_{snapshot.CreationTime.ToString(SnapshotFileDateFormat)}.snp";
+            var filename = $"Snapshot_{snapshot.CreationTime.ToString(SnapshotFileDateFormat, CultureInfo.InvariantCulture)}.snp";
             return Path.Combine(_snapshotsDir, filename);
         }
 
