@@ -26,7 +26,7 @@ namespace SDK.HWMonitorEasy
 		/// <exception cref="HardwareMonitorException">Exception thrown by lower layer due to initialization failure.</exception>
 		public HardwareMonitorCPU(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, int cpuId, IHardwareMonitorParameterFactory factory) : base(hardwareMonitor)
 		{
-			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(HWMonitorAPI));
+			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
 			ValueGuards.ThrowIfNull(factory, nameof(factory));
 
 			HWMonitorAPI = hwmonitorApi;

@@ -61,7 +61,7 @@ namespace SDK.HWMonitorEasy
 		public HardwareMonitorChassis(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, SupportedPlatform platform, int chassisId, IHardwareMonitorParameterFactory factory)
 			: base(hardwareMonitor)
 		{
-			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(HWMonitorAPI));
+			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
 			ValueGuards.ThrowIfNull(factory, nameof(factory));
 
 			HWMonitorAPI = hwmonitorApi;

@@ -28,7 +28,7 @@ namespace SDK.HWMonitorEasy
 		/// <exception cref="HardwareMonitorException">Exception thrown by lower layer due to initialization failure.</exception>
 		public HardwareMonitorGPU(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, int gpuId, IHardwareMonitorParameterFactory factory) : base(hardwareMonitor)
 		{
-			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(HWMonitorAPI));
+			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
 			ValueGuards.ThrowIfNull(factory, nameof(factory));
 
 			HWMonitorAPI = hwmonitorApi;

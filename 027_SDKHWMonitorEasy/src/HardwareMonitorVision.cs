@@ -83,7 +83,7 @@ namespace SDK.HWMonitorEasy
             IHardwareMonitorParameterFactory factory)
         : base(hardwareMonitor)
         {
-            ValueGuards.ThrowIfNull(hwmonitorApi, "HWMonitorAPI");
+            ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
             ValueGuards.ThrowIfNull(factory, nameof(factory));
 
             HWMonitorAPI = hwmonitorApi;
