@@ -26,7 +26,7 @@ namespace SDK.HWMonitorEasy
 		/// <exception cref="HardwareMonitorException">Exception thrown by lower layer due to initialization failure.</exception>
 		public HardwareMonitorCPU(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, int cpuId, IHardwareMonitorParameterFactory factory) : base(hardwareMonitor)
 		{
-			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(HWMonitorAPI));
+			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
 			ValueGuards.ThrowIfNull(factory, nameof(factory));
 
 			HWMonitorAPI = hwmonitorApi;
@@ -43,9 +43,9 @@ namespace SDK.HWMonitorEasy
 
 			// Dispose waits on each of these tasks, so any new task needs a field and a Wait
 			// there.
-			updateTempTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(Temperature); });
-			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(FanSpeed); });
-			updateCoreVoltTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(CoreVoltage); });
+			updateTempTask = System.Threading.Tasks.Task.Run(() => PollUpdate(Temperature));
+			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => PollUpdate(FanSpeed));
+			updateCoreVoltTask = System.Threading.Tasks.Task.Run(() => PollUpdate(CoreVoltage));
 		}
 
 		/// <summary>
@@ -192,7 +192,7 @@ namespace SDK.HWMonitorEasy
 			updateFanSpeedTask?.Wait();
 			updateCoreVoltTask?.Wait();
 
-			if (!cpuHandle.IsInvalid)
+			if (cpuHandle != null && !cpuHandle.IsInvalid)
 			{
 				cpuHandle.Dispose();
 				cpuHandle.SetHandleAsInvalid();

@@ -61,7 +61,7 @@ namespace SDK.HWMonitorEasy
 		public HardwareMonitorChassis(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, SupportedPlatform platform, int chassisId, IHardwareMonitorParameterFactory factory)
 			: base(hardwareMonitor)
 		{
-			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(HWMonitorAPI));
+			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
 			ValueGuards.ThrowIfNull(factory, nameof(factory));
 
 			HWMonitorAPI = hwmonitorApi;
@@ -109,29 +109,29 @@ namespace SDK.HWMonitorEasy
 
 			// One thread-pool task per parameter. Dispose waits on every one of them, so a task
 			// added here needs its own field and a matching Wait there.
-			updateFanspeedLeftTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(fanspeedLeft); });
-			updateFanspeedMidTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(fanspeedMid); });
-			updateFanspeedRightTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(fanspeedRight); });
-			updateTemperatureLeftTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempLeft); });
-			updateTemperatureMidTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempMid); });
-			updateTemperatureRightTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempRight); });
-			updateTemperatureSBCTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(tempSbc); });
-			update3VSBTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(volt3VSB); });
-			updateAVCCTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltAVCC); });
-			updateBattTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltBatt); });
-			updateCore1Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltCore1); });
-			updateCore2Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltCore2); });
-			updateMinus12Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltMinus12); });
-			updateMinus5Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltMinus5); });
-			updatePlus12Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltPlus12); });
-			updatePlus33Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltPlus33); });
-			updatePlus5Task = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltPlus5); });
-			updateVTTTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(voltVTT); });
+			updateFanspeedLeftTask = System.Threading.Tasks.Task.Run(() => PollUpdate(fanspeedLeft));
+			updateFanspeedMidTask = System.Threading.Tasks.Task.Run(() => PollUpdate(fanspeedMid));
+			updateFanspeedRightTask = System.Threading.Tasks.Task.Run(() => PollUpdate(fanspeedRight));
+			updateTemperatureLeftTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempLeft));
+			updateTemperatureMidTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempMid));
+			updateTemperatureRightTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempRight));
+			updateTemperatureSBCTask = System.Threading.Tasks.Task.Run(() => PollUpdate(tempSbc));
+			update3VSBTask = System.Threading.Tasks.Task.Run(() => PollUpdate(volt3VSB));
+			updateAVCCTask = System.Threading.Tasks.Task.Run(() => PollUpdate(voltAVCC));
+			updateBattTask = System.Threading.Tasks.Task.Run(() => PollUpdate(voltBatt));
+			updateCore1Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltCore1));
+			updateCore2Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltCore2));
+			updateMinus12Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltMinus12));
+			updateMinus5Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltMinus5));
+			updatePlus12Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltPlus12));
+			updatePlus33Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltPlus33));
+			updatePlus5Task = System.Threading.Tasks.Task.Run(() => PollUpdate(voltPlus5));
+			updateVTTTask = System.Threading.Tasks.Task.Run(() => PollUpdate(voltVTT));
 		}
 
 		/// <summary>
 		/// The finalizer also runs on an instance whose constructor threw partway. In that case
-		/// Dispose may find tasks that were never started.
+		/// Dispose may find tasks that were never started and no handle.
 		/// </summary>
 		~HardwareMonitorChassis()
 		{
@@ -379,8 +379,8 @@ namespace SDK.HWMonitorEasy
 			updatePlus5Task?.Wait();
 			updateVTTTask?.Wait();
 
-			// Only a handle that reports itself valid is released.
-			if (!chassisHandle.IsInvalid)
+			// Only a handle that was opened and reports itself valid is released.
+			if (chassisHandle != null && !chassisHandle.IsInvalid)
 			{
 				chassisHandle.Dispose();
 				chassisHandle.SetHandleAsInvalid();

@@ -28,7 +28,7 @@ namespace SDK.HWMonitorEasy
 		/// <exception cref="HardwareMonitorException">Exception thrown by lower layer due to initialization failure.</exception>
 		public HardwareMonitorGPU(IHardwareMonitor hardwareMonitor, HardwareMonitorManaged hwmonitorApi, int gpuId, IHardwareMonitorParameterFactory factory) : base(hardwareMonitor)
 		{
-			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(HWMonitorAPI));
+			ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
 			ValueGuards.ThrowIfNull(factory, nameof(factory));
 
 			HWMonitorAPI = hwmonitorApi;
@@ -46,9 +46,9 @@ namespace SDK.HWMonitorEasy
 
 			// Only Temperature, FanSpeed and CoreVoltage get a polling task. CardIndex, CardHandle
 			// and CardModel are not polled here.
-			updateTempTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(Temperature); });
-			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(FanSpeed); });
-			updateVoltageTask = System.Threading.Tasks.Task.Run(() => { PollUpdate(CoreVoltage); });
+			updateTempTask = System.Threading.Tasks.Task.Run(() => PollUpdate(Temperature));
+			updateFanSpeedTask = System.Threading.Tasks.Task.Run(() => PollUpdate(FanSpeed));
+			updateVoltageTask = System.Threading.Tasks.Task.Run(() => PollUpdate(CoreVoltage));
 		}
 
 		~HardwareMonitorGPU()
@@ -235,7 +235,7 @@ namespace SDK.HWMonitorEasy
 			updateFanSpeedTask?.Wait();
 			updateVoltageTask?.Wait();
 
-			if (!gpuHandle.IsInvalid)
+			if (gpuHandle != null && !gpuHandle.IsInvalid)
 			{
 				gpuHandle.Dispose();
 				gpuHandle.SetHandleAsInvalid();

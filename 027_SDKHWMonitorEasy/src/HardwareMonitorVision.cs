@@ -83,7 +83,7 @@ namespace SDK.HWMonitorEasy
             IHardwareMonitorParameterFactory factory)
         : base(hardwareMonitor)
         {
-            ValueGuards.ThrowIfNull(hwmonitorApi, "HWMonitorAPI");
+            ValueGuards.ThrowIfNull(hwmonitorApi, nameof(hwmonitorApi));
             ValueGuards.ThrowIfNull(factory, nameof(factory));
 
             HWMonitorAPI = hwmonitorApi;
@@ -103,7 +103,7 @@ namespace SDK.HWMonitorEasy
             PCIBus = factory.CreateParameter<VisionParameter>(this, VisionParameter.PCIBus);
             PCIInfo = factory.CreateParameter<VisionParameter>(this, VisionParameter.PCIInfo);
 
-            updateTempTask = Task.Run(() => { PollUpdate(Temperature); });
+            updateTempTask = Task.Run(() => PollUpdate(Temperature));
         }
 
         /// <summary>
@@ -228,7 +228,8 @@ namespace SDK.HWMonitorEasy
             switch (param)
             {
                 case VisionParameter.Temperature:
-                    return GetParameterValue(VisionParameter.Critical);
+                    // Limit and Critical are both upper thresholds; HWMonitor gives no lower one.
+                    return int.MinValue;
                 case VisionParameter.PCIBus:
                     return 0;
                 default:

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Nordevia.RGBCounts;
 using Nordevia.RGBCounts.Native;
@@ -18,6 +20,7 @@ namespace DiagSuite.Tests
         {
             public RgbCounterErrorCode InitialiseResult = RgbCounterErrorCode.NO_ERROR;
             public RgbCounterErrorCode GetValueResult = RgbCounterErrorCode.NO_ERROR;
+            public RgbCounterErrorCode EnumerateResult = RgbCounterErrorCode.NO_ERROR;
             public readonly Dictionary<nint, uint> Values = new Dictionary<nint, uint>();
             public int Opens;
             public int Uninitialises;
@@ -47,7 +50,7 @@ namespace DiagSuite.Tests
             {
                 callback(device, device * 100 + 1, context);
                 callback(device, device * 100 + 2, context);
-                return RgbCounterErrorCode.NO_ERROR;
+                return EnumerateResult;
             }
 
             public RgbCounterErrorCode GetName(nint counter, StringBuilder name, uint bufferLength)
@@ -105,12 +108,29 @@ namespace DiagSuite.Tests
             Assert.Equal(RgbCounterErrorCode.NO_HARDWARE_FOUND, error.CountsErrorCode);
             Assert.Null(failing.Devices);
 
+            // An enumeration that fails after listing some counters is not taken as the device's full list.
+            failing = new RgbCounters(new FakeNative { EnumerateResult = RgbCounterErrorCode.COUNT_NOT_AVAILABLE });
+            error = Assert.Throws<RgbCountsException>(() => failing.Initialise());
+            Assert.Equal((int)RgbCounterErrorCode.COUNT_NOT_AVAILABLE, error.ErrorCode);
+            Assert.Null(failing.Devices);
+
             var native = new FakeNative();
             var counters = new RgbCounters(native);
             counters.Initialise();
             native.GetValueResult = RgbCounterErrorCode.COUNT_NOT_AVAILABLE;
             error = Assert.Throws<RgbCountsException>(() => counters.Devices[0].Counters["0.frames"].Value);
             Assert.Equal((int)RgbCounterErrorCode.COUNT_NOT_AVAILABLE, error.ErrorCode);
+        }
+
+        [Fact]
+        public void RgbCountsException_SerialisesWithAFormatter()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, new RgbCountsException((int)RgbCounterErrorCode.NO_HARDWARE_FOUND, "RgbCounters", "No hardware"));
+
+                Assert.NotEqual(0, stream.Length);
+            }
         }
     }
 }

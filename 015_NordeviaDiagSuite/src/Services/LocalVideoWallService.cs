@@ -57,6 +57,7 @@ namespace Nordevia.DiagSuite.Services
 			{
 				if (_isDisposed || _desktopArea.IsEmpty || _desktopArea.Size.IsEmpty)
 				{
+					_desktopBitmap?.Dispose();
 					_desktopBitmap = CreateBrokenDesktopBitmap(size);
 				}
 				else
@@ -66,6 +67,7 @@ namespace Nordevia.DiagSuite.Services
 					// Check if we need to create a new desktop capture
 					if (_desktopCapture == null || _desktopBitmap == null || !_desktopBitmap.Size.Equals(adjustedSize))
 					{
+						_desktopBitmap?.Dispose(); // Dispose of the old bitmap
 						_desktopBitmap = new Bitmap(adjustedSize.Width, adjustedSize.Height, PixelFormat.Format16bppRgb565);
 						_desktopCapture?.Dispose(); // Dispose of the old capture
 						_desktopCapture = _desktopCaptureFactory.CreateDesktopCapture(_desktopBitmap, _desktopArea);
@@ -76,7 +78,12 @@ namespace Nordevia.DiagSuite.Services
 			}
 			catch
 			{
-				// Any capture failure yields the placeholder instead of throwing.
+				// Any capture failure yields the placeholder instead of throwing, and drops the
+				// capture, so the next call builds a new one rather than updating a bitmap it no
+				// longer returns.
+				_desktopCapture?.Dispose();
+				_desktopCapture = null;
+				_desktopBitmap?.Dispose();
 				_desktopBitmap = CreateBrokenDesktopBitmap(size);
 			}
 
@@ -135,8 +142,12 @@ namespace Nordevia.DiagSuite.Services
 				_dgcDesktop.ControlScreens.Clear();
 				_dgcDesktop.Initialise();
 				_desktopArea = _dgcDesktop.NordeviaBounds;
-				// Models are updated in place so the list returned by GetScreens stays the same;
-				// this assumes NordeviaScreens has at least as many entries as _screens.
+				// Models are updated in place so the list returned by GetScreens stays the same; the
+				// models of screens that are gone are dropped first.
+				if (_screens.Count > _dgcDesktop.NordeviaScreens.Count)
+				{
+					_screens.RemoveRange(_dgcDesktop.NordeviaScreens.Count, _screens.Count - _dgcDesktop.NordeviaScreens.Count);
+				}
 				for (int i = 0; i < _screens.Count; i++)
 				{
 					_screens[i].Set(_dgcDesktop.NordeviaScreens[i]);
