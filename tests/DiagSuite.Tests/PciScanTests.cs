@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using Nordevia.DiagSuite.Models;
 using Nordevia.DiagSuite.Utilities;
 using Nordevia.PCIConfig;
 using Nordevia.PCIConfig.DeviceDatabase;
@@ -111,6 +112,21 @@ namespace DiagSuite.Tests
             var copy = (List<PCIEntry>)contract.ReadObject(stream);
             Assert.Equal(devices, copy);
             Assert.IsType<PCISecureDeviceCapability>(copy[1].Capabilities[1]);
+        }
+
+        [Fact]
+        public void DeviceTreeWithAnExtraDeviceDiffersEitherWayRound()
+        {
+            var devices = Initialised(VendorFile("<VendorConfiguration />")).Devices.ToList();
+            PCIDeviceModel Bridge(int cards) => new PCIDeviceModel
+            {
+                Entry = devices[0],
+                Children = devices.Skip(1).Take(cards).Select(card => new PCIDeviceModel { Entry = card, Children = new List<PCIDeviceModel>() }).ToList(),
+            };
+
+            Assert.NotEqual(Bridge(1), Bridge(2));
+            Assert.NotEqual(Bridge(2), Bridge(1));
+            Assert.Equal(Bridge(2), Bridge(2));
         }
 
         [Theory]

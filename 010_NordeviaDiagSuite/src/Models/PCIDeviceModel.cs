@@ -72,10 +72,10 @@ namespace Nordevia.DiagSuite.Models
                 entryEquals = true;
             }
 
-            if (entryEquals)
+            if (entryEquals && Children.Count == obj.Children.Count)
             {
-                // Only this node's children are checked against obj. Extra children in obj do not
-                // make the result false.
+                // With the counts equal, every child here must have its equal at the same location
+                // in obj, so a tree with extra children is unequal either way round.
                 return Children.Select(child =>
                 {
                     var objChild = objDeviceLookup[child.Entry.Location].FirstOrDefault();
