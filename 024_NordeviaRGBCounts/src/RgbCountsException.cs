@@ -37,13 +37,12 @@ namespace Nordevia.RGBCounts
         public RgbCounterErrorCode CountsErrorCode => countsErrorCode;
 
         /// <summary>
-        /// Adds ErrorCode, RaisedBy and Message to the stream before the base fields.
+        /// Adds ErrorCode and RaisedBy to the stream before the base fields, which hold Message.
         /// </summary>
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("ErrorCode", ErrorCode);
             info.AddValue("RaisedBy", RaisedBy);
-            info.AddValue("Message", Message);
             base.GetObjectData(info, context);
         }
     }

@@ -19,10 +19,10 @@ namespace SDK.DgcDesktopManaged {
             }
 
             public override void GetObjectData (SerializationInfo info, StreamingContext context) {
-                // Anything that reads this error back must use these same key names.
+                // Anything that reads this error back must use these same key names; the base
+                // adds the message under "Message".
                 info.AddValue ("DgcErrorCode", ErrorCode);
                 info.AddValue ("RaisedBy", RaisedBy);
-                info.AddValue ("Message", Message);
                 base.GetObjectData (info, context);
             }
     }

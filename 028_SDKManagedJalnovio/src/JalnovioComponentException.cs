@@ -25,13 +25,13 @@ namespace SDK.ManagedJalnovio
         }
 
         /// <summary>
-        /// Stores the error code and raising part so they are kept when serialized.
+        /// Stores the error code and raising part so they are kept when serialized; the base
+        /// stores the message.
         /// </summary>
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.AddValue("ErrorCode", ErrorCode);
             info.AddValue("RaisedBy", RaisedBy);
-            info.AddValue("Message", Message);
             base.GetObjectData(info, context);
         }
     }

@@ -12,8 +12,12 @@ using Nordevia.CardQuery;
 using Nordevia.DiagSuite.Services;
 using Nordevia.DiagSuite.Services.Interfaces;
 using Nordevia.DiagSuite.Utilities;
+using Nordevia.RGBCounts;
 using SDK.DgcDesktopEasy;
+using SDK.DgcDesktopManaged;
 using SDK.DgcDesktopManaged.Native;
+using SDK.ManagedJalnovio;
+using SDK.Shared;
 using Xunit;
 
 namespace DiagSuite.Tests
@@ -69,6 +73,23 @@ namespace DiagSuite.Tests
             desktop.NordeviaScreens.Add(Screen(0, 1080, 1920, 1080));
 
             Assert.Equal(new Rectangle(0, 0, 3840, 2160), bounds.Invoke(desktop, null));
+        }
+
+        [Fact]
+        public void ComponentErrors_SerializeTheirPartAndMessage()
+        {
+            foreach (ISerializable error in new ComponentException[]
+            {
+                new DgcComponentException(7, "Load", "no wall"),
+                new RgbCountsException(7, "Load", "no wall"),
+                new JalnovioComponentException(7, "Load", "no wall"),
+            })
+            {
+                var info = new SerializationInfo(error.GetType(), new FormatterConverter());
+                error.GetObjectData(info, new StreamingContext());
+
+                Assert.Equal(new[] { "Load", "no wall" }, new[] { info.GetString("RaisedBy"), info.GetString("Message") });
+            }
         }
 
         [Fact]
