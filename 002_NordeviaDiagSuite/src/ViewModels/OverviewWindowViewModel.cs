@@ -44,6 +44,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
         private SnapshotDescriptor _selectedDescriptor;
         private bool _isSnapshotSelectionValid;
+        private int _comparisonNumber;
         
         #endregion
 
@@ -156,16 +157,19 @@ namespace Nordevia.DiagSuite.ViewModels
                 if (value == null || _selectedDescriptor == null || value.CreationDate != _selectedDescriptor.CreationDate)
                 {
                     // The comparison is marked invalid before the background compare starts and
-                    // valid again only when it finishes, so bindings can hide stale results while
-                    // the new report is built.
+                    // valid again only when the latest compare finishes, so bindings can hide stale
+                    // results while the new report is built.
                     IsSnapshotSelectionValid = false;
+                    var comparison = ++_comparisonNumber;
 
                     // CompareToCurrent runs on a worker thread; the report is applied back on the
-                    // dispatcher. A null selection is still passed to CompareToCurrent, so the
-                    // service decides what comparing against nothing means.
+                    // dispatcher, unless a later selection has started another compare meanwhile.
+                    // A null selection is still passed to CompareToCurrent, so the service decides
+                    // what comparing against nothing means.
                     App.Current.Dispatcher.ForwardExceptions(async () =>
                     {
                         SnapshotComparisonReport report = await Task.Run(() => { return _snapshotsService.CompareToCurrent(value); });
+                        if (comparison != _comparisonNumber) return;
                         InitialSnapshotComparison.UpdateComparison(report);
                         IsSnapshotSelectionValid = true;
                     });
@@ -475,12 +479,12 @@ Snapshot;
             {
                 // The snapshot is gathered and written on a worker thread so the UI stays
                 // responsive; the dialog's FileName is read inside the task after the dialog has
-                // closed.
-                Task.Run(() =>
+                // closed. A failure is thrown again on the dispatcher, where the user is shown it.
+                App.Current.Dispatcher.ForwardExceptions(() => Task.Run(() =>
                 {
                     var snapshot = _snapshotsService.GetCurrentSnapshot();
                     SystemSnapshot.SaveSnapshot(saveSnapshotDialog.FileName, snapshot);
-                });
+                }));
             }
         }
 
