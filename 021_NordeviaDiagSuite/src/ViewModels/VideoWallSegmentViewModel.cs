@@ -139,7 +139,7 @@ namespace Nordevia.DiagSuite.ViewModels
             // The placeholder uses a fixed 16:9 shape because no valid desktop size exists to take
             // an aspect ratio from.
             var size = VideoWallUtilities.ComputeWantedViewSize((int)Math.Round(ViewWidth), 16.0 / 9);
-            var bitmap = _videoWallService.CreateBrokenDesktopBitmap(size);
+            using (var bitmap = _videoWallService.CreateBrokenDesktopBitmap(size))
             using (var memoryStream = new MemoryStream())
             {
                 bitmap.Save(memoryStream, ImageFormat.Bmp);
@@ -217,6 +217,8 @@ namespace Nordevia.DiagSuite.ViewModels
                 var bitmap = _videoWallService.CaptureDesktop(captureSize);
                 if (bitmap == null) return;
 
+                // Each capture is a new bitmap, released once it is copied into the image.
+                using (bitmap)
                 using (var memoryStream = new MemoryStream())
                 {
                     bitmap.Save(memoryStream, ImageFormat.Bmp);
