@@ -206,9 +206,9 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             if (IsWallValid)
             {
-                // Invoke runs the lambda on the calling thread's dispatcher and blocks until the
-                // result is returned.
-                var width = System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(() => ViewWidth);
+                // Invoke runs the lambda on the UI thread's dispatcher and blocks until the result
+                // is returned.
+                var width = Application.Current.Dispatcher.Invoke(() => ViewWidth);
                 var wallSize = _videoWallService.GetDesktopRegion().Size;
                 // Example: a 3840x1080 desktop has an aspect ratio of about 3.56, and the wanted
                 // view size is derived from the rounded view width and that ratio.
@@ -230,15 +230,16 @@ namespace Nordevia.DiagSuite.ViewModels
                     bitmapImage.EndInit();
                     bitmapImage.Freeze();
 
-                    System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         CaptureSource = bitmapImage;
                     });
                     // The outlines are rebuilt only when the capture or desktop size changes,
-                    // because each rebuild walks every output of every display card.
+                    // because each rebuild walks every output of every display card. They are
+                    // rebuilt on the UI thread, where a width change rebuilds them too.
                     if (!bitmap.Size.Equals(_prevSize) || !_prevWallSize.Equals(wallSize))
                     {
-                        UpdateOutputRectangles(); //this operation involves a seizable amount of computations, that is why we call it here, only when needed.
+                        Application.Current.Dispatcher.Invoke(() => UpdateOutputRectangles()); //this operation involves a seizable amount of computations, that is why we call it here, only when needed.
                     }
 
                     _prevSize = bitmap.Size;
@@ -248,11 +249,13 @@ namespace Nordevia.DiagSuite.ViewModels
             else
             {
                 // An invalid wall has no meaningful output positions, so the outlines are cleared
-                // before showing the placeholder.
-                TransformedOutputs.Clear();
+                // on the UI thread as the placeholder is shown. The desktop region is read again,
+                // so a wall that appears later is captured on the next tick.
+                WallSize = _videoWallService.GetDesktopRegion().Size;
                 var capture = GetInvalidDesktopImageSource();
-                System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
+                    TransformedOutputs.Clear();
                     CaptureSource = capture;
                 });
             }
