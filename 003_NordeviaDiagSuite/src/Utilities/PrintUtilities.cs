@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Printing;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -15,6 +16,9 @@ namespace Nordevia.DiagSuite.Utilities
 {
     public static class PrintUtilities
     {
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public static Size A4PageSize
         {
             // A4 landscape in device independent units of 1/96 inch. 297 mm is 1122.5 units and
@@ -105,6 +109,10 @@ namespace Nordevia.DiagSuite.Utilities
 
             // Print into the printable area only
             printerViewModel.PageSize = new Size(Math.Floor(capabilities.PageImageableArea.ExtentWidth), Math.Floor(capabilities.PageImageableArea.ExtentHeight));
+            // The bitmap reads from its PNG stream for its whole life, so both are disposed only
+            // once the pages are built.
+            var stream = new MemoryStream();
+            System.Drawing.Bitmap bmp = null;
 
             try
             {
@@ -128,15 +136,10 @@ namespace Nordevia.DiagSuite.Utilities
 
                 // Convert a the container into a PNG based
                 // image we can then build into pages
-                System.Drawing.Bitmap bmp;
                 var encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(target));
-                // The bitmap is built from the PNG stream, which is then disposed.
-                using (var stream = new MemoryStream())
-                {
-                    encoder.Save(stream);
-                    bmp = new System.Drawing.Bitmap(stream);
-                }
+                encoder.Save(stream);
+                bmp = new System.Drawing.Bitmap(stream);
 
                 // Construct the pages
                 printArea.DocumentPaginator.PageSize = pageSize;
@@ -177,6 +180,8 @@ namespace Nordevia.DiagSuite.Utilities
             }
             finally
             {
+                bmp?.Dispose();
+                stream.Dispose();
                 printerViewModel.PageSize = A4PageSize;
                 objectToPrint.Width = double.NaN;
 
@@ -212,8 +217,11 @@ namespace Nordevia.DiagSuite.Utilities
             var image = new System.Windows.Controls.Image();
             var sizeOptions = BitmapSizeOptions.FromWidthAndHeight(bmp.Width, height);
             // The image source is a copy of the clone's pixels, taken at the slice's own pixel
-            // size.
-            var imageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmpImage.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, sizeOptions);
+            // size, so the GDI handle and the clone are released once it is made.
+            var hBitmap = bmpImage.GetHbitmap();
+            var imageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, sizeOptions);
+            DeleteObject(hBitmap);
+            bmpImage.Dispose();
 
             image.Source = imageSource;
             image.VerticalAlignment = VerticalAlignment.Top;
