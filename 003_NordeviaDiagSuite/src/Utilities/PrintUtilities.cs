@@ -35,8 +35,9 @@ namespace Nordevia.DiagSuite.Utilities
                 MinPage = 1,
             };
             // The page count needs the dialog's queue and ticket, so it is worked out after the
-            // dialog exists.
-            retVal.MaxPage = (uint)GetDocumentPageCount(retVal, printerViewModel, objectToPrint);
+            // dialog exists. The dialog takes no maximum page below 1, which a printer without an
+            // imageable area would give.
+            retVal.MaxPage = (uint)Math.Max(1, GetDocumentPageCount(retVal, printerViewModel, objectToPrint));
             return retVal;
         }
 
@@ -48,8 +49,12 @@ namespace Nordevia.DiagSuite.Utilities
         {
             Mouse.OverrideCursor = Cursors.Wait;
             var capabilities = printDialog.PrintQueue.GetPrintCapabilities(printDialog.PrintTicket);
-            // Returns before the try, so the wait cursor set above is not cleared on this path.
-            if (capabilities?.PageImageableArea == null) return 0;
+            // This return comes before the try, so it clears the wait cursor set above itself.
+            if (capabilities?.PageImageableArea == null)
+            {
+                Mouse.OverrideCursor = null;
+                return 0;
+            }
 
             var unlimitedSize = new Size(Double.PositiveInfinity, Double.PositiveInfinity);
             printerViewModel.PageSize = new Size(Math.Floor(capabilities.PageImageableArea.ExtentWidth), Math.Floor(capabilities.PageImageableArea.ExtentHeight));
@@ -101,8 +106,12 @@ namespace Nordevia.DiagSuite.Utilities
 
             Mouse.OverrideCursor = Cursors.Wait;
             var capabilities = printDialog.PrintQueue.GetPrintCapabilities(printDialog.PrintTicket);
-            // Returns null before the try, so the wait cursor stays set on this path too.
-            if (capabilities?.PageImageableArea == null) return null;
+            // This return comes before the try too, so it clears the wait cursor itself.
+            if (capabilities?.PageImageableArea == null)
+            {
+                Mouse.OverrideCursor = null;
+                return null;
+            }
             var printArea = new FixedDocument();
             var unlimitedSize = new Size(Double.PositiveInfinity, Double.PositiveInfinity);
             var pageSize = new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight);
