@@ -146,8 +146,10 @@ namespace Nordevia.DiagSuite.ViewModels
                 // looks in the list for another set to make default.
                 SelectedSettings.Delete();
                 SavedSettings.Remove(SelectedSettings);
-                // Selection moves to the first remaining set.
+                // Selection moves to the first remaining set, and the page flag follows the sets
+                // that remain.
                 SelectedSettings = SavedSettings.FirstOrDefault();
+                UpdateChanges();
             }
         }
 
