@@ -140,8 +140,9 @@ namespace Nordevia.DiagSuite.ViewModels
 				var option = _allOptions.FirstOrDefault(opt => opt.Rule == kv.Key);
 				if(option != null)
 				{
-					option.IsEnabled	= kv.Value.IsEnabled;
+					// Status goes first, so a disabled rule's sample ends reset to Ok.
 					option.Status		= kv.Value.Status;
+					option.IsEnabled	= kv.Value.IsEnabled;
 				}
 			}
 			// Defaults are only staged on the items; nothing is saved until ApplyChanges.
