@@ -81,6 +81,12 @@ namespace Nordevia.DiagSuite.Views.Controls
                 group.Children.Add(tt);
                 _child.RenderTransform = group;
                 _child.RenderTransformOrigin = new Point(0.0, 0.0);
+                // The handlers sit on this control, so a replaced child's are removed first and
+                // each event is handled once.
+                MouseWheel -= OnMouseWheel;
+                MouseLeftButtonDown -= OnMouseLeftButtonDown;
+                MouseLeftButtonUp -= OnMouseLeftButtonUp;
+                MouseMove -= OnMouseMove;
                 MouseWheel += OnMouseWheel;
                 MouseLeftButtonDown += OnMouseLeftButtonDown; ;
                 MouseLeftButtonUp += OnMouseLeftButtonUp;
