@@ -3,6 +3,7 @@ namespace Nordevia.DiagSuite.Views.Windows
     using System;
     using System.Diagnostics;
     using System.Linq;
+    using System.Text.RegularExpressions;
     using System.Windows;
 
     using Nordevia.DiagSuite.Extensions;
@@ -41,9 +42,10 @@ namespace Nordevia.DiagSuite.Views.Windows
         private void OnRestartClick(object sender, RoutedEventArgs e)
         {
             // Skip(1) drops the executable path. Each remaining argument is quoted with inner
-            // quotes escaped, for example a"b becomes "a\"b", so arguments with spaces survive the
-            // restart.
-            var restartArguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => "\"" + arg.Replace("\"", "\\\"") + "\""));
+            // quotes escaped and the backslashes before a quote or the end doubled, for example
+            // a"b becomes "a\"b" and C:\dir\ becomes "C:\dir\\", so arguments survive the restart
+            // whole.
+            var restartArguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\""));
             Process.Start(Application.ResourceAssembly.Location, restartArguments);
             // The new process is started first, so for a moment both instances run.
             Application.Current.Shutdown();
