@@ -30,7 +30,8 @@ namespace Nordevia.DiagSuite.Converters
             {
                 displayCount = 16;
                 // Signed types are cast to ulong before formatting, so all arrays share one
-                // formatting path.
+                // formatting path. Narrower signed types go through their unsigned type of the
+                // same width first, so a negative value keeps the element's width.
                 hex = ((long[])value).Select(x => (ulong)x).ToArray();
             }
             else if (value is uint[])
@@ -41,7 +42,7 @@ namespace Nordevia.DiagSuite.Converters
             else if (value is int[])
             {
                 displayCount = 8;
-                hex = ((int[])value).Select(x => (ulong)x).ToArray();
+                hex = ((int[])value).Select(x => (ulong)(uint)x).ToArray();
             }
             else if (value is ushort[])
             {
@@ -51,7 +52,7 @@ namespace Nordevia.DiagSuite.Converters
             else if (value is short[])
             {
                 displayCount = 4;
-                hex = ((short[])value).Select(x => (ulong)x).ToArray();
+                hex = ((short[])value).Select(x => (ulong)(ushort)x).ToArray();
             }
             else if (value is byte[])
             {
@@ -61,7 +62,7 @@ namespace Nordevia.DiagSuite.Converters
             else if (value is sbyte[])
             {
                 displayCount = 2;
-                hex = ((sbyte[])value).Select(x => (ulong)x).ToArray();
+                hex = ((sbyte[])value).Select(x => (ulong)(byte)x).ToArray();
             }
             else
             {
