@@ -66,6 +66,9 @@ namespace SDK.DgcDesktopEasy
 		/// it's called, and provide the listings each subsequent time.
 		/// </summary>
 		public void Initialise() {
+			// Each call lists the screens afresh.
+			this.NordeviaScreens.Clear();
+			this.ControlScreens.Clear();
 			// Only null and component failures are wrapped with the method name. Any other
 			// exception passes through unchanged, leaving the lists partly filled.
 			try {
@@ -100,8 +103,7 @@ namespace SDK.DgcDesktopEasy
 						List<DgcScreen> screensOnSamePhysicalDisplay = new List<DgcScreen>(); // these DGC outputs are all part of one physical device if more than one is returned.
 
 						// Every outer screen that is a wall output adds its screens to
-						// NordeviaScreens. Calling Initialise again appends to the same lists, so
-						// entries will be duplicated.
+						// NordeviaScreens.
 						for(int nordeviaScreenIndex = 0; nordeviaScreenIndex < numberOfNordeviaScreens; nordeviaScreenIndex++) {
 							DgcScreen screenData = new DgcScreen(ValueGuards.ThrowIfNull(this.DgcDesktopApi, "DgcDesktopApi").GetNordeviaScreenInformation(Convert.ToUInt32(nordeviaScreenIndex)));
 							
