@@ -26,7 +26,7 @@ namespace SDK.ManagedJalnovio
 
         /// <summary>
         /// Stores the error code and raising part so they are kept when serialized; the base
-        /// stores Message.
+        /// stores the message.
         /// </summary>
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
         {
