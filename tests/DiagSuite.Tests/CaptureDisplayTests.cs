@@ -20,6 +20,10 @@ using SDK.ManagedJalnovio;
 using SDK.Shared;
 using Xunit;
 
+// The classes share process-wide state (the user folders ServiceBundleTests points elsewhere, Mono's
+// serializer caches), so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DiagSuite.Tests
 {
     /// <summary>
