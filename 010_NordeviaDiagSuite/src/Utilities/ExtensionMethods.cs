@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
@@ -101,6 +102,16 @@ namespace Nordevia.DiagSuite.Extensions
             {
                 yield return chunk.ToArray();
             }
+        }
+
+        /// <summary>
+        /// Quotes an argument for a new process's command line: inner quotes are escaped and the
+        /// backslashes before a quote or the end doubled, so a"b gives "a\"b" and C:\dir\ gives
+        /// "C:\dir\\".
+        /// </summary>
+        public static string QuoteArgument(this string argument)
+        {
+            return "\"" + Regex.Replace(Regex.Replace(argument, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\"";
         }
     }
 }

@@ -4,7 +4,6 @@ namespace Nordevia.DiagSuite.Views.Windows
     using System.Diagnostics;
     using System.Linq;
     using System.ServiceModel;
-    using System.Text.RegularExpressions;
     using System.Windows;
 
     using Nordevia.DiagSuite.Extensions;
@@ -69,7 +68,7 @@ namespace Nordevia.DiagSuite.Views.Windows
             // wrapped in quotes with inner quotes escaped and the backslashes before a quote or
             // the end doubled, so a"b is passed as "a\"b", C:\dir\ as "C:\dir\\", and arguments
             // with spaces stay whole.
-            var restartArguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\""));
+            var restartArguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => arg.QuoteArgument()));
             Process.Start(Application.ResourceAssembly.Location, restartArguments);
             // Shutdown comes after Process.Start so the new instance is launched before this one
             // exits. The two instances briefly run side by side.

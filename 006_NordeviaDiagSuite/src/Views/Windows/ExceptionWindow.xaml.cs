@@ -3,7 +3,6 @@ namespace Nordevia.DiagSuite.Views.Windows
     using System;
     using System.Diagnostics;
     using System.Linq;
-    using System.Text.RegularExpressions;
     using System.Windows;
 
     using Nordevia.DiagSuite.Extensions;
@@ -45,7 +44,7 @@ namespace Nordevia.DiagSuite.Views.Windows
             // quotes escaped and the backslashes before a quote or the end doubled, for example
             // a"b becomes "a\"b" and C:\dir\ becomes "C:\dir\\", so arguments survive the restart
             // whole.
-            var restartArguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => "\"" + Regex.Replace(Regex.Replace(arg, @"(\\*)""", @"$1$1\"""), @"(\\+)$", "$1$1") + "\""));
+            var restartArguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(arg => arg.QuoteArgument()));
             Process.Start(Application.ResourceAssembly.Location, restartArguments);
             // The new process is started first, so for a moment both instances run.
             Application.Current.Shutdown();
