@@ -138,8 +138,7 @@ namespace Nordevia.DiagSuite.Services
 
 			if (_dgcDesktop != null)
 			{
-				_dgcDesktop.NordeviaScreens.Clear();
-				_dgcDesktop.ControlScreens.Clear();
+				// Initialise lists the screens afresh.
 				_dgcDesktop.Initialise();
 				_desktopArea = _dgcDesktop.NordeviaBounds;
 				// Models are updated in place so the list returned by GetScreens stays the same; the
