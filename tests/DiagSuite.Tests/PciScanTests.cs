@@ -155,7 +155,7 @@ namespace DiagSuite.Tests
         [Fact]
         public void ShippedVendorConfigNamesNordevia()
         {
-            var path = Path.Combine(Path.GetDirectoryName(SourcePath()), "../../002_NordeviaDiagSuite/src/Resources/VendorConfig.xml");
+            var path = Path.Combine(Path.GetDirectoryName(SourcePath()), "../../src/Nordevia/DiagSuite/Resources/VendorConfig.xml");
 
             Assert.Equal("Nordevia", XmlSerializationUtilities.FromFile<VendorConfiguration>(path).GetVendorName(0xDADA));
         }
