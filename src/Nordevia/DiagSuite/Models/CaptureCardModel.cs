@@ -30,17 +30,17 @@ namespace Nordevia.DiagSuite.Models
 
             // Watermark details come from the first input only. With no inputs, every watermark
             // field stays null.
-            var compileInfo = capCardInfos.FirstOrDefault()?.Watermark;
-            Serial = compileInfo?.Serial;
-            HardwareVHDL = compileInfo?.HardwareVHDL;
-            SoftwareVHDL = compileInfo?.SoftwareVHDL;
-            JumperLink = compileInfo?.JumperLink;
-            FirmwareState = compileInfo?.FirmwareState;
+            var watermark = capCardInfos.FirstOrDefault()?.Watermark;
+            Serial = watermark?.Serial;
+            HardwareVHDL = watermark?.HardwareVHDL;
+            SoftwareVHDL = watermark?.SoftwareVHDL;
+            JumperLink = watermark?.JumperLink;
+            FirmwareState = watermark?.FirmwareState;
 
             // Monitor locations use bus and device only, with function left null, so all functions
             // of a device share one location.
-            HardwareMonitorVision = hardwareService.GetHardwareMonitorVision(devices.Select(card =>
-                new HardwareMonitorPCILocation(card.Entry.Bus, card.Entry.Device, null)).ToList());
+            HardwareMonitorVision = hardwareService.GetHardwareMonitorVision(devices.Select(device =>
+                new HardwareMonitorPCILocation(device.Entry.Bus, device.Entry.Device, null)).ToList());
         }
 
         public override string CardName => Info?.Name ?? "Capture Device";

@@ -21,8 +21,8 @@ namespace Nordevia.DiagSuite.Models
             // Registry data comes from the first device only, so the list must be non-empty.
             RegistryData = systemService.GetRegistryInformationForDevice(devices.First().Entry);
 
-            HardwareMonitorGPU = hardwareService.GetHardwareMonitorGPU(devices.Select(card =>
-                new HardwareMonitorPCILocation(card.Entry.Bus, card.Entry.Device, card.Entry.Function)).ToList());
+            HardwareMonitorGPU = hardwareService.GetHardwareMonitorGPU(devices.Select(device =>
+                new HardwareMonitorPCILocation(device.Entry.Bus, device.Entry.Device, device.Entry.Function)).ToList());
 
             var screens = hardwareService.GetScreensForDevices(devices);
             var dpData = hardwareService.GetDisplayPortDataForDevices(devices);

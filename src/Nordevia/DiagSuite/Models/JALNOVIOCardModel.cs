@@ -23,8 +23,8 @@ namespace Nordevia.DiagSuite.Models
 
             // Monitor locations use the bus only, so devices on the same bus collapse to the same
             // location.
-            HardwareMonitorJALNOVIO = hardwareService.GetHardwareMonitorJALNOVIO(devices.Select(card =>
-                new HardwareMonitorPCILocation(card.Entry.Bus, null, null)).ToList());
+            HardwareMonitorJALNOVIO = hardwareService.GetHardwareMonitorJALNOVIO(devices.Select(device =>
+                new HardwareMonitorPCILocation(device.Entry.Bus, null, null)).ToList());
 
             CardInfo = hardwareService.GetJalnovioCardInfoForDevice(devices);
         }
