@@ -380,8 +380,7 @@ namespace Nordevia.DiagSuite
 
 	    private static string GetSettingsBlockPath()
 	    {
-	        var settingsBlockFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"SettingsBlock.xml");
-	        return settingsBlockFile;
+	        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"SettingsBlock.xml");
 	    }
 
 	    /// <summary>
