@@ -38,7 +38,7 @@ namespace Nordevia.DiagSuite.ViewModels
         private INavigatableViewModel _currentView;
 
         private PCIBusWindow _currentPCIWindow;
-        private OptionsWindow _currentValdOptionsWindow;
+        private OptionsWindow _currentOptionsWindow;
         private BackpanelPrinterWindow _currentBackpanelWindow;
         private SystemGraphWindow _currentSysGraphWindow;
 
@@ -188,12 +188,7 @@ namespace Nordevia.DiagSuite.ViewModels
         /// Snapshot comparison is only available when the hardware service is not offline; in
         /// offline mode the constructor leaves InitialSnapshotComparison and Snapshots null.
         /// </summary>
-        public bool IsSnapshotComparisonValid => _hardwareService.ServiceMode != ServiceMode.
-
-
-
-
-Snapshot;
+        public bool IsSnapshotComparisonValid => _hardwareService.ServiceMode != ServiceMode.Snapshot;
 
         public SystemViewModel System { get; }
 
@@ -531,21 +526,21 @@ Snapshot;
 
         private void ViewOptionsWindowExecute(object parameter)
         {
-            if (_currentValdOptionsWindow == null)
+            if (_currentOptionsWindow == null)
             {
                 // The options window receives this view model, which allows ApplyHardwareSettings
                 // to run again after the settings change.
-                _currentValdOptionsWindow = new OptionsWindow(_settingsService,this);
-                _currentValdOptionsWindow.Closed += (sender, args) =>
+                _currentOptionsWindow = new OptionsWindow(_settingsService,this);
+                _currentOptionsWindow.Closed += (sender, args) =>
                 {
-                    _currentValdOptionsWindow = null;
+                    _currentOptionsWindow = null;
                 };
 
-                _currentValdOptionsWindow.Show();
+                _currentOptionsWindow.Show();
             }
             else
             {
-                _currentValdOptionsWindow.BringToFront();
+                _currentOptionsWindow.BringToFront();
             }
         }
 
@@ -595,11 +590,11 @@ Snapshot;
         {
             // Choosing the view that is already shown is ignored, so it leaves no duplicate entry
             // in the history. A real move drops the forward history, as in a browser.
-            if (parameter is INavigatableViewModel newValues && newValues != CurrentView)
+            if (parameter is INavigatableViewModel newView && newView != CurrentView)
             {
                 _forwardStack.Clear();
                 _backStack.Push(CurrentView);
-                CurrentView = newValues;
+                CurrentView = newView;
 
                 GoForwardCommand.RaiseCanExecuteChangedEvent();
                 GoBackCommand.RaiseCanExecuteChangedEvent();
@@ -634,7 +629,7 @@ Snapshot;
             return (SelectedSnapshot != null && !SelectedSnapshot.IsInitialSnapshot && _systemService.ServiceMode != ServiceMode.Snapshot && _hardwareService.ServiceMode != ServiceMode.Snapshot);
         }
 
-        private void SaveSelectedSnapshotExecute(object paramter)
+        private void SaveSelectedSnapshotExecute(object parameter)
         {
             SaveFileDialog saveSnapshotDialog = new SaveFileDialog
             {
