@@ -186,7 +186,7 @@ namespace Nordevia.DiagSuite.ViewModels
         /// </summary>
         private void FilterPages()
         {
-            var allPages = string.IsNullOrWhiteSpace(FilterText) ?
+            var matchingPages = string.IsNullOrWhiteSpace(FilterText) ?
                 AllPages.ToList() :
                 AllPages.Where(page => page.ContainsOption(FilterText)).ToList();
 
@@ -195,7 +195,7 @@ namespace Nordevia.DiagSuite.ViewModels
             // can-execute. The restored page may be one the filter now hides.
             var currentPage = CurrentPage;
             FilteredPages.Clear();
-            allPages.ForEach(page => FilteredPages.Add(page));
+            matchingPages.ForEach(page => FilteredPages.Add(page));
             CurrentPage = currentPage;
         }
 
