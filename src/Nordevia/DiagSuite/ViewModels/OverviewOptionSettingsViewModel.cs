@@ -22,7 +22,7 @@ namespace Nordevia.DiagSuite.ViewModels
         /// Name the set is stored under in the service; it stays the old name until Save so the
         /// service can find the entry being renamed.
         /// </summary>
-        private string _saveAsName;
+        private string _storedName;
 
         #endregion
 
@@ -34,7 +34,7 @@ namespace Nordevia.DiagSuite.ViewModels
             _settingsService = settingsService;
 
             _settingsSet = settingsSet;
-            _saveAsName = settingsSet.Name;
+            _storedName = settingsSet.Name;
             _currentName = settingsSet.Name;
             _currentIsDefault = settingsSet.IsDefault;
         }
@@ -129,10 +129,10 @@ namespace Nordevia.DiagSuite.ViewModels
             _settingsSet.IsDefault = _currentIsDefault;
             // Passes the old stored name and the new name so the service can replace the entry
             // under its old key.
-            _settingsService.UpdateSetings(_saveAsName, _currentName, _settingsSet);
+            _settingsService.UpdateSetings(_storedName, _currentName, _settingsSet);
             // After saving, the stored name follows the current one, so the next rename starts
             // from it.
-            _saveAsName = _settingsSet.Name;
+            _storedName = _settingsSet.Name;
             HasUnsavedChanges = false;
         }
 
@@ -140,7 +140,7 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             // Writes the model under its stored name without applying pending name or default
             // edits.
-            _settingsService.UpdateSetings(_saveAsName, _saveAsName, _settingsSet);
+            _settingsService.UpdateSetings(_storedName, _storedName, _settingsSet);
         }
 
         public OverviewOptionSettingsViewModel Clone()
