@@ -37,14 +37,14 @@ namespace Nordevia.DiagSuite.Converters
 
             // The first and last slots keep their outer border, because they have no neighbour on
             // that side.
-            var isBorderLeft = currentIndex > 0 && siblingCards[currentIndex - 1].CardClass == backpanelSlot.CardClass;
-            var isBorderRight = (currentIndex + 1) < siblingCount && siblingCards[currentIndex + 1].CardClass == backpanelSlot.CardClass;
+            var sameClassOnLeft = currentIndex > 0 && siblingCards[currentIndex - 1].CardClass == backpanelSlot.CardClass;
+            var sameClassOnRight = (currentIndex + 1) < siblingCount && siblingCards[currentIndex + 1].CardClass == backpanelSlot.CardClass;
 
             return new Thickness
             (
-                isBorderLeft ? 0 : thickness.Value.Left,
+                sameClassOnLeft ? 0 : thickness.Value.Left,
                 thickness.Value.Top,
-                isBorderRight ? 0 : thickness.Value.Right,
+                sameClassOnRight ? 0 : thickness.Value.Right,
                 thickness.Value.Bottom
             );
         }
