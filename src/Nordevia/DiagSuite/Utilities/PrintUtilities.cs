@@ -28,7 +28,7 @@ namespace Nordevia.DiagSuite.Utilities
 
         public static PrintDialog GetPrintDialog(BackpanelPrinterViewModel printerViewModel, FrameworkElement objectToPrint)
         {
-            var retVal = new PrintDialog
+            var printDialog = new PrintDialog
             {
                 PrintTicket = { PageOrientation = PageOrientation.Landscape, PageMediaSize = new PageMediaSize(PageMediaSizeName.ISOA4) },
                 UserPageRangeEnabled = true,
@@ -37,8 +37,8 @@ namespace Nordevia.DiagSuite.Utilities
             // The page count needs the dialog's queue and ticket, so it is worked out after the
             // dialog exists. The dialog takes no maximum page below 1, which a printer without an
             // imageable area would give.
-            retVal.MaxPage = (uint)Math.Max(1, GetDocumentPageCount(retVal, printerViewModel, objectToPrint));
-            return retVal;
+            printDialog.MaxPage = (uint)Math.Max(1, GetDocumentPageCount(printDialog, printerViewModel, objectToPrint));
+            return printDialog;
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace Nordevia.DiagSuite.Utilities
                 Mouse.OverrideCursor = null;
                 return null;
             }
-            var printArea = new FixedDocument();
+            var document = new FixedDocument();
             var unlimitedSize = new Size(Double.PositiveInfinity, Double.PositiveInfinity);
             var pageSize = new Size(printDialog.PrintableAreaWidth, printDialog.PrintableAreaHeight);
 
@@ -151,7 +151,7 @@ namespace Nordevia.DiagSuite.Utilities
                 bmp = new System.Drawing.Bitmap(stream);
 
                 // Construct the pages
-                printArea.DocumentPaginator.PageSize = pageSize;
+                document.DocumentPaginator.PageSize = pageSize;
 
                 var pageNum = 1;
                 var top = 0;
@@ -170,8 +170,8 @@ namespace Nordevia.DiagSuite.Utilities
                     if (printDialog.PageRangeSelection == PageRangeSelection.AllPages ||
                         (printDialog.PageRangeSelection == PageRangeSelection.UserPages && pageNum >= printDialog.PageRange.PageFrom && pageNum <= printDialog.PageRange.PageTo))
                     {
-                        var page = GeneratePageContent(bmp, top, bottom, printArea.DocumentPaginator.PageSize.Width, printArea.DocumentPaginator.PageSize.Height, capabilities);
-                        printArea.Pages.Add(page);
+                        var page = GeneratePageContent(bmp, top, bottom, document.DocumentPaginator.PageSize.Width, document.DocumentPaginator.PageSize.Height, capabilities);
+                        document.Pages.Add(page);
                     }
 
                     top = bottom;
@@ -183,8 +183,8 @@ namespace Nordevia.DiagSuite.Utilities
                 {
                     // This final slice runs to the bitmap's bottom, so any leftover rows land on
                     // the last page.
-                    var page = GeneratePageContent(bmp, top, bmp.Height, printArea.DocumentPaginator.PageSize.Width, printArea.DocumentPaginator.PageSize.Height, capabilities);
-                    printArea.Pages.Add(page);
+                    var page = GeneratePageContent(bmp, top, bmp.Height, document.DocumentPaginator.PageSize.Width, document.DocumentPaginator.PageSize.Height, capabilities);
+                    document.Pages.Add(page);
                 }
             }
             finally
@@ -203,7 +203,7 @@ namespace Nordevia.DiagSuite.Utilities
                 Mouse.OverrideCursor = null;
             }
 
-            return printArea;
+            return document;
         }
 
         /// <summary>
