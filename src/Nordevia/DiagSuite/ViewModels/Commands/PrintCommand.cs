@@ -57,9 +57,9 @@ namespace Nordevia.DiagSuite.ViewModels.Commands
 
             // Initialize the print dialog
             var printDialog = PrintUtilities.GetPrintDialog(_backpanelPrinterViewModel, objectToPrint);
-            var showPrintDialog = printDialog.ShowDialog();
+            var dialogResult = printDialog.ShowDialog();
             // A cancelled or dismissed dialog gives false or null, and both end the command here.
-            if (!showPrintDialog.GetValueOrDefault()) return;
+            if (!dialogResult.GetValueOrDefault()) return;
 
             // Print the object
             var printDocument = PrintUtilities.GetDocumentForElement(printDialog, _backpanelPrinterViewModel, objectToPrint);
