@@ -80,19 +80,19 @@ namespace Nordevia.PCIConfig
         /// </summary>
         public override int GetHashCode()
         {
-            PCILocation hash = this.Location;
-            int device;
-            UInt32 bus = this.VendorId;
-            String thisdevicename2 = this.VendorName;
-            UInt32 thisvendorname2 = this.DeviceId;
-            String devicename2 = this.DeviceName;
-            UInt32 deviceid2 = this.DeviceRevisionId;
-            UInt32 deviceid3 = this.InterruptLine;
-            UInt32 revid3 = this.InterruptPin;
+            PCILocation location = this.Location;
+            int namesHash;
+            UInt32 vendorId = this.VendorId;
+            String vendorName = this.VendorName;
+            UInt32 deviceId = this.DeviceId;
+            String deviceName = this.DeviceName;
+            UInt32 revisionId = this.DeviceRevisionId;
+            UInt32 interruptLine = this.InterruptLine;
+            UInt32 interruptPin = this.InterruptPin;
 
-            device = (devicename2.GetHashCode() + thisdevicename2.GetHashCode());
+            namesHash = (deviceName.GetHashCode() + vendorName.GetHashCode());
 
-            return hash.GetHashCode() + device + (int)revid3 + (int)deviceid3 + (int)deviceid2 + (int)thisvendorname2 + (int)bus;
+            return location.GetHashCode() + namesHash + (int)interruptPin + (int)interruptLine + (int)revisionId + (int)deviceId + (int)vendorId;
         }
 
         #endregion
@@ -186,7 +186,7 @@ namespace Nordevia.PCIConfig
             if ((@base & 1) != 0)
             {
                 UInt64 address32 = @base & 0x0FFFFFFFCu;
-                return new Tuple<MemoryRange<UInt64>, Boolean>(new MemoryRange<UInt64>(MemoryRangeType.IORange, address32, address32 + (UInt64)size), false);
+                return new Tuple<MemoryRange<UInt64>, Boolean>(new MemoryRange<UInt64>(MemoryRangeType.IORange, address32, address32 + size), false);
             }
             else
             {
@@ -215,7 +215,7 @@ namespace Nordevia.PCIConfig
                         address = 0;
                         break;
                 }
-                return new Tuple<MemoryRange<UInt64>, Boolean>(new MemoryRange<UInt64>(MemoryRangeType.AddressRange, address, address + (UInt64)size), is64BitAddress);
+                return new Tuple<MemoryRange<UInt64>, Boolean>(new MemoryRange<UInt64>(MemoryRangeType.AddressRange, address, address + size), is64BitAddress);
             }
         }
         #endregion
