@@ -233,8 +233,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCIVitalProductDataCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCIVitalProductDataCapability();
-			return cp;
+			return new PCIVitalProductDataCapability();
 		}
 	}
 
@@ -315,8 +314,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCICompactHotSwapCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCICompactHotSwapCapability();
-			return cp;
+			return new PCICompactHotSwapCapability();
 		}
 	}
 
@@ -471,8 +469,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCIHyperTransportCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCIHyperTransportCapability();
-			return cp;
+			return new PCIHyperTransportCapability();
 		}
 	}
 
@@ -520,8 +517,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCICompactCentralResourceControlCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCICompactCentralResourceControlCapability();
-			return cp;
+			return new PCICompactCentralResourceControlCapability();
 		}
 	}
 
@@ -530,8 +526,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCIHotPlugCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCIHotPlugCapability();
-			return cp;
+			return new PCIHotPlugCapability();
 		}
 	}
 
@@ -540,8 +535,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCISystemIdCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCISystemIdCapability();
-			return cp;
+			return new PCISystemIdCapability();
 		}
 	}
 
@@ -550,8 +544,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCIAGPTargetBridgeCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCIAGPTargetBridgeCapability();
-			return cp;
+			return new PCIAGPTargetBridgeCapability();
 		}
 	}
 
@@ -560,8 +553,7 @@ namespace Nordevia.PCIConfig
 	{
 		internal static unsafe PCISecureDeviceCapability ReadCapability(uint startOffset, byte* cfg)
 		{
-			var cp = new PCISecureDeviceCapability();
-			return cp;
+			return new PCISecureDeviceCapability();
 		}
 	}
 
@@ -760,8 +752,7 @@ namespace Nordevia.PCIConfig
 			// through this overload. This holds even when the typed Equals would match its fields.
 			if (other != null && other.GetType() == typeof(PCILocation))
 			{
-				var t = (PCILocation)other;
-				return Equals(t);
+				return Equals((PCILocation)other);
 			}
 			return false;
 		}
