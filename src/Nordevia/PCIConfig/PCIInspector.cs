@@ -118,11 +118,11 @@ namespace Nordevia.PCIConfig
             if(!IsInitialised)
                 throw new InvalidOperationException("PCI config library has not been initialised. PCIInspector.Initialise() mut be called prior to this call");
 
-            foreach(PCIEntry venelem in Devices)
+            foreach(PCIEntry entry in Devices)
             {
-                if(venelem.Bus == bus && venelem.Device == device && venelem.Function == func)
+                if(entry.Bus == bus && entry.Device == device && entry.Function == func)
                 {
-                    return venelem;
+                    return entry;
                 }
             }
             return null;
