@@ -203,7 +203,7 @@ namespace SDK.DgcDesktopEasy
 		/// </summary>
 		private Rectangle GetNordeviaScreenBoundary(List<DgcScreen> screens) {
 			// Arbitrary large start position, fewer than 2 billion pixels so it's not real.
-			Point secondScreenPositionShifted = new Point(90000, 90000);
+			Point topLeft = new Point(90000, 90000);
 			// Only the copied rectangles are read; the screens themselves are not changed.
 			List<Rectangle> screenResolutions = screens.Select(screen => screen.Resolution).ToList();
 			
@@ -211,33 +211,33 @@ namespace SDK.DgcDesktopEasy
 			foreach(Rectangle resolution in screenResolutions) {
 				// Starting from 90000, any screen offset at or above 90000 is never taken as the
 				// corner. An empty list returns (90000, 90000).
-				if(resolution.X < secondScreenPositionShifted.X) {
-					secondScreenPositionShifted.X = resolution.X;
+				if(resolution.X < topLeft.X) {
+					topLeft.X = resolution.X;
 				}
 				
-				if(resolution.Y < secondScreenPositionShifted.Y) {
-					secondScreenPositionShifted.Y = resolution.Y;
+				if(resolution.Y < topLeft.Y) {
+					topLeft.Y = resolution.Y;
 				}
 			}
 			
 			// From here this point tracks the furthest right and bottom edges, starting from the
 			// top-left corner. For example, screens at X 0 and 1920, each 1920 wide, give a right
 			// edge of 3840.
-			Point originalTopLeft = secondScreenPositionShifted;
+			Point bottomRight = topLeft;
 			
 			foreach(Rectangle resolution in screenResolutions) {
-				if(resolution.X + resolution.Width > originalTopLeft.X) {
-					originalTopLeft.X = resolution.X + resolution.Width;
+				if(resolution.X + resolution.Width > bottomRight.X) {
+					bottomRight.X = resolution.X + resolution.Width;
 				}
 				
-				if(resolution.Y + resolution.Height > originalTopLeft.Y) {
-					originalTopLeft.Y = resolution.Y + resolution.Height;
+				if(resolution.Y + resolution.Height > bottomRight.Y) {
+					bottomRight.Y = resolution.Y + resolution.Height;
 				}
 			}
 			
 			// Math.Sqrt of a square is the absolute value, so width becomes |left| + right edge.
 			// The corner alone is what the caller compares.
-			return new Rectangle(secondScreenPositionShifted.X, secondScreenPositionShifted.Y, (int) Math.Sqrt(secondScreenPositionShifted.X * secondScreenPositionShifted.X) + originalTopLeft.X, (int) Math.Sqrt(secondScreenPositionShifted.Y * secondScreenPositionShifted.Y) + originalTopLeft.Y);
+			return new Rectangle(topLeft.X, topLeft.Y, (int) Math.Sqrt(topLeft.X * topLeft.X) + bottomRight.X, (int) Math.Sqrt(topLeft.Y * topLeft.Y) + bottomRight.Y);
 		}
 		
 		#endregion
