@@ -203,32 +203,25 @@ namespace Nordevia.DiagSuite.Services
 							})
 						.Where(a => a.newDev != null)
 						.Select(a => new {
-							ab = a,
+							match = a,
 							newSubDevs = pullSubDevices(a.newDev).ToList()
 						})
 						.Select(a => new {
-							ae = a,
-							oldSubDevs = pullSubDevices(a.ab.oldDev).ToList()
+							withNewSubDevs = a,
+							oldSubDevs = pullSubDevices(a.match.oldDev).ToList()
 						})
-						.Where(a => a.ae.newSubDevs.Count != a.oldSubDevs.Count)
+						.Where(a => a.withNewSubDevs.newSubDevs.Count != a.oldSubDevs.Count)
 						.Select(a =>
 							new {
-								curDev = a.ae.ab.newDev,
+								curDev = a.withNewSubDevs.match.newDev,
 								oldSubDevs = a.oldSubDevs,
-								newSubDevs = a.ae.newSubDevs
+								newSubDevs = a.withNewSubDevs.newSubDevs
 							})
 						.Select(subDevSet =>
 							new
 							{
 								curDev = subDevSet.curDev,
-								oldSubDev = subDevSet.oldSubDevs,
-								newSubDev = subDevSet.newSubDevs,
-							})
-						.Select(subDevSet =>
-							new
-							{
-								curDev = subDevSet.curDev,
-								zippedSubDevs = ZipAndMerge(subDevSet.oldSubDev, subDevSet.newSubDev).ToList()
+								zippedSubDevs = ZipAndMerge(subDevSet.oldSubDevs, subDevSet.newSubDevs).ToList()
 							})
 						.SelectMany(subDevSet =>
 							subDevSet.zippedSubDevs.Select(
@@ -265,13 +258,13 @@ namespace Nordevia.DiagSuite.Services
 		/// new items give (o0,n0), (o1,n1), (null,n2), (null,n3). T must be a class so that null
 		/// can mark a missing side.
 		/// </summary>
-		private List<Tuple<T, T>> ZipAndMerge<T>(List<T> a, List<T> b) where T : class
+		private List<Tuple<T, T>> ZipAndMerge<T>(List<T> oldItems, List<T> newItems) where T : class
 		{
 			var result = new List<Tuple<T, T>>();
 
-			for (var count = 0; count < Math.Max(a.Count, b.Count); count++)
+			for (var index = 0; index < Math.Max(oldItems.Count, newItems.Count); index++)
 			{
-				result.Add(new Tuple<T, T>(a.ElementAtOrDefault(count), b.ElementAtOrDefault(count)));
+				result.Add(new Tuple<T, T>(oldItems.ElementAtOrDefault(index), newItems.ElementAtOrDefault(index)));
 			}
 			
 			return result;
