@@ -56,10 +56,10 @@ namespace Nordevia.DiagSuite.Services
         /// <inheritdoc />
         public Bitmap CaptureDesktop(Size size)
         {
-            var size2 =
+            var scaledSize =
                 VideoWallUtilities.ResizeKeepAspect(_snapshot.DesktopCapture.Size, size.Width, size.Height);
 
-            return new Bitmap(_snapshot.DesktopCapture, size2);
+            return new Bitmap(_snapshot.DesktopCapture, scaledSize);
         }
 
         /// <inheritdoc />

@@ -159,7 +159,7 @@ namespace Nordevia.DiagSuite.Models.Snapshots
                                                     IHardwareService hardwareService,
                                                     IHardwareInformationService hardwareInformationService)
         {
-            var result = new SystemSnapshot
+            return new SystemSnapshot
             {
                 //
                 // Driver
@@ -184,7 +184,7 @@ namespace Nordevia.DiagSuite.Models.Snapshots
                 Devices = hardwareService.GetDevices().ToList(),
                 RgbInputs =
                     hardwareService.RgbInputs
-                       .Select(snapshot => new SnapshotRgbInput(snapshot)).ToList(),    // Can't store RgbInputs because
+                       .Select(input => new SnapshotRgbInput(input)).ToList(),          // Can't store RgbInputs because
                                                                                         // DllImports
                 CardInspector =
                     hardwareService.CardInspector == null           // Ensure reference, rather than new instance
@@ -221,8 +221,6 @@ namespace Nordevia.DiagSuite.Models.Snapshots
 
                 Motherboard = systemService.GetMotherboard()
             };
-
-            return result;
         }
 
         /// <summary>
