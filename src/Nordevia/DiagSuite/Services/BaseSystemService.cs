@@ -15,14 +15,14 @@ namespace Nordevia.DiagSuite.Services
         /// <summary>
         /// First matching driver wins; null when none matches.
         /// </summary>
-        public Nordevia.DiagSuite.Models.ManagementSignedDriverModel GetDriverForDevice(PCIEntry entry)
+        public ManagementSignedDriverModel GetDriverForDevice(PCIEntry entry)
             => GetSignedDriverDevices()
                 .FirstOrDefault(driver => driver.Location.IsSameLocation(entry.Bus, entry.Device, entry.Function));
 
         /// <summary>
         /// Case-sensitive, exact string match on location text.
         /// </summary>
-        public Nordevia.DiagSuite.Models.ManagementSignedDriverModel GetDriverForDeviceLocation(string deviceLocation)
+        public ManagementSignedDriverModel GetDriverForDeviceLocation(string deviceLocation)
             => GetSignedDriverDevices()
                 .FirstOrDefault(driver => driver.Location == deviceLocation);
 
@@ -36,14 +36,14 @@ namespace Nordevia.DiagSuite.Services
             }
 
             // A null list from GetRegistryInfo also yields null.
-            var registry = GetRegistryInfo()
+            var registryEntry = GetRegistryInfo()
                 ?.FirstOrDefault(dev => dev.Location.Equals(entry.Location));
 
             // TwinStatus filters on bus and device only, so every function of one device gets the
             // same twin-status entries. The Where is deferred and runs each time TwinStatus is
             // enumerated.
-            return registry != null
-                ? new RegistryVideoDeviceModel(registry)
+            return registryEntry != null
+                ? new RegistryVideoDeviceModel(registryEntry)
                 {
                     TwinStatus = this
                                 .GetControlCardRegistryInfo()
