@@ -3,7 +3,7 @@ using System;
 namespace Nordevia.DiagSuite.Validation
 {
     /// <summary>
-    /// A result made of named results, filled through the indexer and followed from AttatchAll
+    /// A result made of named results, filled through the indexer and followed from AttachAll
     /// until it is disposed.
     /// </summary>
     public class ListeningValidationResult : ValidationResult, IDisposable
@@ -25,14 +25,14 @@ namespace Nordevia.DiagSuite.Validation
         /// <summary>
         /// Starts following every named result and takes their combined outcome.
         /// </summary>
-        public void AttatchAll()
+        public void AttachAll()
         {
-            Attatch();
+            Attach();
         }
 
         public void Dispose()
         {
-            Detatch();
+            Detach();
         }
     }
 }

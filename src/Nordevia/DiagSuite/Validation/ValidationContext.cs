@@ -28,7 +28,7 @@ namespace Nordevia.DiagSuite.Validation
             _owner = owner;
             RuleBase = ruleBase;
             _result = new ValidationResult(owner, ValidationStatus.Success, null);
-            _result.Attatch();
+            _result.Attach();
         }
 
         /// <summary>
@@ -109,10 +109,10 @@ namespace Nordevia.DiagSuite.Validation
 
             foreach (var group in _groups.Values)
             {
-                group.Detatch();
+                group.Detach();
             }
 
-            _result.Detatch();
+            _result.Detach();
         }
 
         internal void RefreshOwnResults()
@@ -159,7 +159,7 @@ namespace Nordevia.DiagSuite.Validation
             if (!_groups.TryGetValue(groupName, out var group))
             {
                 group = new ValidationResult(_owner, ValidationStatus.Success, null);
-                group.Attatch();
+                group.Attach();
                 _groups.Add(groupName, group);
                 _result.Groups[groupName] = group;
             }

@@ -18,7 +18,7 @@ namespace Nordevia.DiagSuite.Validation
         private ListeningValidationResult _groups;
         private Dictionary<string, ValidationResult> _results;
         private List<string> _order;
-        private bool _isAttatched;
+        private bool _isAttached;
 
         public ValidationResult(ValidatableViewModel source, ValidationStatus status, string message)
         {
@@ -131,18 +131,18 @@ namespace Nordevia.DiagSuite.Validation
             }
 
             _results[name] = result;
-            if (_isAttatched)
+            if (_isAttached)
             {
                 result.PropertyChanged += ResultOnPropertyChanged;
                 Evaluate();
             }
         }
 
-        internal void Attatch()
+        internal void Attach()
         {
-            if (!_isAttatched)
+            if (!_isAttached)
             {
-                _isAttatched = true;
+                _isAttached = true;
                 foreach (var result in _results?.Values ?? Enumerable.Empty<ValidationResult>())
                 {
                     result.PropertyChanged += ResultOnPropertyChanged;
@@ -152,14 +152,14 @@ namespace Nordevia.DiagSuite.Validation
             Evaluate();
         }
 
-        internal void Detatch()
+        internal void Detach()
         {
             foreach (var result in _results?.Values ?? Enumerable.Empty<ValidationResult>())
             {
                 result.PropertyChanged -= ResultOnPropertyChanged;
             }
 
-            _isAttatched = false;
+            _isAttached = false;
         }
 
         internal void CopyFrom(ValidationResult other)

@@ -92,7 +92,7 @@ namespace Nordevia.DiagSuite.ViewModels.Factories
 
                         // Attaching is done only after every sub-result has been added, so the
                         // parent sees all of its children.
-                        listeningValidation.AttatchAll();
+                        listeningValidation.AttachAll();
 
                         // create a parent connector containing all N sub connectors 
                         cardLevel.Connectors.Add(
