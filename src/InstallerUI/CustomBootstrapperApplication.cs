@@ -81,7 +81,7 @@ namespace InstallerUI
             Dispatcher = Dispatcher.CurrentDispatcher;
 
             // Create WPF application view based on BootstrapperModel object
-            InstallView myWpfApp = new InstallView(model);
+            InstallView installView = new InstallView(model);
 
             // The model's constructor has already attached its forwarding handlers, so detection
             // results reach whoever subscribed to the model.
@@ -91,17 +91,17 @@ namespace InstallerUI
             // scope progress and error window messages to the correct instance of the bootstrapper
             // application. Therefore, the windows handler needs to be setup (which is taken
             // care of in the SetWindowHandle method.)
-            model.SetWindowHandle(myWpfApp);
+            model.SetWindowHandle(installView);
 
             // Display the WPF application window and processes its messages
-            myWpfApp.Show();
+            installView.Show();
 
             // Runs the Dispatcher
             Dispatcher.Run();
 
             // after the dispatcher has been shut down (i.e. the main window has been closed, killing the application), quit processing
             // the bootstrapper application.
-            Engine.Quit((int)model.FinalResult);
+            Engine.Quit(model.FinalResult);
         }
     }
 }

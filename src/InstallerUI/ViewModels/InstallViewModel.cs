@@ -31,7 +31,7 @@ namespace InstallerUI.ViewModels
         private string _serverHost;
         private int _serverPort;
         private bool _installServer;
-        private bool _startupServerOnLaunch;
+        private bool _isServerLaunchedOnStartup;
         private bool _installViewer;
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -142,8 +142,8 @@ namespace InstallerUI.ViewModels
 
         public bool IsServerLaunchedOnStartup
         {
-            get { return _startupServerOnLaunch; }
-            set { _startupServerOnLaunch = value; _model.SetNumericBurnVariable("IsServerLaunchedOnStartup", value ? 1 : 0); OnPropertyChanged("IsServerLaunchedOnStartup"); }
+            get { return _isServerLaunchedOnStartup; }
+            set { _isServerLaunchedOnStartup = value; _model.SetNumericBurnVariable("IsServerLaunchedOnStartup", value ? 1 : 0); OnPropertyChanged("IsServerLaunchedOnStartup"); }
         }
 
         public bool IsLicenseAgreementChecked
