@@ -139,13 +139,13 @@ namespace Nordevia.DiagSuite.Services
         public SupportedPlatform GetPlatform()
         {
             return GetProxiedObject("Platform",
-                                    serivce => serivce.GetPlatform());
+                                    service => service.GetPlatform());
         }
 
         public List<ProxyHardwareMonitorCPU> GetHardwareMonitorCPUs()
         {
             return GetProxiedObject("HardwareMonitorCPUs",
-                                    serivce => serivce.GetHardwareMonitorCPUs());
+                                    service => service.GetHardwareMonitorCPUs());
         }
 
         public ProxyHardwareMonitorGPU GetHardwareMonitorGPU(List<SDK.HWMonitorEasy.HardwareMonitorPCILocation> deviceLocations)
