@@ -38,17 +38,13 @@ namespace Nordevia.DiagSuite.Services
 
       // Both chip identifier and bus slot count must match. The first hit is returned, or null
       // when none does.
-      var backplane = info.Backplanes.Find(dev =>
+      return info.Backplanes.Find(dev =>
         dev.ChipIdentifier == deviceId &&
         dev.BusSlotCount == slotCount);
-
-      return backplane;
     }
 
     public CaptureCardInformationModel GetCaptureCardByDeviceIds(IEnumerable<int> deviceIds)
     {
-      var expDeviceIds = deviceIds;
-
       HardwareInformationModel info = GetHardwareInformation();
 
       foreach (var card in info.CaptureCards)
@@ -58,7 +54,7 @@ namespace Nordevia.DiagSuite.Services
         // A card matches when any of its device codes appears in deviceIds, and the first such
         // card wins. deviceIds is enumerated again for every code checked, and an empty sequence
         // never matches.
-        if (actDeviceIds.Any(expId => expDeviceIds.Any(actId => actId == expId)))
+        if (actDeviceIds.Any(actId => deviceIds.Any(expId => expId == actId)))
         {
           return card;
         }
@@ -70,15 +66,13 @@ namespace Nordevia.DiagSuite.Services
 
     public DisplayCardInformationModel GetDisplayCardByDeviceIds(IEnumerable<int> deviceIds)
     {
-      var expDeviceIds = deviceIds;
-
       HardwareInformationModel info = GetHardwareInformation();
 
       foreach (var card in info.DisplayCards)
       {
         IEnumerable<int> actDeviceIds = card.Devices.Select(dev => dev.DeviceCode);
 
-        if (actDeviceIds.Any(expId => expDeviceIds.Any(actId => actId == expId)))
+        if (actDeviceIds.Any(actId => deviceIds.Any(expId => expId == actId)))
         {
           return card;
         }
@@ -89,15 +83,13 @@ namespace Nordevia.DiagSuite.Services
 
     public JALNOVIOCardInformationModel GetJALNOVIOCardBySubsystemDeviceIds(IEnumerable<int> subSystemDeviceIds)
     {
-      var expDeviceIds = subSystemDeviceIds;
-
       HardwareInformationModel info = GetHardwareInformation();
 
       foreach (var card in info.JALNOVIOCards)
       {
         IEnumerable<int> actDeviceIds = card.Devices.Select(dev => dev.DeviceCode);
 
-        if (actDeviceIds.Any(expId => expDeviceIds.Any(actId => actId == expId)))
+        if (actDeviceIds.Any(actId => subSystemDeviceIds.Any(expId => expId == actId)))
         {
           return card;
         }
