@@ -50,7 +50,7 @@ namespace Nordevia.DiagSuite.Services
                 var error = (mo.GetPropertyValue("ConfigManagerErrorCode") as uint?) ?? 0;
 
                 // Devices with an error code but no matching signed driver entry are ignored.
-                var driver = _drivers.FirstOrDefault(driver1 => driver1.DeviceID == deviceId);
+                var driver = _drivers.FirstOrDefault(other => other.DeviceID == deviceId);
                 if (driver != null)
                 {
                     driver.ConfigManagerErrorCode = (int)error;
