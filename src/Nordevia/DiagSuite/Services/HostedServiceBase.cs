@@ -209,16 +209,16 @@ namespace Nordevia.DiagSuite.Services
                 // _callbacksList while enumerating it would throw; one failure does not stop the
                 // rest being notified.
                 var callbackRemovals = new List<IServiceUpdated>();
-                foreach (var fn in _callbacksList)
+                foreach (var callback in _callbacksList)
                 {
                     try
                     {
-                        fn.OnPropertyUpdated(e.PropertyPath, e.NewValue);
+                        callback.OnPropertyUpdated(e.PropertyPath, e.NewValue);
                     }
                     catch
                     {
                         Trace.WriteLine("Callback is invalid");
-                        callbackRemovals.Add(fn);
+                        callbackRemovals.Add(callback);
                     }
                 }
                 callbackRemovals.ForEach(callback => { _callbacksList.Remove(callback); });

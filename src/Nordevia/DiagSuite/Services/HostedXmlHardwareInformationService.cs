@@ -27,11 +27,11 @@ namespace Nordevia.DiagSuite.Services
         /// </summary>
         public HostedXmlHardwareInformationService(string host, int port, string infoFileName, string rangesFileName) : base(host, port, "HardwareInformation")
         {
-            LocalXmlHardwareInformationService hardwareServices = new LocalXmlHardwareInformationService(infoFileName, rangesFileName);
+            LocalXmlHardwareInformationService hardwareInformationService = new LocalXmlHardwareInformationService(infoFileName, rangesFileName);
 
             // Hosting starts only once the local service exists, because every operation below
             // forwards to it.
-            BeginHosting(this, hardwareServices);
+            BeginHosting(this, hardwareInformationService);
         }
 
         /// <summary>
