@@ -57,9 +57,9 @@ namespace DiagSuite.Tests
                 return RgbCounterErrorCode.NO_ERROR;
             }
 
-            public RgbCounterErrorCode GetValue(nint device, out uint value)
+            public RgbCounterErrorCode GetValue(nint counter, out uint value)
             {
-                Values.TryGetValue(device, out value);
+                Values.TryGetValue(counter, out value);
                 return GetValueResult;
             }
 

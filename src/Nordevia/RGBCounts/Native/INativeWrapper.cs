@@ -22,10 +22,7 @@ namespace Nordevia.RGBCounts.Native
         /// </summary>
         RgbCounterErrorCode GetName(nint counter, StringBuilder name, uint bufferLength);
 
-        /// <summary>
-        /// Takes a counter handle, whatever the parameter name says.
-        /// </summary>
-        RgbCounterErrorCode GetValue(nint device, out uint value);
+        RgbCounterErrorCode GetValue(nint counter, out uint value);
 
         RgbCounterErrorCode Unregister(nint counter);
 

@@ -40,11 +40,8 @@ namespace Nordevia.RGBCounts.Native
         [DllImport(DllLocation, EntryPoint = "DebugCounterGetName", CharSet = CharSet.Auto)]
         internal static extern RgbCounterErrorCode DebugCounterGetName(nint counter, System.Text.StringBuilder name, uint bufferLength);
 
-        /// <summary>
-        /// Despite the parameter name, callers pass a counter handle here.
-        /// </summary>
         [DllImport(DllLocation, EntryPoint = "DebugCounterGetValue", CharSet = CharSet.Auto)]
-        internal static extern RgbCounterErrorCode DebugCounterGetValue(nint device, out uint value);
+        internal static extern RgbCounterErrorCode DebugCounterGetValue(nint counter, out uint value);
 
         [DllImport(DllLocation, EntryPoint = "DebugCounterUnregister", CharSet = CharSet.Auto)]
         internal static extern RgbCounterErrorCode DebugCounterUnregister(nint counter);

@@ -40,9 +40,9 @@ namespace Nordevia.RGBCounts.Native
             return NativeCountsWrapper.DebugCounterGetName(counter, name, bufferLength);
         }
 
-        public RgbCounterErrorCode GetValue(nint device, out uint value)
+        public RgbCounterErrorCode GetValue(nint counter, out uint value)
         {
-            return NativeCountsWrapper.DebugCounterGetValue(device, out value);
+            return NativeCountsWrapper.DebugCounterGetValue(counter, out value);
         }
 
         public RgbCounterErrorCode Unregister(nint counter)
