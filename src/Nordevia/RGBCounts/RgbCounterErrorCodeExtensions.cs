@@ -13,13 +13,13 @@ namespace Nordevia.RGBCounts
             var name = value.ToString();
             // Enum.Parse accepts any numeric string, defined member or not, and never returns
             // null.
-            var idx = Enum.Parse(typeof(RgbCounterErrorCode), name);
-            if(idx != null)
+            var errorCode = Enum.Parse(typeof(RgbCounterErrorCode), name);
+            if(errorCode != null)
             {
                 // Only zero passes. Every other value throws.
                 if(value != (uint)RgbCounterErrorCode.NO_ERROR)
                 {
-                    throw new RgbCountsException((int)idx, sender, value.ToString());
+                    throw new RgbCountsException((int)errorCode, sender, value.ToString());
                 }
             }
         }
@@ -54,7 +54,7 @@ namespace Nordevia.RGBCounts
         /// <summary>
         /// Example: 3 gives INVALID_COUNTER.
         /// </summary>
-        public static RgbCounterErrorCode ConvertToHWMErrorCode(this int error)
+        public static RgbCounterErrorCode ConvertToRgbCounterErrorCode(this int error)
         {
             // Fall back to UNKNOWN_ERROR when the value cannot be parsed
             if (!Enum.TryParse(error.ToString(), out RgbCounterErrorCode convertedResult))

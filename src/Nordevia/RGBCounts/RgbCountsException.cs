@@ -19,7 +19,7 @@ namespace Nordevia.RGBCounts
         public RgbCountsException(int errorCode, string raisedBy, string message = "")
             : base(errorCode, raisedBy, message)
         {
-            countsErrorCode = RgbCounterErrorCodeExtensions.ConvertToHWMErrorCode(errorCode);
+            countsErrorCode = RgbCounterErrorCodeExtensions.ConvertToRgbCounterErrorCode(errorCode);
 
             ErrorCode = errorCode;
             RaisedBy = raisedBy;
