@@ -69,7 +69,7 @@ namespace DiagSuite.Tests
 
             public RgbCounterErrorCode Close(nint device) => RgbCounterErrorCode.NO_ERROR;
 
-            public RgbCounterErrorCode GetString(nint counter, StringBuilder name, uint bufferLength) => throw new NotSupportedException();
+            public RgbCounterErrorCode GetString(nint counter, StringBuilder text, uint bufferLength) => throw new NotSupportedException();
 
             public RgbCounterErrorCode SetFormat(nint counter, CounterFormatMode displayFormat) => throw new NotSupportedException();
         }

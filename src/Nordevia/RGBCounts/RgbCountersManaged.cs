@@ -142,9 +142,9 @@ namespace Nordevia.RGBCounts
                 throw new ArgumentException("Handle is invalid", nameof(counterHandle));
             }
 
-            var nameBuilder = new StringBuilder(MAX_STRING_SIZE);
-            this.wrapper.GetString(counterHandle.DangerousGetHandle(), nameBuilder, (uint)nameBuilder.Capacity).ThrowIfError(ComponentName);
-            return nameBuilder.ToString();
+            var textBuilder = new StringBuilder(MAX_STRING_SIZE);
+            this.wrapper.GetString(counterHandle.DangerousGetHandle(), textBuilder, (uint)textBuilder.Capacity).ThrowIfError(ComponentName);
+            return textBuilder.ToString();
         }
 
         public void SetFormat(CounterSafeHandle counterHandle, CounterFormatMode displayFormat)

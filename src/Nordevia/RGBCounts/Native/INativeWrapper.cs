@@ -33,7 +33,7 @@ namespace Nordevia.RGBCounts.Native
         /// </summary>
         RgbCounterErrorCode EnumerateCounts(nint device, CounterSelection options, EnumCountCallbackDelegate callback, nint context);
 
-        RgbCounterErrorCode GetString(nint counter, StringBuilder name, uint bufferLength);
+        RgbCounterErrorCode GetString(nint counter, StringBuilder text, uint bufferLength);
 
         RgbCounterErrorCode SetFormat(nint counter, CounterFormatMode displayFormat);
     }

@@ -61,7 +61,7 @@ namespace Nordevia.RGBCounts.Native
         /// registration.
         /// </summary>
         [DllImport(DllLocation, EntryPoint = "DebugCounterGetString", CharSet = CharSet.Auto)]
-        internal static extern RgbCounterErrorCode DebugCounterGetString(nint counter, System.Text.StringBuilder name, uint bufferLength);
+        internal static extern RgbCounterErrorCode DebugCounterGetString(nint counter, System.Text.StringBuilder text, uint bufferLength);
 
         [DllImport(DllLocation, EntryPoint = "DebugCounterSetFormat", CharSet = CharSet.Auto)]
         internal static extern RgbCounterErrorCode DebugCounterSetFormat(nint counter, CounterFormatMode displayFormat);

@@ -60,9 +60,9 @@ namespace Nordevia.RGBCounts.Native
             return NativeCountsWrapper.DebugCounterEnumerateCounts(device, options, callback, context);
         }
 
-        public RgbCounterErrorCode GetString(nint counter, StringBuilder name, uint bufferLength)
+        public RgbCounterErrorCode GetString(nint counter, StringBuilder text, uint bufferLength)
         {
-            return NativeCountsWrapper.DebugCounterGetString(counter, name, bufferLength);
+            return NativeCountsWrapper.DebugCounterGetString(counter, text, bufferLength);
         }
 
         public RgbCounterErrorCode SetFormat(nint counter, CounterFormatMode displayFormat)
