@@ -66,14 +66,14 @@ namespace SDK.ManagedJalnovio
         /// </summary>
         public static void ThrowIfError(this uint value, string sender)
         {
-            var enumVal = value.ToString();
-            var caseVal = Enum.Parse(typeof(JalnovioErrorCode), enumVal);
+            var name = value.ToString();
+            var errorCode = Enum.Parse(typeof(JalnovioErrorCode), name);
 
             // Zero means success and never throws, even though Parse succeeds for it.
-            if (caseVal != null && value != 0)
+            if (errorCode != null && value != 0)
             {
                 // The exception message carries the raw number rather than the enum name.
-                throw new JalnovioComponentException((int)caseVal, sender, value.ToString());    
+                throw new JalnovioComponentException((int)errorCode, sender, value.ToString());    
             }
         }
 

@@ -43,11 +43,11 @@ namespace SDK.ManagedJalnovio
         {
             try
             {
-                IntPtr eResult;
+                IntPtr libraryHandle;
                 // A failed load throws before any handle wrapper is made.
-                NativeJalnovioWrapper.JALNOVIOLoad(out eResult).ThrowIfError(ComponentName);
+                NativeJalnovioWrapper.JALNOVIOLoad(out libraryHandle).ThrowIfError(ComponentName);
                 LibraryHandle = new SdkSafeHandle();
-                LibraryHandle.SetSafeHandle(eResult);
+                LibraryHandle.SetSafeHandle(libraryHandle);
             }
             catch (DllNotFoundException ex)
             {
