@@ -147,8 +147,7 @@ namespace Nordevia.CardQuery
 		private ulong hdcpLinkStatusCode;
 
 		/// <summary>
-		/// HDCPAuthResultCode is declared outside these files. It takes its zero value until it is
-		/// assigned.
+		/// It takes the enum's zero value, HDCPAuthResultCode.NoStatus, until it is assigned.
 		/// </summary>
 		private HDCPAuthResultCode hdcpStatusCode;
 

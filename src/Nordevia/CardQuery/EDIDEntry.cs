@@ -37,8 +37,7 @@ namespace Nordevia.CardQuery
 		private EDIDStandardTiming[] standardTimings;
 
 		/// <summary>
-		/// EDIDExtendedStandardTiming is declared outside these files. It is listed here only by
-		/// its type.
+		/// Extended timings also carry an aspect ratio, which EDIDStandardTiming does not have.
 		/// </summary>
 		private EDIDExtendedStandardTiming[] extendedTimings;
 

@@ -70,8 +70,8 @@ namespace Nordevia.CardQuery
 		}
 
 		/// <summary>
-		/// The EDIDDisplayType enum is declared outside these files. Its meaning for digital and
-		/// analog inputs is decided there.
+		/// Each EDIDDisplayType member names both meanings: colour type for analog inputs and colour
+		/// encoding for digital ones.
 		/// </summary>
 		public EDIDDisplayType DisplayType
 		{

@@ -12,8 +12,7 @@ namespace Nordevia.CardQuery
 		private string serial;
 
 		/// <summary>
-		/// The FirmwareState enum is declared outside these files. It takes its zero value until it
-		/// is assigned.
+		/// It takes the enum's zero value, FirmwareState.Uninitialized, until it is assigned.
 		/// </summary>
 		private FirmwareState firmwareState;
 
