@@ -57,9 +57,9 @@ namespace DiagSuite.Tests
                 return RgbCounterErrorCode.NO_ERROR;
             }
 
-            public RgbCounterErrorCode GetValue(nint device, out uint value)
+            public RgbCounterErrorCode GetValue(nint counter, out uint value)
             {
-                Values.TryGetValue(device, out value);
+                Values.TryGetValue(counter, out value);
                 return GetValueResult;
             }
 
@@ -69,7 +69,7 @@ namespace DiagSuite.Tests
 
             public RgbCounterErrorCode Close(nint device) => RgbCounterErrorCode.NO_ERROR;
 
-            public RgbCounterErrorCode GetString(nint counter, StringBuilder name, uint bufferLength) => throw new NotSupportedException();
+            public RgbCounterErrorCode GetString(nint counter, StringBuilder text, uint bufferLength) => throw new NotSupportedException();
 
             public RgbCounterErrorCode SetFormat(nint counter, CounterFormatMode displayFormat) => throw new NotSupportedException();
         }

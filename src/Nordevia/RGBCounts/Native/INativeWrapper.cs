@@ -22,10 +22,7 @@ namespace Nordevia.RGBCounts.Native
         /// </summary>
         RgbCounterErrorCode GetName(nint counter, StringBuilder name, uint bufferLength);
 
-        /// <summary>
-        /// Takes a counter handle, whatever the parameter name says.
-        /// </summary>
-        RgbCounterErrorCode GetValue(nint device, out uint value);
+        RgbCounterErrorCode GetValue(nint counter, out uint value);
 
         RgbCounterErrorCode Unregister(nint counter);
 
@@ -36,7 +33,7 @@ namespace Nordevia.RGBCounts.Native
         /// </summary>
         RgbCounterErrorCode EnumerateCounts(nint device, CounterSelection options, EnumCountCallbackDelegate callback, nint context);
 
-        RgbCounterErrorCode GetString(nint counter, StringBuilder name, uint bufferLength);
+        RgbCounterErrorCode GetString(nint counter, StringBuilder text, uint bufferLength);
 
         RgbCounterErrorCode SetFormat(nint counter, CounterFormatMode displayFormat);
     }

@@ -40,9 +40,9 @@ namespace Nordevia.RGBCounts.Native
             return NativeCountsWrapper.DebugCounterGetName(counter, name, bufferLength);
         }
 
-        public RgbCounterErrorCode GetValue(nint device, out uint value)
+        public RgbCounterErrorCode GetValue(nint counter, out uint value)
         {
-            return NativeCountsWrapper.DebugCounterGetValue(device, out value);
+            return NativeCountsWrapper.DebugCounterGetValue(counter, out value);
         }
 
         public RgbCounterErrorCode Unregister(nint counter)
@@ -60,9 +60,9 @@ namespace Nordevia.RGBCounts.Native
             return NativeCountsWrapper.DebugCounterEnumerateCounts(device, options, callback, context);
         }
 
-        public RgbCounterErrorCode GetString(nint counter, StringBuilder name, uint bufferLength)
+        public RgbCounterErrorCode GetString(nint counter, StringBuilder text, uint bufferLength)
         {
-            return NativeCountsWrapper.DebugCounterGetString(counter, name, bufferLength);
+            return NativeCountsWrapper.DebugCounterGetString(counter, text, bufferLength);
         }
 
         public RgbCounterErrorCode SetFormat(nint counter, CounterFormatMode displayFormat)
