@@ -110,11 +110,11 @@ namespace Nordevia.DiagSuite.ViewModels.Factories
                 {
                     // Only the first controlled index is used, so each output connector maps to at
                     // most one screen.
-                    var displayConnector = displaySlot.Screens.ElementAtOrDefault(connectorInfo.ControlledIndices.ElementAtOrDefault(0));
+                    var displayOutput = displaySlot.Screens.ElementAtOrDefault(connectorInfo.ControlledIndices.ElementAtOrDefault(0));
 
                     // Only the "Connection" group of the screen's validation is shown; a missing
                     // screen gives an error result.
-                    var validationResult = displayConnector?.ValidationResult.Groups["Connection"];
+                    var validationResult = displayOutput?.ValidationResult.Groups["Connection"];
 
                     if (validationResult == null)
                     {
@@ -134,7 +134,7 @@ namespace Nordevia.DiagSuite.ViewModels.Factories
                             ConnectorTypeFromModel(connectorInfo.ConnectorType),
                             new[]
                             {
-                                new SystemTreeOutputScreenViewModel(videoWall, displayConnector)
+                                new SystemTreeOutputScreenViewModel(videoWall, displayOutput)
                             },
                             validationResult));
                     }
