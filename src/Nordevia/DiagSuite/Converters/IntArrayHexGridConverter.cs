@@ -19,16 +19,16 @@ namespace Nordevia.DiagSuite.Converters
 
             // Digit count is twice the element's byte size (for example, 8 for int), so values are
             // zero-padded to the element's full width.
-            int displayCount;
+            int digitCount;
             ulong[] hex;
             if (value is ulong[])
             {
-                displayCount = 16;
+                digitCount = 16;
                 hex = ((ulong[])value);
             }
             else if (value is long[])
             {
-                displayCount = 16;
+                digitCount = 16;
                 // Signed types are cast to ulong before formatting, so all arrays share one
                 // formatting path. Narrower signed types go through their unsigned type of the
                 // same width first, so a negative value keeps the element's width.
@@ -36,32 +36,32 @@ namespace Nordevia.DiagSuite.Converters
             }
             else if (value is uint[])
             {
-                displayCount = 8;
+                digitCount = 8;
                 hex = ((uint[])value).Select(x => (ulong)x).ToArray();
             }
             else if (value is int[])
             {
-                displayCount = 8;
+                digitCount = 8;
                 hex = ((int[])value).Select(x => (ulong)(uint)x).ToArray();
             }
             else if (value is ushort[])
             {
-                displayCount = 4;
+                digitCount = 4;
                 hex = ((ushort[])value).Select(x => (ulong)x).ToArray();
             }
             else if (value is short[])
             {
-                displayCount = 4;
+                digitCount = 4;
                 hex = ((short[])value).Select(x => (ulong)(ushort)x).ToArray();
             }
             else if (value is byte[])
             {
-                displayCount = 2;
+                digitCount = 2;
                 hex = ((byte[])value).Select(x => (ulong)x).ToArray();
             }
             else if (value is sbyte[])
             {
-                displayCount = 2;
+                digitCount = 2;
                 hex = ((sbyte[])value).Select(x => (ulong)(byte)x).ToArray();
             }
             else
@@ -71,13 +71,11 @@ namespace Nordevia.DiagSuite.Converters
 
 
             // The format string is built per cell. For an int value of 255 it gives "0x000000FF".
-            var grids = hex.Chunk(3).Select(row =>
+            return hex.Chunk(3).Select(row =>
                 row.Select(cell =>
-                    string.Format("0x{0:X" + displayCount + "}", cell)
+                    string.Format("0x{0:X" + digitCount + "}", cell)
                 ).ToArray()
             ).ToArray();
-
-            return grids;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
