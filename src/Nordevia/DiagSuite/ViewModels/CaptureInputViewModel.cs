@@ -28,13 +28,13 @@ namespace Nordevia.DiagSuite.ViewModels
         private readonly CaptureInputModel _captureInput;
         private readonly ChassisFilledCaptureSlotViewModel _parentCaptureCard;
 
-        private BackgroundWorker _validatedHDCPEnabled;
+        private BackgroundWorker _hdcpEnabledLoopTimer;
         private readonly List<string> _validSecureSourceCounters;
 
         private BackgroundWorker _validateLoopTimer;
         private BackgroundWorker _channelUpdateLoopTimer;
         private uint? _previousMainLoopValue;
-        private CheckResult _isMainLoopDiagnostic;
+        private CheckResult _isMainLoopRunning;
         private CheckResult _isHdcpEnabled;
 
         public CaptureInputViewModel(ISettingsService settingsService, IHardwareService hardwareService, CaptureInputModel captureInput,
@@ -49,7 +49,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // Both checks read as Unknown until their workers first report.
             _isHdcpEnabled = CheckResult.Unknown;
-            _isMainLoopDiagnostic = CheckResult.Unknown;
+            _isMainLoopRunning = CheckResult.Unknown;
 
             Index = _info?.Index ?? 0;
             SignalHistory = new MTObservableCollection<InputHistory>(_info?.SignalHistory ?? new List<InputHistory>());
@@ -78,14 +78,14 @@ namespace Nordevia.DiagSuite.ViewModels
             }
 
             // Each worker is stored before it starts, because its loop reads its own field.
-            _validatedHDCPEnabled = new BackgroundWorker { WorkerSupportsCancellation = true };
-            _validatedHDCPEnabled.DoWork += ValidateHDCPEnabledTick;
+            _hdcpEnabledLoopTimer = new BackgroundWorker { WorkerSupportsCancellation = true };
+            _hdcpEnabledLoopTimer.DoWork += ValidateHDCPEnabledTick;
             _validateLoopTimer = new BackgroundWorker { WorkerSupportsCancellation = true };
             _validateLoopTimer.DoWork += DiagnosticValidateTick;
             _channelUpdateLoopTimer = new BackgroundWorker { WorkerSupportsCancellation = true };
             _channelUpdateLoopTimer.DoWork += DiagnosticChannelsUpdateTick;
 
-            _validatedHDCPEnabled.RunWorkerAsync();
+            _hdcpEnabledLoopTimer.RunWorkerAsync();
             _validateLoopTimer.RunWorkerAsync();
             _channelUpdateLoopTimer.RunWorkerAsync();
         }
@@ -135,10 +135,10 @@ namespace Nordevia.DiagSuite.ViewModels
         public bool IsDiagnosticsValid => _hardwareService.ServiceMode != ServiceMode.Snapshot;
         public CheckResult IsMainLoopRunning
         {
-            get { return _isMainLoopDiagnostic; }
+            get { return _isMainLoopRunning; }
             private set
             {
-                _isMainLoopDiagnostic = value;
+                _isMainLoopRunning = value;
                 OnPropertyChanged(nameof(IsMainLoopRunning));
             }
         }
@@ -284,7 +284,7 @@ namespace Nordevia.DiagSuite.ViewModels
             if (disposing)
             {
                 // Cancellation is only requested; each worker disposes itself when its loop ends.
-                _validatedHDCPEnabled?.CancelAsync();
+                _hdcpEnabledLoopTimer?.CancelAsync();
                 _validateLoopTimer?.CancelAsync();
                 _channelUpdateLoopTimer?.CancelAsync();
 
@@ -308,7 +308,7 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             Application.Current.Dispatcher.ForwardExceptions(() =>
             {
-                while (!_validatedHDCPEnabled.CancellationPending)
+                while (!_hdcpEnabledLoopTimer.CancellationPending)
                 {
                     // A missing info or counter list ends the worker after setting Unknown. It
                     // does not retry.
@@ -348,8 +348,8 @@ namespace Nordevia.DiagSuite.ViewModels
             }, () =>
             {
                 // Runs when the worker body finishes, so the worker can be created again later.
-                _validatedHDCPEnabled?.Dispose();
-                _validatedHDCPEnabled = null;
+                _hdcpEnabledLoopTimer?.Dispose();
+                _hdcpEnabledLoopTimer = null;
             });
         }
 

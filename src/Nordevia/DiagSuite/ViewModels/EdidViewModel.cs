@@ -137,11 +137,11 @@ namespace Nordevia.DiagSuite.ViewModels
         private static int RefreshRateFromPixelClock(EDIDDetailedTimings detailedTiming)
         {
             var pixelClock = (float) detailedTiming.PixelClock;
-            float totalWith = detailedTiming.ActiveArea.Width + detailedTiming.BlankingArea.Width;
+            float totalWidth = detailedTiming.ActiveArea.Width + detailedTiming.BlankingArea.Width;
             float totalHeight = detailedTiming.ActiveArea.Height + detailedTiming.BlankingArea.Height;
             // A zero total area makes the float division yield infinity or NaN. Casting that to
             // int gives an unspecified value.
-            var totalArea = totalWith * totalHeight;
+            var totalArea = totalWidth * totalHeight;
 
             return (int) Math.Round(pixelClock / totalArea);
         }
