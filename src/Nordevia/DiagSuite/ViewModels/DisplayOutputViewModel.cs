@@ -297,9 +297,8 @@ namespace Nordevia.DiagSuite.ViewModels
                              {
                                  // Every branch records the current count before returning, so the
                                  // next run compares against this reading. Without that, one rise
-                                 // would be reported again on every later validation. The cast
-                                 // truncates to int.
-                                 _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
+                                 // would be reported again on every later validation.
+                                 _prevLinkTrainCount = DisplayPort.TrainingCycleCount;
                                  return CreateResultForRule(ValidationRule.OutputLinkTrainingTookLongTime);
                              }
 
@@ -308,7 +307,7 @@ namespace Nordevia.DiagSuite.ViewModels
                              // a count above 50 never reaches this branch.
                              if (IsConnected && DisplayPort.DeviceCount != 0 && DisplayPort.TrainingCycleCount == 0)
                              {
-                                 _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
+                                 _prevLinkTrainCount = DisplayPort.TrainingCycleCount;
                                  return CreateResultForRule(ValidationRule.OutputConnectionNoTrainingAttempt);
                              }
 
@@ -318,7 +317,7 @@ namespace Nordevia.DiagSuite.ViewModels
                              // first connected run is reported as increased.
                              if (IsConnected && DisplayPort.TrainingCycleCount > _prevLinkTrainCount)
                              {
-                                 _prevLinkTrainCount = (int)DisplayPort.TrainingCycleCount;
+                                 _prevLinkTrainCount = DisplayPort.TrainingCycleCount;
                                  return CreateResultForRule(ValidationRule.OutputLinkTrainingInProgress);
                              }
 
@@ -326,7 +325,7 @@ namespace Nordevia.DiagSuite.ViewModels
                              // follows the current reading, or 0 when DisplayPort is null. A count
                              // that rises while disconnected is therefore not reported after
                              // reconnection.
-                             _prevLinkTrainCount = (int)(DisplayPort?.TrainingCycleCount ?? 0);
+                             _prevLinkTrainCount = DisplayPort?.TrainingCycleCount ?? 0;
                              return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                          });
 
@@ -551,16 +550,16 @@ namespace Nordevia.DiagSuite.ViewModels
             // minimum is the top-left of the whole wall and is added to this screen's visible
             // rectangle to place it in wall coordinates. Example: if the lowest X is -1920 and the
             // visible X is 1920, the highlight starts at X 0. Empty lists fall back to 0.
-            int minXPosition = Outputs.Any() ? Outputs.Min(displayCard =>
+            int minXPosition = Outputs.Any() ? Outputs.Min(otherOutput =>
                                                            {
-                                                               return displayCard.Outputs.Any()
-                                                                          ? displayCard.Outputs.Min(output => output.OutputScreen.Resolution.X)
+                                                               return otherOutput.Outputs.Any()
+                                                                          ? otherOutput.Outputs.Min(output => output.OutputScreen.Resolution.X)
                                                                           : 0;
                                                            }) : 0;
-            int minYPosition = Outputs.Any() ? Outputs.Min(displayCard =>
+            int minYPosition = Outputs.Any() ? Outputs.Min(otherOutput =>
                                                            {
-                                                               return displayCard.Outputs.Any()
-                                                                          ? displayCard.Outputs.Min(output => output.OutputScreen.Resolution.Y)
+                                                               return otherOutput.Outputs.Any()
+                                                                          ? otherOutput.Outputs.Min(output => output.OutputScreen.Resolution.Y)
                                                                           : 0;
                                                            }) : 0;
 
