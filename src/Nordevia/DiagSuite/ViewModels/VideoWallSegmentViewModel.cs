@@ -302,9 +302,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     var translatedRectangle = new Rectangle((int)Math.Round(target.X * scaleFactor),
                     (int)Math.Round(target.Y * scaleFactor),(int)Math.Round(target.Width*scaleFactor), (int)Math.Round(target.Height * scaleFactor));
 
-                    var rect = new VideoWallSegmentViewModel(output.Output, translatedRectangle);
-
-                    return rect;
+                    return new VideoWallSegmentViewModel(output.Output, translatedRectangle);
                 });
             }
             TransformedOutputs.Clear();

@@ -23,7 +23,7 @@ namespace Nordevia.DiagSuite.Views.Controls
         {
             this.InitializeComponent();
 
-            ((FrameworkElement)this).HandleDisposableViewModel();
+            this.HandleDisposableViewModel();
             SizeChanged += OnSizeChanged;
             Loaded += OnLoaded;
         }
