@@ -63,15 +63,14 @@ namespace Nordevia.DiagSuite.Views.Controls
 			set { SetValue(IsHighlightableProperty, value); }
 		}
 
-		private static void HardwareSourcePropertyChangedCallback(DependencyObject obj, DependencyPropertyChangedEventArgs e)
+		private static void HardwareSourcePropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
 		{
-			var control = obj as ChassisControl;
+			var control = dependencyObject as ChassisControl;
 
 			// A null source leaves the previous DataContext in place.
 			if (control?.HardwareSource != null)
 			{
-				var viewmodel = SystemTreeViewModelFactory.CreateChassisFromHardware(null, control.HardwareSource);
-				control.DataContext = viewmodel;
+				control.DataContext = SystemTreeViewModelFactory.CreateChassisFromHardware(null, control.HardwareSource);
 			}
 		}
 
