@@ -114,8 +114,8 @@ namespace DiagSuite.Tests
             var cpus = new[] { new ProxyHardwareMonitorCPU { Temperature = 40 }, new ProxyHardwareMonitorCPU { Temperature = 40 } };
             var host = new Page((p, c) =>
             {
-                c.AttatchChild(nameof(Page.Processors), "Temperatures");
-                c.AttatchChild(nameof(Page.Comparison));
+                c.AttachChild(nameof(Page.Processors), "Temperatures");
+                c.AttachChild(nameof(Page.Comparison));
             });
             host.Processors.AddRange(cpus.Select((cpu, i) => new ProcessorViewModel(service, cpu, i, null)));
             var ruleBase = ValidationRuleBase.CreateDefaults();
@@ -203,8 +203,8 @@ namespace DiagSuite.Tests
             var page = Root(ruleBase, (p, c) =>
             {
                 c.SetGroupNamespace("System", "Chassis", "Inputs");
-                c.AttatchProperty("Fan").AddGroup("Chassis").SetValidator(() => p.CreateResultForRule(fanRule));
-                c.AttatchProperty("Input").AddGroups("Inputs").AddPropertyChangedListener("Input")
+                c.AttachProperty("Fan").AddGroup("Chassis").SetValidator(() => p.CreateResultForRule(fanRule));
+                c.AttachProperty("Input").AddGroups("Inputs").AddPropertyChangedListener("Input")
                     .SetValidator(() => { inputRuns++; return p.CreateResultForRule(inputRule); });
             });
             var groups = page.ValidationResult.Groups;

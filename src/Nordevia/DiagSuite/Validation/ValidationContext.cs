@@ -51,7 +51,7 @@ namespace Nordevia.DiagSuite.Validation
             }
         }
 
-        public ValidationProperty AttatchProperty(string key)
+        public ValidationProperty AttachProperty(string key)
         {
             var property = new ValidationProperty(this, _owner, key);
             _properties.Add(property);
@@ -63,7 +63,7 @@ namespace Nordevia.DiagSuite.Validation
         /// The named property holds one validatable view model or a list of them; each gets its own
         /// context, made once however many parents attach it.
         /// </summary>
-        public void AttatchChild(string propertyName, params string[] groups)
+        public void AttachChild(string propertyName, params string[] groups)
         {
             var value = _owner.GetType().GetProperty(propertyName)?.GetValue(_owner);
             var children = value is ValidatableViewModel single

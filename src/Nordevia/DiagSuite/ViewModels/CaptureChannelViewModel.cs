@@ -62,13 +62,13 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchProperty(nameof(IsTimedOut))
+            context.AttachProperty(nameof(IsTimedOut))
                 .AddPropertyChangedListener(nameof(IsTimedOut))
                 .SetValidator(() => IsTimedOut != CheckResult.Unknown
                     ? IsTimedOut != CheckResult.Yes ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputChannelTimedOut)
                     : CreateResultForRule(ValidationRule.InputChannelCouldNotDetermineIfTimedOut));
 
-            context.AttatchProperty(nameof(IsRunning))
+            context.AttachProperty(nameof(IsRunning))
                 .AddPropertyChangedListener(nameof(IsRunning))
                 .SetValidator(() => IsRunning != CheckResult.Unknown ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputChannelCouldNotDetermineIfRunning));
         }

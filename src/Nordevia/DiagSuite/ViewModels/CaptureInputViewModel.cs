@@ -145,21 +145,21 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchProperty(nameof(SignalType))
+            context.AttachProperty(nameof(SignalType))
                 .AddPropertyChangedListener(nameof(SignalType))
                 .AddGroup("CurrentSignal")
                 .SetValidator(() => SignalType != SignalType.Unknown ? !HasSignal ? CreateResultForRule(ValidationRule.InputCaptureNoSignal) : CreateResultForRule(ValidationRule.AlwaysSuccessful)
                     : CreateResultForRule(ValidationRule.InputCaptureSignalOutOfRange));
 
-            context.AttatchProperty(nameof(SignalResolution))
+            context.AttachProperty(nameof(SignalResolution))
                 .AddGroup("CurrentSignal")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(SignalRefreshRate))
+            context.AttachProperty(nameof(SignalRefreshRate))
                 .AddGroup("CurrentSignal")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(SignalHistory))
+            context.AttachProperty(nameof(SignalHistory))
                 .AddPropertyChangedListener(nameof(SignalHistory))
                 .SetValidator(() =>
                 {
@@ -178,13 +178,13 @@ namespace Nordevia.DiagSuite.ViewModels
                     else return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
-            context.AttatchProperty(nameof(EdidViewModel.PreferredMode))
+            context.AttachProperty(nameof(EdidViewModel.PreferredMode))
                 .AddGroup("SupportedSignals")
                 .SetValidator(new ConstantSuccessValidator(this));
 
             // This rule is re-run when the signal, the history or the EDID view model changes. The
             // current signal is supported when one mode has both its resolution and refresh rate.
-            context.AttatchProperty(nameof(EdidViewModel.SupportedModes))
+            context.AttachProperty(nameof(EdidViewModel.SupportedModes))
                 .AddPropertyChangedListener("HasSignal", "SignalHistory", nameof(EDIDs))
                 .AddGroup("SupportedSignals")
                 .SetValidator(() => ShouldHaveEdids 
@@ -194,17 +194,17 @@ namespace Nordevia.DiagSuite.ViewModels
                         : CreateResultForRule(ValidationRule.AlwaysSuccessful) 
                     : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty(nameof(IsHDCPSupported))
+            context.AttachProperty(nameof(IsHDCPSupported))
                 .AddPropertyChangedListener(nameof(IsHDCPSupported))
                 .AddGroup("Capabilities")
                 .SetValidator(() => IsHDCPSupported != CheckResult.Unknown ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputCouldNotDetermineIfHDCPSupported));
 
-            context.AttatchProperty(nameof(IsHDCPEnabled))
+            context.AttachProperty(nameof(IsHDCPEnabled))
                 .AddPropertyChangedListener(nameof(IsHDCPEnabled))
                 .AddGroup("Capabilities")
                 .SetValidator(() => IsHDCPEnabled != CheckResult.Unknown ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputCouldNotDetermineIfHDCPEnabled));
 
-            context.AttatchProperty(nameof(IsMainLoopRunning))
+            context.AttachProperty(nameof(IsMainLoopRunning))
                 .AddGroup("Diagnostics")
                 .AddPropertyChangedListener(nameof(IsMainLoopRunning))
                 .SetValidator(() =>
@@ -222,7 +222,7 @@ namespace Nordevia.DiagSuite.ViewModels
                     }
                 });
 
-            context.AttatchProperty(nameof(FirmwareState))
+            context.AttachProperty(nameof(FirmwareState))
                 .AddGroup("Diagnostics")
                 .SetValidator(() =>
                 {
@@ -235,10 +235,10 @@ namespace Nordevia.DiagSuite.ViewModels
                     return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
-            context.AttatchChild(nameof(Channels), "CaptureDiagnostics");
+            context.AttachChild(nameof(Channels), "CaptureDiagnostics");
             // This entry has no backing property and only runs a validator: an input with working
             // diagnostics must expose at least one channel.
-            context.AttatchProperty("HasChannelDiagnostics")
+            context.AttachProperty("HasChannelDiagnostics")
                 .AddGroup("CaptureDiagnostics")
                 .SetValidator(() => IsDiagnosticsValid ? Channels.Any() ? CreateResultForRule(ValidationRule.AlwaysSuccessful)
                     : CreateResultForRule(ValidationRule.InputCouldNotFindAnyChannels) : CreateResultForRule(ValidationRule.AlwaysSuccessful));

@@ -88,30 +88,30 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchChild(nameof(Captures));
+            context.AttachChild(nameof(Captures));
 
-            context.AttatchProperty(nameof(DeviceCode)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(DeviceIdentifier)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(Serial)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(DeviceCode)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(DeviceIdentifier)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(Serial)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(HardwareVHDL)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(SoftwareVHDL)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(JumperLink)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(Firmware)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(HardwareVHDL)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(SoftwareVHDL)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(JumperLink)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(Firmware)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(DriverVersion)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(DriverVersion)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
             // Passes only when a driver was found and its error code is 0. A missing driver fails
             // just like a nonzero code.
-            context.AttatchProperty("DriverStatus").AddGroup("Overview").SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputDeviceDriverProblem));
+            context.AttachProperty("DriverStatus").AddGroup("Overview").SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.InputDeviceDriverProblem));
 
             // The property-changed listener lets the temperature result be rechecked when a new
             // reading arrives.
-            context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, VisionParameter.Temperature, CardName, () => Temperature));
+            context.AttachProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, VisionParameter.Temperature, CardName, () => Temperature));
 
             // Compares the number of capture inputs with the expected count. For example, 3 inputs
             // against 4 expected reports the limit as not met, and 5 against 4 reports it as
             // exceeded. An unknown expected count passes.
-            context.AttatchProperty(nameof(ExpectedInputCount)).AddGroup("Capabilities").SetValidator(() =>
+            context.AttachProperty(nameof(ExpectedInputCount)).AddGroup("Capabilities").SetValidator(() =>
             {
                 if (Captures.Count > ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.InputDeviceTooManyInputs);
                 else if (Captures.Count < ExpectedInputCount) return CreateResultForRule(Validation.Rules.ValidationRule.InputDeviceNotEnoughInputs);

@@ -72,22 +72,22 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchChild(nameof(Screens));
+            context.AttachChild(nameof(Screens));
 
             context.SetValidator(() =>
             {
                 return _displayCard.Outputs.Count > 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.OutputDeviceHasNoScreens);
             });
 
-            context.AttatchProperty(nameof(DeviceCode)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(DeviceCode)).AddGroup("Overview").SetValidator(new ConstantSuccessValidator(this));
 
             // Reports a driver status problem only when this card's driver is not fine and no
             // other display card has a working driver. Otherwise the status counts as success.
-            context.AttatchProperty(nameof(DriverStatus)).AddGroup("Overview").SetValidator(() => IsUsingDriverStatus && !DriverStatusOk ? CreateResultForRule(ValidationRule.OutputDeviceDriverProblem) : CreateResultForRule(ValidationRule.AlwaysSuccessful));
+            context.AttachProperty(nameof(DriverStatus)).AddGroup("Overview").SetValidator(() => IsUsingDriverStatus && !DriverStatusOk ? CreateResultForRule(ValidationRule.OutputDeviceDriverProblem) : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.Temperature, CardName, () => Temperature));
-            context.AttatchProperty(nameof(FanSpeed)).AddPropertyChangedListener(nameof(FanSpeed)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.FanSpeed, CardName, () => FanSpeed));
-            context.AttatchProperty(nameof(CoreVoltage)).AddPropertyChangedListener(nameof(CoreVoltage)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.CoreVoltage, CardName, () => CoreVoltage));
+            context.AttachProperty(nameof(Temperature)).AddPropertyChangedListener(nameof(Temperature)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.Temperature, CardName, () => Temperature));
+            context.AttachProperty(nameof(FanSpeed)).AddPropertyChangedListener(nameof(FanSpeed)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.FanSpeed, CardName, () => FanSpeed));
+            context.AttachProperty(nameof(CoreVoltage)).AddPropertyChangedListener(nameof(CoreVoltage)).AddGroup("Hardware").SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, GpuParameter.CoreVoltage, CardName, () => CoreVoltage));
         }
 
         protected override void Dispose(bool disposing)

@@ -97,29 +97,29 @@ namespace Nordevia.DiagSuite.ViewModels
         /// </summary>
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchProperty(nameof(DeviceCode))
+            context.AttachProperty(nameof(DeviceCode))
                 .AddGroup("Overview")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(DeviceIdentifier))
+            context.AttachProperty(nameof(DeviceIdentifier))
                 .AddGroup("Overview")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(Firmware))
+            context.AttachProperty(nameof(Firmware))
                 .AddGroup("Overview")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(DriverVersion))
+            context.AttachProperty(nameof(DriverVersion))
                 .AddGroup("Overview")
                 .SetValidator(new ConstantSuccessValidator(this));
 
             // Success needs both a found status and a code of zero; a status that is not found
             // fails even without a code.
-            context.AttatchProperty(nameof(DriverStatus))
+            context.AttachProperty(nameof(DriverStatus))
                 .AddGroup("Overview")
                 .SetValidator(() => DriverStatusFound && DriverStatusCode == 0 ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.JALNOVIODeviceDriverProblem));
 
-            context.AttatchProperty(nameof(Load))
+            context.AttachProperty(nameof(Load))
                 .AddPropertyChangedListener(nameof(Load))
                 .AddGroup("Utilisation")
                 .SetValidator(() => {
@@ -134,27 +134,27 @@ namespace Nordevia.DiagSuite.ViewModels
                     return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
-            context.AttatchProperty(nameof(BoardTemperature))
+            context.AttachProperty(nameof(BoardTemperature))
                 .AddPropertyChangedListener(nameof(BoardTemperature))
                 .AddGroup("Hardware")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.BoardTemperature, CardName, () => BoardTemperature));
 
-            context.AttatchProperty(nameof(CPU1Temperature))
+            context.AttachProperty(nameof(CPU1Temperature))
                 .AddPropertyChangedListener(nameof(CPU1Temperature))
                 .AddGroup("Hardware")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU1Temperature, CardName, () => CPU1Temperature));
 
-            context.AttatchProperty(nameof(CPU2Temperature))
+            context.AttachProperty(nameof(CPU2Temperature))
                 .AddPropertyChangedListener(nameof(CPU2Temperature))
                 .AddGroup("Hardware")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU2Temperature, CardName, () => CPU2Temperature));
 
-            context.AttatchProperty(nameof(CPU3Temperature))
+            context.AttachProperty(nameof(CPU3Temperature))
                 .AddPropertyChangedListener(nameof(CPU3Temperature))
                 .AddGroup("Hardware")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU3Temperature, CardName, () => CPU3Temperature));
 
-            context.AttatchProperty(nameof(CPU4Temperature))
+            context.AttachProperty(nameof(CPU4Temperature))
                 .AddPropertyChangedListener(nameof(CPU4Temperature))
                 .AddGroup("Hardware")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, JalnovioParameter.CPU4Temperature, CardName, () => CPU4Temperature));
@@ -163,7 +163,7 @@ namespace Nordevia.DiagSuite.ViewModels
             // that level.
             context.SetGroupNamespace("IpConfig", "IpConfig0", "IpConfig1");
 
-            context.AttatchProperty("IpConfig0")
+            context.AttachProperty("IpConfig0")
                 .AddPropertyChangedListener("IPConfig")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(() => {
@@ -179,37 +179,37 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // The individual fields are only shown, so they always pass and just join their
             // groups.
-            context.AttatchProperty("IpConfig0Type")
+            context.AttachProperty("IpConfig0Type")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig0Address")
+            context.AttachProperty("IpConfig0Address")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig0Netmask")
+            context.AttachProperty("IpConfig0Netmask")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig0Gateway")
+            context.AttachProperty("IpConfig0Gateway")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig0PrimaryDNS")
+            context.AttachProperty("IpConfig0PrimaryDNS")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig0AltDNS")
+            context.AttachProperty("IpConfig0AltDNS")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig0Mac")
+            context.AttachProperty("IpConfig0Mac")
                 .AddGroups("IpConfig", "IpConfig0")
                 .SetValidator(new ConstantSuccessValidator(this));
 
             // Same rule as IpConfig0, kept separate so each setting's group carries its own
             // result.
-            context.AttatchProperty("IpConfig1")
+            context.AttachProperty("IpConfig1")
                 .AddPropertyChangedListener("IPConfig")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(() => {
@@ -220,31 +220,31 @@ namespace Nordevia.DiagSuite.ViewModels
                     return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                 });
 
-            context.AttatchProperty("IpConfig1Type")
+            context.AttachProperty("IpConfig1Type")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig1Address")
+            context.AttachProperty("IpConfig1Address")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig1Netmask")
+            context.AttachProperty("IpConfig1Netmask")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig1Gateway")
+            context.AttachProperty("IpConfig1Gateway")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig1PrimaryDNS")
+            context.AttachProperty("IpConfig1PrimaryDNS")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig1AltDNS")
+            context.AttachProperty("IpConfig1AltDNS")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IpConfig1Mac")
+            context.AttachProperty("IpConfig1Mac")
                 .AddGroups("IpConfig", "IpConfig1")
                 .SetValidator(new ConstantSuccessValidator(this));
         }

@@ -22,7 +22,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchChild(nameof(Chassis));
+            context.AttachChild(nameof(Chassis));
         }
     }
 }

@@ -195,49 +195,49 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // A missing EEPROM is reported with the EmptyList rule rather than as a failed
             // reading.
-            context.AttatchProperty("EEPROM")
+            context.AttachProperty("EEPROM")
                    .SetValidator(() => (epromInfo == null) ? 
                    CreateResultForRule(ValidationRule.ChassisHasUnprogrammedEEPROM) : 
                    CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             // The PSU checks take no platform or slot count, so their expected ranges are the same
             // for every chassis.
-            context.AttatchProperty(nameof(PsuTemperature))
+            context.AttachProperty(nameof(PsuTemperature))
                    .AddPropertyChangedListener(nameof(PsuTemperature))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                         ChassisPsuParameter.Temperature,
                         () => PsuTemperature));
 
-            context.AttatchProperty(nameof(PsuVoltagePlus12))
+            context.AttachProperty(nameof(PsuVoltagePlus12))
                    .AddPropertyChangedListener(nameof(PsuVoltagePlus12))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                         ChassisPsuParameter.VoltagePlus12,
                         () => PsuVoltagePlus12));
 
-            context.AttatchProperty(nameof(PsuVoltagePlus3_3))
+            context.AttachProperty(nameof(PsuVoltagePlus3_3))
                    .AddPropertyChangedListener(nameof(PsuVoltagePlus3_3))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                         ChassisPsuParameter.VoltagePlus3_3,
                         () => PsuVoltagePlus3_3));
 
-            context.AttatchProperty(nameof(PsuVoltage5VSB))
+            context.AttachProperty(nameof(PsuVoltage5VSB))
                    .AddPropertyChangedListener(nameof(PsuVoltage5VSB))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                         ChassisPsuParameter.Voltage5VSB,
                         () => PsuVoltage5VSB));
 
-            context.AttatchProperty(nameof(PsuVoltagePlus5))
+            context.AttachProperty(nameof(PsuVoltagePlus5))
                    .AddPropertyChangedListener(nameof(PsuVoltagePlus5))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                         ChassisPsuParameter.VoltagePlus5,
                         () => PsuVoltagePlus5));
 
-            context.AttatchProperty(nameof(PsuVoltagePlus1_8))
+            context.AttachProperty(nameof(PsuVoltagePlus1_8))
                    .AddPropertyChangedListener(nameof(PsuVoltagePlus1_8))
                    .AddGroup("PSUInformation")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -246,7 +246,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // Platform and TotalSlots are read here, once, and passed by value, so CreateSlots
             // must run before this method or the expected ranges are looked up with zero slots.
-            context.AttatchProperty(nameof(TemperatureLeft))
+            context.AttachProperty(nameof(TemperatureLeft))
                    .AddPropertyChangedListener(nameof(TemperatureLeft))
                    .AddGroup("Temperatures")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -255,7 +255,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         TotalSlots,
                         () => TemperatureLeft));
 
-            context.AttatchProperty(nameof(TemperatureMiddle))
+            context.AttachProperty(nameof(TemperatureMiddle))
                    .AddPropertyChangedListener(nameof(TemperatureMiddle))
                    .AddGroup("Temperatures")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -264,7 +264,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         TotalSlots,
                         () => TemperatureMiddle));
 
-            context.AttatchProperty(nameof(TemperatureRight))
+            context.AttachProperty(nameof(TemperatureRight))
                    .AddPropertyChangedListener(nameof(TemperatureRight))
                    .AddGroup("Temperatures")
                    .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -273,7 +273,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         TotalSlots,
                         () => TemperatureRight));
 
-            context.AttatchProperty(nameof(FanspeedLeft))
+            context.AttachProperty(nameof(FanspeedLeft))
                    .AddPropertyChangedListener(nameof(FanspeedLeft))
                    .AddGroup("FanSpeeds")
                    .SetValidator(() => 
@@ -296,7 +296,7 @@ namespace Nordevia.DiagSuite.ViewModels
                        return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                    });
 
-            context.AttatchProperty(nameof(FanspeedMiddle))
+            context.AttachProperty(nameof(FanspeedMiddle))
                    .AddPropertyChangedListener(nameof(FanspeedMiddle))
                    .AddGroup("FanSpeeds")
                    .SetValidator(() =>
@@ -316,7 +316,7 @@ namespace Nordevia.DiagSuite.ViewModels
                        return CreateResultForRule(ValidationRule.AlwaysSuccessful);
                    });
 
-            context.AttatchProperty(nameof(FanspeedRight))
+            context.AttachProperty(nameof(FanspeedRight))
                    .AddPropertyChangedListener(nameof(FanspeedRight))
                    .AddGroup("FanSpeeds")
                    .SetValidator(() =>
@@ -337,7 +337,7 @@ namespace Nordevia.DiagSuite.ViewModels
                    });
 
             // The backplane has no reading to check and always validates as successful.
-            context.AttatchProperty("Backplane")
+            context.AttachProperty("Backplane")
                    .SetValidator(new ConstantSuccessValidator(this));
         }
 

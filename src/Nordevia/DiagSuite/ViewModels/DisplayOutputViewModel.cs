@@ -126,11 +126,11 @@ namespace Nordevia.DiagSuite.ViewModels
         /// </summary>
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchProperty("ScreenIndex")
+            context.AttachProperty("ScreenIndex")
                    .AddGroup("Output")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("TwinStatusError")
+            context.AttachProperty("TwinStatusError")
                    .AddGroup("Output")
                    .SetValidator(
                     () =>
@@ -138,27 +138,27 @@ namespace Nordevia.DiagSuite.ViewModels
                             ? CreateResultForRule(ValidationRule.OutputTwinStatusNotOkay)
                             : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("TargetRegion")
+            context.AttachProperty("TargetRegion")
                    .AddGroup("Output")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("VisibleRegion")
+            context.AttachProperty("VisibleRegion")
                    .AddGroup("Output")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("RefreshRate")
+            context.AttachProperty("RefreshRate")
                    .AddGroup("Output")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("BitsPerPixel")
+            context.AttachProperty("BitsPerPixel")
                    .AddGroup("Output")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("PreferredMode")
+            context.AttachProperty("PreferredMode")
                    .AddGroup("SupportedSignals")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("SupportedModes")
+            context.AttachProperty("SupportedModes")
                    .AddPropertyChangedListener(nameof(IsConnected),nameof(HasEdids))
                    .AddGroup("SupportedSignals")
                    .SetValidator(
@@ -166,7 +166,7 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputSignalUnsupported)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty(nameof(IsConnected))
+            context.AttachProperty(nameof(IsConnected))
                    .AddPropertyChangedListener(nameof(IsConnected), nameof(HasEdids))
                    .AddGroup("Connection")
                    .SetValidator(
@@ -175,20 +175,20 @@ namespace Nordevia.DiagSuite.ViewModels
                               : IsConnected ? CreateResultForRule(ValidationRule.OutputNoEdids)
                               : CreateResultForRule(ValidationRule.OutputNoConnection));
 
-            context.AttatchProperty("MonitorName")
+            context.AttachProperty("MonitorName")
                    .AddGroup("Connection")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("MonitorSerialNumber")
+            context.AttachProperty("MonitorSerialNumber")
                    .AddGroup("Connection")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("HDCPSupport")
+            context.AttachProperty("HDCPSupport")
                    .AddGroup("Connection")
                    .SetValidator(new ConstantSuccessValidator(this));
 
             // HDCP only enabled if capable of HDCP
-            context.AttatchProperty("HDCPEnabled")
+            context.AttachProperty("HDCPEnabled")
                    .AddPropertyChangedListener("ConnectorState", nameof(AnyInputHdcpEnabled))
                    .AddGroup("Connection")
                    .SetValidator(
@@ -200,7 +200,7 @@ namespace Nordevia.DiagSuite.ViewModels
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             // HDCP only authenticated if capable and enabled
-            context.AttatchProperty("HDCPAuthResult")
+            context.AttachProperty("HDCPAuthResult")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Connection")
                    .SetValidator(
@@ -211,19 +211,19 @@ namespace Nordevia.DiagSuite.ViewModels
                             ? CreateResultForRule(ValidationRule.OutputHDCPStateMachineBadState)
                             : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("ActiveResolution")
+            context.AttachProperty("ActiveResolution")
                    .AddGroup("Connection")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("ActiveRefreshRate")
+            context.AttachProperty("ActiveRefreshRate")
                    .AddGroup("Connection")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("IsLinkEnabled")
+            context.AttachProperty("IsLinkEnabled")
                    .AddGroup("Link")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("LinkCount")
+            context.AttachProperty("LinkCount")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -231,11 +231,11 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputNotUsingAnyLanes)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("LinkRate")
+            context.AttachProperty("LinkRate")
                    .AddGroup("Link")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("Lane1Status")
+            context.AttachProperty("Lane1Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -243,7 +243,7 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("Lane2Status")
+            context.AttachProperty("Lane2Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -251,7 +251,7 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("Lane3Status")
+            context.AttachProperty("Lane3Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -259,7 +259,7 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("Lane4Status")
+            context.AttachProperty("Lane4Status")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -267,7 +267,7 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputLaneReportingProblem)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("DeviceCount")
+            context.AttachProperty("DeviceCount")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -275,15 +275,15 @@ namespace Nordevia.DiagSuite.ViewModels
                               ? CreateResultForRule(ValidationRule.OutputConnectionHasNoDevices)
                               : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty("DriveSwing")
+            context.AttachProperty("DriveSwing")
                    .AddGroup("Link")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("PreEmphasisLevel")
+            context.AttachProperty("PreEmphasisLevel")
                    .AddGroup("Link")
                    .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty("TrainingCycleCount")
+            context.AttachProperty("TrainingCycleCount")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("Link")
                    .SetValidator(
@@ -331,7 +331,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // Write counters use the Ignore rule and read counters use the Error rule. A null
             // DisplayPort counts as 0.
-            context.AttatchProperty("WriteBusyCounter")
+            context.AttachProperty("WriteBusyCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -340,7 +340,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteBusyCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("WriteTimeoutCounter")
+            context.AttachProperty("WriteTimeoutCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -349,7 +349,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteTimeoutCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("WriteNACKCounter")
+            context.AttachProperty("WriteNACKCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -358,7 +358,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteNACKCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("WriteCommsErrorCounter")
+            context.AttachProperty("WriteCommsErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -367,7 +367,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteCommsErrorCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("WriteACKErrorCounter")
+            context.AttachProperty("WriteACKErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -376,7 +376,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteACKErrorCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("WriteDeferCounter")
+            context.AttachProperty("WriteDeferCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -385,7 +385,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteDeferCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("WriteMaxRetriesExceededCounter")
+            context.AttachProperty("WriteMaxRetriesExceededCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -394,7 +394,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.WriteMaxRetriesExceededCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueWritingToDisplay)));
 
-            context.AttatchProperty("ReadBusyCounter")
+            context.AttachProperty("ReadBusyCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -403,7 +403,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadBusyCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadTimeoutCounter")
+            context.AttachProperty("ReadTimeoutCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -412,7 +412,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadTimeoutCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadNACKCounter")
+            context.AttachProperty("ReadNACKCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -421,7 +421,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadNACKCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadCommsErrorCounter")
+            context.AttachProperty("ReadCommsErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -430,7 +430,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadCommsErrorCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadACKErrorCounter")
+            context.AttachProperty("ReadACKErrorCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -439,7 +439,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadACKErrorCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadDeferCounter")
+            context.AttachProperty("ReadDeferCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -448,7 +448,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadDeferCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadMaxRetriesExceededCounter")
+            context.AttachProperty("ReadMaxRetriesExceededCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(
@@ -457,7 +457,7 @@ namespace Nordevia.DiagSuite.ViewModels
                         () => DisplayPort?.ReadMaxRetriesExceededCounter ?? 0,
                         () => CreateResultForRule(ValidationRule.OutputIssueReadingFromDisplay)));
 
-            context.AttatchProperty("ReadShortCounter")
+            context.AttachProperty("ReadShortCounter")
                    .AddPropertyChangedListener("ConnectorState")
                    .AddGroup("LinkDiagnostics")
                    .SetValidator(

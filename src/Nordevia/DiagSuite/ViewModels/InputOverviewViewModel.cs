@@ -23,7 +23,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchChild(nameof(Inputs));
+            context.AttachChild(nameof(Inputs));
         }
     }
 }

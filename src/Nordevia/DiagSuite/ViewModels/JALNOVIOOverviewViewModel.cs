@@ -25,7 +25,7 @@ namespace Nordevia.DiagSuite.ViewModels
         public override void CreateValidationContext(ValidationContext context)
         {
             // Validation of the page comes only from the cards attached as a child.
-            context.AttatchChild(nameof(Cards));
+            context.AttachChild(nameof(Cards));
         }
     }
 }

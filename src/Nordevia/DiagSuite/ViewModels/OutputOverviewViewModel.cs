@@ -50,11 +50,11 @@ namespace Nordevia.DiagSuite.ViewModels
         public override void CreateValidationContext(ValidationContext context)
         {
             // Screen view models take part in this view's validation as children.
-            context.AttatchChild(nameof(Screens));
+            context.AttachChild(nameof(Screens));
 
             // Wall size is not compared with anything; it passes whenever registry data could be
             // read and fails as a system failure otherwise.
-            context.AttatchProperty(nameof(WallSize))
+            context.AttachProperty(nameof(WallSize))
                 .AddGroups("SystemSetup", "ConfiguredSetup", "ActiveSetup")
                 .SetValidator(() =>
                 {
@@ -67,7 +67,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // The key is the property name only, so nameof gives "HeadsPerGpu" even though the
             // rule compares total screen counts.
-            context.AttatchProperty(nameof(RegistryData.HeadsPerGpu))
+            context.AttachProperty(nameof(RegistryData.HeadsPerGpu))
                 .AddGroups("SystemSetup", "ConfiguredSetup")
                 .SetValidator(() =>
                 {
@@ -98,11 +98,11 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // The chain value always validates as success; it is attached only so it shows under
             // SystemSetup.
-            context.AttatchProperty(nameof(RegistryData.GenLockChainValue))
+            context.AttachProperty(nameof(RegistryData.GenLockChainValue))
                 .AddGroup("SystemSetup")
                 .SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(RegistryData.GenLockChains))
+            context.AttachProperty(nameof(RegistryData.GenLockChains))
                 .AddGroup("SystemSetup")
                 .SetValidator(() =>
                 {

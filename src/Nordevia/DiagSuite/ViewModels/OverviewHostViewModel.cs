@@ -150,7 +150,7 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             // Processor monitors validate as children under the same Temperatures group as the
             // board temperature.
-            context.AttatchChild(nameof(ProcessorMonitors), "Temperatures");
+            context.AttachChild(nameof(ProcessorMonitors), "Temperatures");
 
             #region SBCTemperature
 
@@ -159,7 +159,7 @@ namespace Nordevia.DiagSuite.ViewModels
             // through the lambda on each run, not once at setup. The platform and host slot count
             // are passed with the chassis parameter, so changing either affects every reading
             // here.
-            context.AttatchProperty(nameof(SBCTemperature))
+            context.AttachProperty(nameof(SBCTemperature))
                 .AddPropertyChangedListener(nameof(SBCTemperature))
                 .AddGroups("Temperatures")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -172,7 +172,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             // Voltage rules follow the temperature pattern and differ only in parameter and
             // property; all go under the Voltages group.
-            context.AttatchProperty(nameof(Voltage3VSB))
+            context.AttachProperty(nameof(Voltage3VSB))
                 .AddPropertyChangedListener(nameof(Voltage3VSB))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService, 
@@ -183,7 +183,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_AVCC
 
-            context.AttatchProperty(nameof(VoltageAVCC))
+            context.AttachProperty(nameof(VoltageAVCC))
                 .AddPropertyChangedListener(nameof(VoltageAVCC))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -194,7 +194,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_BATTERY
 
-            context.AttatchProperty(nameof(VoltageBattery))
+            context.AttachProperty(nameof(VoltageBattery))
                 .AddPropertyChangedListener(nameof(VoltageBattery))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -204,7 +204,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_CORE1
 
-            context.AttatchProperty(nameof(VoltageCore1))
+            context.AttachProperty(nameof(VoltageCore1))
                 .AddPropertyChangedListener(nameof(VoltageCore1))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -214,7 +214,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_CORE2
 
-            context.AttatchProperty(nameof(VoltageCore2))
+            context.AttachProperty(nameof(VoltageCore2))
                 .AddPropertyChangedListener(nameof(VoltageCore2))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -224,7 +224,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_MINUS_12
 
-            context.AttatchProperty(nameof(VoltageMinus12))
+            context.AttachProperty(nameof(VoltageMinus12))
                 .AddPropertyChangedListener(nameof(VoltageMinus12))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -234,7 +234,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_MINUS_5
 
-            context.AttatchProperty(nameof(VoltageMinus5))
+            context.AttachProperty(nameof(VoltageMinus5))
                 .AddPropertyChangedListener(nameof(VoltageMinus5))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -244,7 +244,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_PLUS_12
 
-            context.AttatchProperty(nameof(VoltagePlus12))
+            context.AttachProperty(nameof(VoltagePlus12))
                 .AddPropertyChangedListener(nameof(VoltagePlus12))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -254,7 +254,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_PLUS_3_3
 
-            context.AttatchProperty(nameof(VoltagePlus3_3))
+            context.AttachProperty(nameof(VoltagePlus3_3))
                 .AddPropertyChangedListener(nameof(VoltagePlus3_3))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -264,7 +264,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_PLUS_5
 
-            context.AttatchProperty(nameof(VoltagePlus5))
+            context.AttachProperty(nameof(VoltagePlus5))
                 .AddPropertyChangedListener(nameof(VoltagePlus5))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
@@ -274,7 +274,7 @@ namespace Nordevia.DiagSuite.ViewModels
 
             #region VOLTAGE_VTT
 
-            context.AttatchProperty(nameof(VoltageVTT))
+            context.AttachProperty(nameof(VoltageVTT))
                 .AddPropertyChangedListener(nameof(VoltageVTT))
                 .AddGroups("Voltages")
                 .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,

@@ -342,19 +342,19 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             // Overviews and the flat card lists are grouped under the "System" namespace next to
             // their matching child, so one validation result is reported under both.
-            context.AttatchChild(nameof(VideoWall));
-            context.AttatchChild(nameof(InitialSnapshotComparison));
+            context.AttachChild(nameof(VideoWall));
+            context.AttachChild(nameof(InitialSnapshotComparison));
             context.SetGroupNamespace("System", nameof(Chassis), nameof(Inputs), nameof(Outputs), nameof(JALNOVIO));
-            context.AttatchChild(nameof(ChassisOverview),nameof(System), nameof(Chassis));
-            context.AttatchChild(nameof(InputOverview),nameof(System), nameof(Inputs));
-            context.AttatchChild(nameof(OutputOverview), nameof(System), nameof(Outputs));
-            context.AttatchChild(nameof(JalnovioOverview),nameof(System), nameof(JALNOVIO));
-            context.AttatchChild(nameof(System), nameof(System));
-            context.AttatchChild(nameof(Host), nameof(System));
-            context.AttatchChild(nameof(Chassis), nameof(System), nameof(Chassis));
-            context.AttatchChild(nameof(Inputs), nameof(System), nameof(Inputs));
-            context.AttatchChild(nameof(Outputs), nameof(System), nameof(Outputs));
-            context.AttatchChild(nameof(JALNOVIO),nameof(System), nameof(JALNOVIO));
+            context.AttachChild(nameof(ChassisOverview),nameof(System), nameof(Chassis));
+            context.AttachChild(nameof(InputOverview),nameof(System), nameof(Inputs));
+            context.AttachChild(nameof(OutputOverview), nameof(System), nameof(Outputs));
+            context.AttachChild(nameof(JalnovioOverview),nameof(System), nameof(JALNOVIO));
+            context.AttachChild(nameof(System), nameof(System));
+            context.AttachChild(nameof(Host), nameof(System));
+            context.AttachChild(nameof(Chassis), nameof(System), nameof(Chassis));
+            context.AttachChild(nameof(Inputs), nameof(System), nameof(Inputs));
+            context.AttachChild(nameof(Outputs), nameof(System), nameof(Outputs));
+            context.AttachChild(nameof(JALNOVIO),nameof(System), nameof(JALNOVIO));
         }
 
         /// <summary>

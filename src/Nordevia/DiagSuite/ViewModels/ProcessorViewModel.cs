@@ -36,7 +36,7 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             // Validation reruns whenever Temperature raises a change. The lambda reads the live
             // value at validation time rather than a snapshot.
-            context.AttatchProperty(nameof(Temperature))
+            context.AttachProperty(nameof(Temperature))
                     .AddPropertyChangedListener(nameof(Temperature))
                     .SetValidator(new HardwareParameterValidator(this, _hardwareInformationService,
                             _maxTemp, CpuParameter.Temperature, () => Temperature));

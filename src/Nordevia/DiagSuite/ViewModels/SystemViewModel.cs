@@ -72,27 +72,27 @@ namespace Nordevia.DiagSuite.ViewModels
         {
             // Only safe mode can produce a non-Ok result among the machine and OS entries; the
             // rest always succeed.
-            context.AttatchProperty(nameof(IsInSafeMode)).SetValidator(() =>
+            context.AttachProperty(nameof(IsInSafeMode)).SetValidator(() =>
                 IsInSafeMode ? CreateResultForRule(ValidationRule.SystemIsInSafeMode) : CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
-            context.AttatchProperty(nameof(MachineName)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(ProcessorNames)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(TotalPhysicalMemory)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(MachineName)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(ProcessorNames)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(TotalPhysicalMemory)).AddGroup("Machine").SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(OSName)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(OSVersion)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(OSIs64Bit)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(OSName)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(OSVersion)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
+            context.AttachProperty(nameof(OSIs64Bit)).AddGroup("OperatingSystem").SetValidator(new ConstantSuccessValidator(this));
 
-            context.AttatchProperty(nameof(DriverVersion)).AddGroup("Driver").SetValidator(() =>
+            context.AttachProperty(nameof(DriverVersion)).AddGroup("Driver").SetValidator(() =>
                 !HasDriverVersion ? this.CreateResultForRule(ValidationRule.SystemDriverNotFound) : this.CreateResultForRule(ValidationRule.AlwaysSuccessful));
-            context.AttatchProperty(nameof(DriverPublisher)).AddGroup("Driver").SetValidator(() =>
+            context.AttachProperty(nameof(DriverPublisher)).AddGroup("Driver").SetValidator(() =>
                 !HasDriverVersion ? this.CreateResultForRule(ValidationRule.SystemDriverNotFound) : this.CreateResultForRule(ValidationRule.AlwaysSuccessful));
 
             // These names are taken from SystemSnapshot, not from this class, so they must match
             // how the context resolves them.
-            context.AttatchProperty(nameof(Models.Snapshots.SystemSnapshot.CreationTime)).AddGroup("Snapshot")
+            context.AttachProperty(nameof(Models.Snapshots.SystemSnapshot.CreationTime)).AddGroup("Snapshot")
                 .SetValidator(new ConstantSuccessValidator(this));
-            context.AttatchProperty(nameof(Models.Snapshots.SystemSnapshot.DiagSuiteVersion)).AddGroup("Snapshot")
+            context.AttachProperty(nameof(Models.Snapshots.SystemSnapshot.DiagSuiteVersion)).AddGroup("Snapshot")
                 .SetValidator(new ConstantSuccessValidator(this));
         }
     }

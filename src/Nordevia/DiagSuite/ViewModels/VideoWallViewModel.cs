@@ -158,10 +158,10 @@ namespace Nordevia.DiagSuite.ViewModels
 
         public override void CreateValidationContext(ValidationContext context)
         {
-            context.AttatchProperty("WallView")
+            context.AttachProperty("WallView")
                 .SetValidator(() => IsWallValid ? CreateResultForRule(ValidationRule.AlwaysSuccessful) : CreateResultForRule(ValidationRule.VideoWallAreaNotFound));
 
-            context.AttatchChild(nameof(Outputs));
+            context.AttachChild(nameof(Outputs));
         }
 
         protected override void Dispose(bool disposing)
